@@ -1,0 +1,78 @@
+using MiniJSON;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Shot parameters exchanged between players as JSON; IsPlayerArrow is the only settable property
+/// and is not serialized.
+/// </summary>
+public class ArrowInfo
+{
+    public ArrowInfo(bool isPlayerArrow, float angle, float power, ArrowType arrowType, int baseDamage,
+        int additionalDamage, bool isCritical, float wind, Vector3 startPosition, float damageAmplifier)
+    {
+        IsPlayerArrow = isPlayerArrow;
+        Angle = angle;
+        Power = power;
+        ArrowType = arrowType;
+        BaseDamage = baseDamage;
+        AdditionalDamage = additionalDamage;
+        IsCritical = isCritical;
+        Wind = wind;
+        DamageAmplifier = damageAmplifier;
+        // Z is dropped so every shot lies in the 2D play plane.
+        StartPosition = new Vector3(startPosition.x, startPosition.y, 0);
+    }
+
+    public float Wind { get; private set; }
+    public float Angle { get; private set; }
+    public float Power { get; private set; }
+    public ArrowType ArrowType { get; private set; }
+    public int BaseDamage { get; private set; }
+    public int AdditionalDamage { get; private set; }
+    public bool IsCritical { get; private set; }
+    public Vector3 StartPosition { get; private set; }
+    public float DamageAmplifier { get; private set; }
+    public bool IsPlayerArrow { get; set; }
+
+    public override string ToString()
+    {
+        // Floats and the start position are stored as strings, so FromJson must read them back
+        // with float.Parse and MathUtils.GetVector3.
+        var dictionary = new Dictionary<string, object>
+        {
+            {"wind", Wind.ToString()},
+            {"angle", Angle.ToString()},
+            {"power", Power.ToString()},
+            {"arrowType", ArrowType},
+            {"baseDamage", BaseDamage},
+            {"additionalDamage", AdditionalDamage},
+            {"isCritical", IsCritical},
+            {"startPosition", StartPosition.ToString()},
+            {"damageAmplifier", DamageAmplifier.ToString()}
+        };
+
+        return Json.Serialize(dictionary);
+    }
+
+    public static ArrowInfo FromJson(string json)
+    {
+        var dictionary = Json.Deserialize(json) as IDictionary<string, object>;
+        // float.Parse uses the current culture, so text written with a comma decimal separator may
+        // not parse on a machine that expects a dot.
+        var wind = float.Parse((string) dictionary["wind"]);
+        var angle = float.Parse((string) dictionary["angle"]);
+        var power = float.Parse((string) dictionary["power"]);
+        // ArrowType is parsed from a string key, so the JSON must carry it as text, not a number.
+        var arrowType = (ArrowType) (int) System.Enum.Parse(typeof(ArrowType), (string) dictionary["arrowType"]);
+        // MiniJSON yields integers as long, so unboxing straight to int would throw.
+        var baseDamage = (int) (long) dictionary["baseDamage"];
+        var additionalDamage = (int) (long) dictionary["additionalDamage"];
+        var isCritical = (bool) dictionary["isCritical"];
+        var startPosition = MathUtils.GetVector3((string) dictionary["startPosition"]);
+        var damageAmplifier = float.Parse((string) dictionary["damageAmplifier"]);
+        // A received shot is never the local player's arrow.
+        return new ArrowInfo(false, angle, power, arrowType, baseDamage, additionalDamage, isCritical, wind,
+            startPosition, damageAmplifier);
+    }
+}

@@ -1,0 +1,51 @@
+using UnityEngine;
+using System.Collections.Generic;
+using MiniJSON;
+using P31RestKit;
+public class LeaderboardPopup : MonoBehaviour
+{
+   
+
+    
+    [SerializeField] private List<LeaderboardPersonView> _userPositions;
+    private List<LeaderboadrItem> _leaderboadr = new List<LeaderboadrItem>();
+
+    public void ShowPopup(List<LeaderboadrItem> leaderboard)
+    {
+        _leaderboadr = leaderboard;
+        // Public data is requested only for as many entries as there are view slots.
+        for(int i = 0, max= Mathf.Min(_userPositions.Count, leaderboard.Count);i<max;i++)
+        {
+            GetFullInfo(leaderboard[i]);
+        }
+        gameObject.SetActive(true);
+    }
+
+    private void GetFullInfo(LeaderboadrItem item)
+    {
+        PlayfabManager.I.GetPublicData(item.PlayFabId, CallbackPublicData);
+    }
+
+
+
+    
+    /// <summary>
+    /// The entry is looked up by PlayFab id. Rang picks the slot, so a rank above the slot count
+    /// would index out of range.
+    /// </summary>
+    private void CallbackPublicData(string pfId,string name, string lvl, string iconUrl)
+    {
+        LeaderboadrItem item = _leaderboadr.Find(x => x.PlayFabId == pfId);
+        item.UserName = name;
+        item.Lvl = lvl;
+        item.IconUrl = iconUrl;
+        _userPositions[item.Rang - 1].ShowUserPosition(item);
+    }
+
+    
+
+    private void ClickClose()
+    {
+        gameObject.SetActive(false);
+    }
+}

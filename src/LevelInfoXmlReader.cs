@@ -1,0 +1,78 @@
+using System.Collections.Generic;
+using System.Xml;
+using UnityEngine;
+
+using System.IO;
+
+public class LevelInfoXmlReader {
+	public static Dictionary<string, ArenaInfo> GetLocationInfo()
+	{
+		string path = string.Empty;
+		// On Android, streaming assets sit inside the APK and cannot be opened as a file path. The
+		// file is therefore fetched with WWW and copied to persistent storage first.
+		if (Application.platform == RuntimePlatform.Android) {
+			 string filepath = Path.Combine (Application.streamingAssetsPath, "progress.xml");
+			
+			WWW reader = new WWW (filepath);
+			// Busy-waits on the calling thread until the read finishes.
+			while (!reader.isDone) {
+			}
+			
+			string xmlDocumentPath = Application.persistentDataPath + "/progress";
+			File.WriteAllBytes(xmlDocumentPath, reader.bytes);
+			path = xmlDocumentPath;
+		}		
+		else path = Path.Combine (Application.streamingAssetsPath, "progress.xml");
+		
+		// The reader is never disposed, so the file handle stays open.
+		XmlReader reader1 = XmlReader.Create(path);
+		Dictionary<string, ArenaInfo> levels = new Dictionary<string, ArenaInfo>();
+
+		while(reader1.Read())
+		{
+			if(!reader1.IsStartElement())
+				continue;
+
+			switch(reader1.Name)
+			{
+				// Each location needs type, buyin, wingold, losegold and name attributes. A
+				// missing attribute throws, and a repeated type throws in Dictionary.Add.
+				case "location":
+					string type = reader1["type"].ToString();
+					int bi = int.Parse(reader1["buyin"]);
+					int wg = int.Parse(reader1["wingold"]);
+					int lg = int.Parse(reader1["losegold"]);
+					var name = reader1["name"].ToString();
+
+
+					// ReadSubtree limits reading to this location's children, so its range
+					// elements are collected only for this arena.
+					Dictionary<int, ArenaExpInfo> arenaExpInfo = GetArenaExpInfo(reader1.ReadSubtree());
+
+					ArenaInfo locationInfo = new ArenaInfo(name, bi, wg, lg, arenaExpInfo);
+					levels.Add(type, locationInfo);
+					break;
+			}
+		}
+		return levels;
+	} 
+
+	static Dictionary<int, ArenaExpInfo> GetArenaExpInfo(XmlReader reader)
+	{
+		Dictionary<int, ArenaExpInfo> arenaExpInfo = new Dictionary<int, ArenaExpInfo>();
+
+		while(reader.Read())
+		{
+			// This matches on name only, so both start and end "range" nodes would reach the Add
+			// call. In practice these are self-closing elements. A repeated id throws.
+			switch(reader.Name)
+			{
+				case "range":
+					ArenaExpInfo heroExpInf = new ArenaExpInfo(int.Parse(reader["win"]), int.Parse(reader["lose"]));
+					arenaExpInfo.Add(int.Parse(reader["id"]), heroExpInf);
+					break;
+			}
+		}
+		return arenaExpInfo;
+	}
+}

@@ -1,0 +1,105 @@
+using UnityEngine;
+using System;
+
+/// <summary>
+/// Countdown that ticks with Time.deltaTime, floors at 0, and calls its callback once on reaching
+/// zero.
+/// </summary>
+public class TimerController : MonoBehaviour
+{
+    [SerializeField]
+    private tk2dTextMesh _timerLabel;
+
+    private float _currentTime;
+    private Action _callback;
+    private bool _isStrated;
+    private LevelType _levelType;
+
+    public bool IsStarted { get { return _isStrated; } }
+
+    public int GetRoundTime()
+    {
+        return (int)_currentTime;
+    }
+
+    public void SetTimer(int time, Action callback = null)
+    {
+        _currentTime = time;
+        _callback = callback;
+
+        if (_timerLabel != null)
+        {
+            _timerLabel.text = ((int)_currentTime).ToString();
+        }
+        _isStrated = true;
+
+        _levelType = AppModel.Instance.GameController.GameType;
+
+        // _timerLabel is used here without a null check, unlike the other label writes.
+        if (_levelType == LevelType.HitTheApple)
+        {
+            _timerLabel.scale = 0.75f * Vector3.one;
+        }
+    }
+
+    public void Stop()
+    {
+        _isStrated = false;
+    }
+
+    private void OnDisable()
+    {
+        Stop();
+    }
+
+    private void Update()
+    {
+        if (!_isStrated)
+        {
+            return;
+        }
+
+        _currentTime = Mathf.Max(0, _currentTime - Time.deltaTime);
+
+        if (_timerLabel != null)
+        {
+            if (_levelType == LevelType.HitTheApple)
+            {
+                _timerLabel.text = GetFormatDecimalTimer(_currentTime);
+            }
+            else
+            {
+                _timerLabel.text = ((int)_currentTime).ToString();
+            }
+        }
+
+        if (_currentTime <= 0)
+        {
+            if (_callback != null)
+            {
+                _callback();
+            }
+            _isStrated = false;
+        }
+    }
+
+    /// <summary>
+    /// Fraction shown as hundredths without padding. For example, 3.07 shows as "3:7".
+    /// </summary>
+    private string GetFormatDecimalTimer(float num)
+    {
+        int integerPart = (int)num;
+        float decimalPart = num - (integerPart);
+        int result = (int)(decimalPart * 100);
+        var strRes = String.Format("{0}:{1}", integerPart, result);
+        
+        return strRes;
+    }
+    /// <summary>
+    /// Remaining time in hundredths of a second. For example, 4.56 seconds gives 456.
+    /// </summary>
+    public int GetTimerScore()
+    {
+        return (int)(_currentTime * 100);
+    }
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+using System;
+
+public class TimerMonthLeaderboard : MonoBehaviour
+{
+    [SerializeField]
+    private tk2dTextMesh _timer;
+    private DateTime _endDate;
+
+    private void OnEnable()
+    {
+        var now = System.DateTime.Now;
+        // The first day of the next month at midnight local time, set when the object is enabled.
+        _endDate = new DateTime(now.Year, now.Month, 1).AddMonths(1);
+
+    }
+    private void Update()
+    {
+        // The difference is not clamped, so it can go negative if the object stays enabled past
+        // the month's end.
+        var dif = _endDate - System.DateTime.Now;
+        string result = string.Format("Tourney will close in: {0} days {1:d2}:{2:d2}:{3:d2}", dif.Days, dif.Hours, dif.Minutes, dif.Seconds);
+        _timer.text = result;
+    }
+}
