@@ -87,7 +87,7 @@ public class AiController: MonoBehaviour
         int direction = 1;
 
         var arrowShot = UnityEngine.Random.Range(0, 5);
-        ArrowType currentArrowType = (arrowShot > 3 && !AppModel.Instance.GameController.IsTutor) ? ArrowType.TripleArrow : ArrowType.Classical;
+        ArrowType currentArrowType = (arrowShot > 3 && !AppModel.Instance.GameController.IsTutor) ? ArrowType.TripleArrow : ArrowType.SimpleArrow;
         int damage = GetBaseArrowDamage(currentArrowType);
 
         ArrowInfo arrowInfo = new ArrowInfo(false,angle, force * GameConstants.SpeedFactor, currentArrowType, damage, 0, IsCtritical(), wind, arrow.transform.position, direction);

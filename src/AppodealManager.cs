@@ -1,6 +1,6 @@
 using AppodealAds.Unity.Api;
 using AppodealAds.Unity.Common;
-using Newtonsoft.Json.Serialization;
+using System;
 using UnityEngine;
 
 public class AppodealManager : MonoBehaviour, IInterstitialAdListener, IPermissionGrantedListener, IRewardedVideoAdListener

@@ -145,7 +145,7 @@ public class Character : MonoBehaviour
 		var usedItem = AppModel.Instance.PlayerInfo.PowerUp;
 		Debug.Log(usedItem);
 
-		if (usedItem == PowerUp.NoUsed)
+		if (usedItem == PowerUp.None)
 		{
 			return;
 		}

@@ -84,7 +84,7 @@ public class EquipmentController : MonoBehaviour
         // multiplayer menu.
         switch (menuManager.LastMenuScene)
         {
-            case MenuScene.MainMenu:
+            case GameMenuScenes.MainMenu:
                 menuManager.MainMenu.gameObject.SetActive(true);
                 break;
             default:

@@ -7,7 +7,7 @@ public class InventoryController : MonoBehaviour
     [SerializeField] private ShopMoneyUiController _moneyUiController;
     [SerializeField] private tk2dUIToggleButtonGroup _toggleButtonGroup;
 
-    public Newtonsoft.Json.Serialization.Action onTutorEquiped;
+    public System.Action onTutorEquiped;
     public tk2dUIToggleButtonGroup ToggleButtonGroup { get { return _toggleButtonGroup; } }
 
     private void Clear()

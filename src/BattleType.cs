@@ -1,0 +1,6 @@
+public enum BattleType
+{
+    AI,
+    Bot,
+    PvP
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Tournament categories in unlock order.
+/// </summary>
+public enum Category
+{
+    Low,
+    Your,
+    High,
+    Elit
+}

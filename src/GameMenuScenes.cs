@@ -1,0 +1,5 @@
+public enum GameMenuScenes
+{
+    MainMenu,
+    ChoiseCategory
+}

@@ -1,0 +1,5 @@
+public enum GameSide
+{
+    Left = 0,
+    Right
+}

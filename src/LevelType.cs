@@ -1,0 +1,7 @@
+public enum LevelType
+{
+    None = 0,
+    HitTheApple,
+    Multiplayer,
+    AiOpponent
+}

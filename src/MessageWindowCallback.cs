@@ -1,0 +1,6 @@
+public enum MessageWindowCallback
+{
+    Ok,
+    Disconnect,
+    BackToMainMenu
+}

@@ -1,0 +1,5 @@
+public enum Music
+{
+    MainMenu,
+    Game
+}

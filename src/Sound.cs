@@ -1,0 +1,11 @@
+public enum Sound
+{
+    StartLvl,
+    Win,
+    Lose,
+    HeadShot,
+    BodyShot,
+    LegsShot,
+    Buy,
+    EatMeat
+}

@@ -1,0 +1,225 @@
+// Stand-in for Photon PUN classic (a game server for rooms and remote calls): the PhotonNetwork
+// client. Rooms live in a static list in this process. What this client asks for (connect, join,
+// create, leave, disconnect) happens on a later frame: the work is queued and run when
+// UnityHost.BeforeFrame is raised, and PUN's callbacks (OnJoinedRoom, ...) are then sent by name to
+// every active MonoBehaviour. Other players exist only as PhotonRemotePlayer test hooks, so alone in a
+// room nobody answers.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ExitGames.Client.Photon;
+
+public static class PhotonNetwork
+{
+    internal static readonly List<Room> Rooms = new List<Room>();
+    private static readonly PhotonPlayer LocalPlayer = new PhotonPlayer("", true);
+    private static List<Action> _queue = new List<Action>();
+    private static PeerState _state = PeerState.PeerCreated;
+    private static Room _room;
+    private static int _roomCounter;
+
+    static PhotonNetwork()
+    {
+        UnityEngine.UnityHost.BeforeFrame += DeliverQueued;
+    }
+
+    public static bool automaticallySyncScene { get; set; }
+    public static PeerState connectionStateDetailed => _state;
+    public static bool connected => _state >= PeerState.ConnectedToMaster && _state <= PeerState.Leaving;
+    public static Room room => _room;
+    public static bool inRoom => _room != null;
+    public static PhotonPlayer player => LocalPlayer;
+    public static string playerName { get => LocalPlayer.name; set => LocalPlayer.name = value; }
+    public static PhotonPlayer[] playerList => _room != null ? _room.players.ToArray() : new[] { LocalPlayer };
+    public static PhotonPlayer[] otherPlayers => _room != null ? _room.players.Where(p => !p.isLocal).ToArray() : new PhotonPlayer[0];
+    public static bool isMasterClient => LocalPlayer.isMasterClient;
+
+    /// <summary>Connecting, then on a later frame ConnectedToMaster (OnConnectedToMaster) and JoinedLobby (OnJoinedLobby).</summary>
+    public static bool ConnectUsingSettings(string gameVersion)
+    {
+        if (_state != PeerState.PeerCreated && _state != PeerState.Disconnected)
+            return Refuse("ConnectUsingSettings");
+        _state = PeerState.Connecting;
+        Enqueue(() =>
+        {
+            if (_state != PeerState.Connecting)
+                return;
+            _state = PeerState.ConnectedToMaster;
+            Broadcast("OnConnectedToMaster");
+            if (_state == PeerState.ConnectedToMaster)
+                _state = PeerState.JoinedLobby;
+            Broadcast("OnJoinedLobby");
+        });
+        return true;
+    }
+
+    /// <summary>Joins an open, visible, not full room holding the expected properties; else OnPhotonRandomJoinFailed.</summary>
+    public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties, byte expectedMaxPlayers)
+    {
+        var expected = Copy(expectedCustomRoomProperties);
+        return Join("JoinRandomRoom", () =>
+        {
+            var found = Rooms.FirstOrDefault(r => r.open && r.visible && !r.IsFull
+                && (expectedMaxPlayers == 0 || r.maxPlayers == expectedMaxPlayers)
+                && expected.All(e => SameValue(r.customProperties[e.Key], e.Value)));
+            if (found == null) Fail("OnPhotonRandomJoinFailed", 32760, "No match found");
+            else Enter(found, false);
+        });
+    }
+
+    /// <summary>OnCreatedRoom then OnJoinedRoom; OnPhotonCreateRoomFailed if the name is taken.</summary>
+    public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
+    {
+        string name = string.IsNullOrEmpty(roomName) ? "room-" + NextRoomNumber() + "-" + Guid.NewGuid().ToString("N").Substring(0, 8) : roomName;
+        var options = roomOptions ?? new RoomOptions();
+        var copy = new RoomOptions
+            { MaxPlayers = options.MaxPlayers, IsOpen = options.IsOpen, IsVisible = options.IsVisible, CustomRoomProperties = Copy(options.CustomRoomProperties) };
+        return Join("CreateRoom", () =>
+        {
+            if (FindRoom(name) != null)
+            {
+                Fail("OnPhotonCreateRoomFailed", 32766, "A game with this name already exists");
+                return;
+            }
+            var created = new Room(name, copy);
+            Rooms.Add(created);
+            Enter(created, true);
+        });
+    }
+
+    public static bool JoinRoom(string roomName) =>
+        Join("JoinRoom", () =>
+        {
+            var found = FindRoom(roomName);
+            if (found == null) Fail("OnPhotonJoinRoomFailed", 32758, "Game does not exist");
+            else if (!found.open || found.IsFull) Fail("OnPhotonJoinRoomFailed", 32765, "Game closed or full");
+            else Enter(found, false);
+        });
+
+    /// <summary>On a later frame: out of the room, OnLeftRoom, then back in the lobby (OnJoinedLobby).</summary>
+    public static bool LeaveRoom()
+    {
+        if (_room == null || _state != PeerState.Joined)
+            return Refuse("LeaveRoom");
+        _state = PeerState.Leaving;
+        Enqueue(() =>
+        {
+            if (_state != PeerState.Leaving)
+                return;
+            ExitRoom();
+            _state = PeerState.JoinedLobby;
+            Broadcast("OnLeftRoom");
+            Broadcast("OnJoinedLobby");
+        });
+        return true;
+    }
+
+    /// <summary>On a later frame: out of any room and back to PeerCreated (ready to connect again), OnDisconnectedFromPhoton.</summary>
+    public static void Disconnect()
+    {
+        if (_state == PeerState.PeerCreated || _state == PeerState.Disconnected)
+            return;
+        _state = PeerState.Disconnecting;
+        Enqueue(() =>
+        {
+            if (_state != PeerState.Disconnecting)
+                return;
+            if (_room != null)
+                ExitRoom();
+            _state = PeerState.PeerCreated;
+            Broadcast("OnDisconnectedFromPhoton");
+        });
+    }
+
+    internal static void Enqueue(Action action) => _queue.Add(action);
+
+    /// <summary>Sends a PUN callback by name to every active MonoBehaviour.</summary>
+    internal static void Broadcast(string callback, params object[] args)
+    {
+        foreach (var behaviour in UnityEngine.Object.FindObjectsOfType<UnityEngine.MonoBehaviour>())
+        {
+            if (behaviour != null)
+                PhotonDispatch.Call(behaviour, callback, args, false);
+        }
+    }
+
+    /// <summary>An RPC to the other players of this client's room (to the master only when toMasterOnly).</summary>
+    internal static void SendToOthers(string methodName, object[] args, bool toMasterOnly)
+    {
+        if (_room == null)
+            UnityEngine.Debug.LogWarning("PhotonView.RPC " + methodName + ": not in a room, not sent");
+        foreach (var other in _room?.players.Where(p => p.remote != null && (!toMasterOnly || p.isMasterClient)) ?? new PhotonPlayer[0])
+            other.remote.Received.Add((methodName, (object[])args.Clone()));
+    }
+
+    internal static Hashtable Copy(Hashtable source)
+    {
+        var copy = new Hashtable();
+        foreach (var pair in source ?? new Hashtable())
+            copy[pair.Key] = pair.Value;
+        return copy;
+    }
+
+    internal static int NextRoomNumber() => ++_roomCounter;
+
+    /// <summary>Runs what was queued before this frame; what it queues waits for the next one.</summary>
+    private static void DeliverQueued()
+    {
+        var batch = _queue;
+        _queue = new List<Action>();
+        foreach (var action in batch)
+            action();
+    }
+
+    private static bool Refuse(string what)
+    {
+        UnityEngine.Debug.LogWarning("PhotonNetwork." + what + ": not possible while " + _state);
+        return false;
+    }
+
+    private static bool Join(string what, Action onServer)
+    {
+        if (_state != PeerState.ConnectedToMaster && _state != PeerState.JoinedLobby)
+            return Refuse(what);
+        _state = PeerState.Joining;
+        Enqueue(() =>
+        {
+            if (_state == PeerState.Joining)
+                onServer();
+        });
+        return true;
+    }
+
+    private static void Enter(Room target, bool created)
+    {
+        target.AddPlayer(LocalPlayer);
+        _room = target;
+        _state = PeerState.Joined;
+        if (created)
+            Broadcast("OnCreatedRoom");
+        Broadcast("OnJoinedRoom");
+    }
+
+    private static void ExitRoom()
+    {
+        var left = _room;
+        _room = null;
+        left.RemovePlayer(LocalPlayer);
+        LocalPlayer.ID = -1;
+        if (left.playerCount == 0)
+            Rooms.Remove(left);
+    }
+
+    private static void Fail(string callback, short code, string message)
+    {
+        _state = PeerState.JoinedLobby;
+        Broadcast(callback, new object[] { new object[] { code, message } });
+    }
+
+    private static Room FindRoom(string roomName) => Rooms.FirstOrDefault(r => r.name == roomName);
+
+    private static bool SameValue(object a, object b) => Equals(a, b) || (IsNumber(a) && IsNumber(b) && Convert.ToDouble(a) == Convert.ToDouble(b));
+
+    private static bool IsNumber(object value) =>
+        value is IConvertible c && c.GetTypeCode() >= TypeCode.SByte && c.GetTypeCode() <= TypeCode.Decimal;
+}
