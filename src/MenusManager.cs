@@ -63,10 +63,12 @@ public class MenusManager : MonoBehaviour
         if (_hasPlayerName)
         {
             // SkipLogin signs in under the popup's NameField, which only the guest login fills, so
-            // the profile name is empty meanwhile; the saved name is put back.
+            // the profile name is emptied on the way (and uploaded so when the server had no
+            // profile); the saved name is put back and uploaded.
             var playerName = AppModel.Instance.PlayerInfo.Name;
             _loginPopup.SkipLogin();
             AppModel.Instance.PlayerInfo.SetNewName(playerName);
+            DataReader.Instance.SavePlayerInfo(AppModel.Instance.PlayerInfo);
         }
     }
 }

@@ -6,7 +6,6 @@ using System.Collections;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -32,95 +31,37 @@ namespace MiniJSON
             }
         }
 
-        private static object ToPlain(JToken token)
+        private static object ToPlain(JToken token) => token.Type switch
         {
-            switch (token.Type)
-            {
-                case JTokenType.Object: return ((JObject)token).Properties().ToDictionary(p => p.Name, p => ToPlain(p.Value));
-                case JTokenType.Array: return token.Select(ToPlain).ToList();
-                case JTokenType.Integer:
-                    var value = ((JValue)token).Value;
-                    return value is long || value is int ? Convert.ToInt64(value) : Convert.ToDouble(value, CultureInfo.InvariantCulture);
-                case JTokenType.Float: return Convert.ToDouble(((JValue)token).Value, CultureInfo.InvariantCulture);
-                case JTokenType.Boolean: return (bool)token;
-                case JTokenType.Null:
-                case JTokenType.Undefined: return null;
-                default: return token.ToString();
-            }
-        }
+            JTokenType.Object => ((JObject)token).Properties().ToDictionary(p => p.Name, p => ToPlain(p.Value)),
+            JTokenType.Array => token.Select(ToPlain).ToList(),
+            JTokenType.Integer when ((JValue)token).Value is long || ((JValue)token).Value is int => Convert.ToInt64(((JValue)token).Value),
+            JTokenType.Integer or JTokenType.Float => Convert.ToDouble(((JValue)token).Value, CultureInfo.InvariantCulture),
+            JTokenType.Boolean => (bool)token,
+            JTokenType.Null or JTokenType.Undefined => null,
+            _ => token.ToString()
+        };
 
-        public static string Serialize(object obj)
+        public static string Serialize(object obj) => obj switch
         {
-            var builder = new StringBuilder();
-            Write(builder, obj);
-            return builder.ToString();
-        }
+            null => "null",
+            string or char or Enum => Quote(obj.ToString()),
+            bool b => b ? "true" : "false",
+            float f => f.ToString("R", CultureInfo.InvariantCulture),
+            double d => d.ToString("R", CultureInfo.InvariantCulture),
+            sbyte or byte or short or ushort or int or uint or long or ulong or decimal => Convert.ToString(obj, CultureInfo.InvariantCulture),
+            IDictionary dictionary => "{" + string.Join(",", dictionary.Keys.Cast<object>()
+                .Select(key => Quote(key.ToString()) + ":" + Serialize(dictionary[key]))) + "}",
+            IEnumerable items => "[" + string.Join(",", items.Cast<object>().Select(Serialize)) + "]",
+            _ => Quote(obj.ToString())
+        };
 
-        private static void Write(StringBuilder builder, object value)
-        {
-            if (value == null)
-                builder.Append("null");
-            else if (value is string || value is char || value is Enum)
-                WriteString(builder, value.ToString());
-            else if (value is bool b)
-                builder.Append(b ? "true" : "false");
-            else if (value is float f)
-                builder.Append(f.ToString("R", CultureInfo.InvariantCulture));
-            else if (value is double d)
-                builder.Append(d.ToString("R", CultureInfo.InvariantCulture));
-            else if (value is decimal || value is IConvertible c && c.GetTypeCode() >= TypeCode.SByte && c.GetTypeCode() <= TypeCode.UInt64)
-                builder.Append(Convert.ToString(value, CultureInfo.InvariantCulture));
-            else if (value is IDictionary dictionary)
+        private static string Quote(string text) =>
+            "\"" + string.Concat(text.Select(c => c switch
             {
-                builder.Append('{');
-                bool first = true;
-                foreach (DictionaryEntry entry in dictionary)
-                {
-                    builder.Append(first ? "" : ",");
-                    first = false;
-                    WriteString(builder, entry.Key.ToString());
-                    builder.Append(':');
-                    Write(builder, entry.Value);
-                }
-                builder.Append('}');
-            }
-            else if (value is IEnumerable items)
-            {
-                builder.Append('[');
-                bool first = true;
-                foreach (var item in items)
-                {
-                    builder.Append(first ? "" : ",");
-                    first = false;
-                    Write(builder, item);
-                }
-                builder.Append(']');
-            }
-            else
-                WriteString(builder, value.ToString());
-        }
-
-        private static void WriteString(StringBuilder builder, string text)
-        {
-            builder.Append('"');
-            foreach (char c in text)
-            {
-                switch (c)
-                {
-                    case '"': builder.Append("\\\""); break;
-                    case '\\': builder.Append("\\\\"); break;
-                    case '\b': builder.Append("\\b"); break;
-                    case '\f': builder.Append("\\f"); break;
-                    case '\n': builder.Append("\\n"); break;
-                    case '\r': builder.Append("\\r"); break;
-                    case '\t': builder.Append("\\t"); break;
-                    default:
-                        if (c < ' ') builder.Append("\\u").Append(((int)c).ToString("x4"));
-                        else builder.Append(c);
-                        break;
-                }
-            }
-            builder.Append('"');
-        }
+                '"' => "\\\"", '\\' => "\\\\", '\b' => "\\b", '\f' => "\\f", '\n' => "\\n", '\r' => "\\r", '\t' => "\\t",
+                _ when c < ' ' => "\\u" + ((int)c).ToString("x4"),
+                _ => c.ToString()
+            })) + "\"";
     }
 }

@@ -10,7 +10,6 @@ namespace Parse
     {
         /// <summary>Saved copies by class name and object id (locked: continuations may run on other threads).</summary>
         private static readonly Dictionary<string, Dictionary<string, ParseObject>> Tables = new Dictionary<string, Dictionary<string, ParseObject>>();
-        private static readonly Random Rng = new Random();
         private readonly Dictionary<string, object> _data = new Dictionary<string, object>();
 
         public ParseObject(string className) => ClassName = className;
@@ -34,8 +33,7 @@ namespace Parse
             {
                 if (!Tables.TryGetValue(ClassName, out var table))
                     Tables[ClassName] = table = new Dictionary<string, ParseObject>();
-                if (ObjectId == null)
-                    ObjectId = NewId(table);
+                ObjectId ??= Guid.NewGuid().ToString("N").Substring(0, 10);
                 table[ObjectId] = Copy();
             }
             return Task.CompletedTask;
@@ -66,20 +64,6 @@ namespace Parse
             foreach (var pair in _data)
                 copy._data[pair.Key] = pair.Value;
             return copy;
-        }
-
-        private static string NewId(Dictionary<string, ParseObject> table)
-        {
-            const string chars = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
-            string id;
-            do
-            {
-                var buffer = new char[10];
-                for (int i = 0; i < buffer.Length; i++)
-                    buffer[i] = chars[Rng.Next(chars.Length)];
-                id = new string(buffer);
-            } while (table.ContainsKey(id));
-            return id;
         }
     }
 

@@ -3,6 +3,7 @@
 // sent it. Like everything from the network, its actions reach the game on the next frame (queued,
 // delivered in UnityHost.BeforeFrame, in order with the local client's own requests).
 using System.Collections.Generic;
+using System.Linq;
 using ExitGames.Client.Photon;
 
 public class PhotonRemotePlayer
@@ -45,8 +46,9 @@ public class PhotonRemotePlayer
     }
 
     /// <summary>
-    /// An RPC from this player, run on the [RPC] methods of the local PhotonViews as PUN would (a
-    /// receiver whose only parameter is object[] gets all arguments as one array).
+    /// An RPC from this player, run as PUN would on the [RPC] method of the newest active PhotonView
+    /// that has one (copies of one prefab share its view id, and the last one made gets the calls). A
+    /// receiver whose only parameter is object[] gets all arguments as one array.
     /// </summary>
     public void RPC(string methodName, params object[] args)
     {
@@ -58,10 +60,7 @@ public class PhotonRemotePlayer
                 UnityEngine.Debug.LogWarning("PhotonRemotePlayer " + Player.name + ": RPC " + methodName + " outside the local room, dropped");
                 return;
             }
-            bool found = false;
-            foreach (var view in UnityEngine.Object.FindObjectsOfType<PhotonView>())
-                found |= view.Execute(methodName, sent);
-            if (!found)
+            if (!Enumerable.Reverse(UnityEngine.Object.FindObjectsOfType<PhotonView>()).Any(view => view.Execute(methodName, sent)))
                 UnityEngine.Debug.LogError("PhotonView: no [RPC] method " + methodName);
         });
     }

@@ -24,7 +24,7 @@ namespace PlayFab
             public Dictionary<string, StatEntry> Statistics = new Dictionary<string, StatEntry>();
         }
 
-        internal class Store
+        internal class Storage
         {
             /// <summary>Accounts by PlayFabId.</summary>
             public Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
@@ -39,7 +39,7 @@ namespace PlayFab
         }
 
         private static readonly Random Rng = new Random();
-        private static Store _store;
+        private static Storage _store;
         private static string _storePath;
         private static string _signedInId;
 
@@ -90,29 +90,12 @@ namespace PlayFab
         /// <summary>Stores each key with the given permission (Private when none); a null value removes the key.</summary>
         public static void UpdateUserData(UpdateUserDataRequest request, Action<UpdateUserDataResult> resultCallback,
             Action<PlayFabError> errorCallback, object customData = null) =>
-            Call(resultCallback, errorCallback, me =>
-            {
-                foreach (var pair in DataOf(request))
-                {
-                    if (pair.Value == null) me.UserData.Remove(pair.Key);
-                    else me.UserData[pair.Key] = new DataEntry { Value = pair.Value, Permission = request.Permission ?? UserDataPermission.Private };
-                }
-                Save();
-                return new UpdateUserDataResult();
-            });
+            Call(resultCallback, errorCallback, me => Store(request, me.UserData,
+                value => new DataEntry { Value = value, Permission = request.Permission ?? UserDataPermission.Private }));
 
         public static void UpdateUserPublisherData(UpdateUserDataRequest request, Action<UpdateUserDataResult> resultCallback,
             Action<PlayFabError> errorCallback, object customData = null) =>
-            Call(resultCallback, errorCallback, me =>
-            {
-                foreach (var pair in DataOf(request))
-                {
-                    if (pair.Value == null) me.PublisherData.Remove(pair.Key);
-                    else me.PublisherData[pair.Key] = pair.Value;
-                }
-                Save();
-                return new UpdateUserDataResult();
-            });
+            Call(resultCallback, errorCallback, me => Store(request, me.PublisherData, value => value));
 
         /// <summary>Stores each value; the version changes only when the update gives one (a new statistic starts at 0).</summary>
         public static void UpdatePlayerStatistics(UpdatePlayerStatisticsRequest request,
@@ -221,12 +204,21 @@ namespace PlayFab
             throw new Failure(PlayFabErrorCode.AccountNotFound, "No account with PlayFabId " + request.PlayFabId);
         }
 
-        private static Dictionary<string, string> DataOf(UpdateUserDataRequest request) =>
-            request?.Data ?? throw new Failure(PlayFabErrorCode.InvalidParams, "Data is required");
+        /// <summary>Puts each key of the request's Data into the target; a null value removes the key.</summary>
+        private static UpdateUserDataResult Store<T>(UpdateUserDataRequest request, Dictionary<string, T> target, Func<string, T> make)
+        {
+            foreach (var pair in request?.Data ?? throw new Failure(PlayFabErrorCode.InvalidParams, "Data is required"))
+            {
+                if (pair.Value == null) target.Remove(pair.Key);
+                else target[pair.Key] = make(pair.Value);
+            }
+            Save();
+            return new UpdateUserDataResult();
+        }
 
         private static bool Wanted(List<string> keys, string key) => keys == null || keys.Contains(key);
 
-        private static Store Load()
+        private static Storage Load()
         {
             string path = Path.Combine(UnityEngine.Application.persistentDataPath ?? "", "playfab.json");
             if (_store != null && path == _storePath)
@@ -236,13 +228,13 @@ namespace PlayFab
             try
             {
                 if (File.Exists(path))
-                    _store = JsonConvert.DeserializeObject<Store>(File.ReadAllText(path));
+                    _store = JsonConvert.DeserializeObject<Storage>(File.ReadAllText(path));
             }
             catch (Exception e)
             {
                 UnityEngine.Debug.LogWarning("PlayFab stand-in: unreadable " + path + ": " + e.Message);
             }
-            return _store ??= new Store();
+            return _store ??= new Storage();
         }
 
         private static void Save()
