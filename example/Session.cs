@@ -71,8 +71,11 @@ namespace Example
         {
             var dot = target.LastIndexOf('.');
             var type = FindType(target.Substring(0, dot)) ?? throw new ArgumentException("no type " + target.Substring(0, dot));
-            var component = UnityEngine.Object.FindObjectsOfType(type).LastOrDefault() ?? throw new ArgumentException("nothing active of type " + type.Name);
             var method = type.GetMethod(target.Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) ?? throw new ArgumentException("no method " + target);
+            var active = UnityEngine.Object.FindObjectsOfType(type);
+            // The newest active one, or the one a number picks when the handler takes no item.
+            var component = (method.GetParameters().Length == 0 && item != null ? active.ElementAtOrDefault(int.Parse(item)) : active.LastOrDefault())
+                ?? throw new ArgumentException("nothing active of type " + type.Name);
             object[] args = new object[method.GetParameters().Length];
             if (args.Length > 0)
             {
