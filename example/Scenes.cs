@@ -80,6 +80,7 @@ namespace Example
             var settings = Menu<MenuGameSettingsController>(mainMenu.gameObject, "Settings");
             Kit.Set(settings, "_musicController", music);
             Kit.Set(settings, "_soundController", sound);
+            Kit.Set(mainMenu, "_settings", settings);
             Kit.Set(mainMenu, "_contents", Enumerable.Range(0, 3).Select(i => Kit.Obj("Content" + i, mainMenu.gameObject)).ToList());
             var openInventary = Menu<OpenInventaryController>(mainMenu.gameObject, "NewItems");
             Kit.Set(openInventary, "_item", Card(templates));
@@ -113,17 +114,28 @@ namespace Example
 
             var shop = Menu<EquipmentController>(ui, "Shop");
             var tabs = Kit.Child<tk2dUIToggleButtonGroup>(shop.gameObject, "Tabs");
-            tabs.AddNewToggleButtons(Enum.GetNames(typeof(ItemType)).Select(tab => Kit.Add<tk2dUIToggleButton>(Button(tabs.gameObject, tab))).ToArray());
+            tabs.AddNewToggleButtons(Enum.GetNames(typeof(ItemType)).Select(tab =>
+            {
+                // The tutorial turns the tabs off and on through their colliders.
+                var button = Button(tabs.gameObject, tab);
+                Kit.Add<BoxCollider>(button);
+                return Kit.Add<tk2dUIToggleButton>(button);
+            }).ToArray());
             Kit.Set(shop, "_buttonsGroup", tabs);
             var back = Kit.Obj("_btnBack", shop.gameObject);
             Kit.Add<tk2dSprite>(back);
             Kit.Set(shop, "_btnBack", back);
             var inventory = Kit.Child<InventoryController>(shop.gameObject, "Inventory");
             Kit.Set(inventory, "_item", Card(templates));
+            Kit.Set(shop, "_inventoryController", inventory);
 
             var statistic = Menu<StatisticMenu>(ui, "PreBattle");
             Kit.Child<FoodUiController>(statistic.gameObject, "Energy");
-            Kit.Set(statistic, "_resultAiBattleMenu", Menu<ResultAiBattleMenu>(ui, "AiResult"));
+            var aiResult = Menu<ResultAiBattleMenu>(ui, "AiResult");
+            Kit.Set(statistic, "_resultAiBattleMenu", aiResult);
+            // Both fighters' shots, accuracy, skill and the winner.
+            Kit.Set(Kit.Child<PlayerBattleResultController>(aiResult.gameObject, "Player"), "_isPlayer", true);
+            Kit.Child<PlayerBattleResultController>(aiResult.gameObject, "Opponent");
             var leaderboard = Menu<LeaderboardPopup>(ui, "Leaderboard");
             Kit.Set(leaderboard, "_userPositions", Enumerable.Range(1, 5).Select(i => Kit.Child<LeaderboardPersonView>(leaderboard.gameObject, "Row" + i)).ToList());
             Kit.Child<ShowTitleMonthView>(leaderboard.gameObject, "Title");
@@ -135,9 +147,17 @@ namespace Example
             Kit.Add<tk2dTiledSprite>(black);
             Menus.Add(black);
 
-            PlayersInfo = Menu<PlayersMultiplayerInfoController>(ui, "Waiting");
-            Kit.Child<FoodUiController>(PlayersInfo.gameObject, "Energy");
+            // The waiting screen lies under the online screens' common frame that DisableInfo hides.
             PlayersCommon = Kit.Obj("PlayersCommon", ui, false);
+            PlayersInfo = Menu<PlayersMultiplayerInfoController>(PlayersCommon, "Waiting");
+            Kit.Set(PlayersInfo, "_commonMenu", PlayersCommon);
+            // The opponent's labels and countdown lie in the panel that ResetOpponent hides.
+            var waitingOpponent = Kit.Obj("_opponentInfo", PlayersInfo.gameObject);
+            Kit.Set(PlayersInfo, "_opponentInfo", waitingOpponent);
+            Kit.Set(PlayersInfo, "_opponentLvl", Label(waitingOpponent, "_opponentLvl"));
+            Kit.Set(PlayersInfo, "_opponentName", Label(waitingOpponent, "_opponentName"));
+            Kit.Set(PlayersInfo, "_timer", Kit.Child<TimerController>(waitingOpponent, "_timer"));
+            Kit.Child<FoodUiController>(PlayersInfo.gameObject, "Energy");
             ResultMenu = Menu<ResultMenuController>(ui, "OnlineResult");
 
             Kit.Set(menus, "_mainMenu", mainMenu);
@@ -227,7 +247,11 @@ namespace Example
         private static tk2dUILayout Card(GameObject templates)
         {
             var card = Kit.Child<tk2dUILayout>(templates, "Card");
-            Kit.Add<ShopItemInfoController>(card.gameObject);
+            var info = Kit.Add<ShopItemInfoController>(card.gameObject);
+            Kit.Set(info, "_name", Kit.Child<ShadowTextController>(card.gameObject, "_name"));
+            // Each price sits in a box of its own, which the card hides and shows.
+            Kit.Set(info, "_priceGold", Kit.Child<ShadowTextController>(Kit.Obj("GoldPrice", card.gameObject), "_priceGold"));
+            Kit.Set(info, "_priceGem", Kit.Child<ShadowTextController>(Kit.Obj("GemPrice", card.gameObject), "_priceGem"));
             Kit.Fill(card.gameObject);
             return card;
         }

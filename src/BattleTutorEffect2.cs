@@ -1,25 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Tutorial aiming hint: Play shows a finger sliding left from its place again and again, the drag
-/// that charges a shot; Close hides it. Both may be called again and again; the object is never
-/// destroyed.
+/// Tutorial aiming hint: the drag that charges a shot. Play shows it and Close hides it; both may
+/// be called again and again, and the object is never destroyed.
 /// </summary>
 public class BattleTutorEffect2 : MonoBehaviour
 {
-    private const float SlideDistance = 2f;
-    private const float SlideTime = 1.5f;
-
-    private Vector3 _basePosition;
-    private bool _hasBasePosition;
-    private float _timer;
-
-    private void Awake()
-    {
-        _basePosition = transform.localPosition;
-        _hasBasePosition = true;
-    }
-
     public void Play()
     {
         gameObject.SetActive(true);
@@ -27,19 +13,6 @@ public class BattleTutorEffect2 : MonoBehaviour
 
     public void Close()
     {
-        // An object that never woke up has not moved, and keeps its place.
-        if (_hasBasePosition)
-        {
-            _timer = 0;
-            transform.localPosition = _basePosition;
-        }
         gameObject.SetActive(false);
-    }
-
-    private void Update()
-    {
-        // Slides SlideDistance to the left over SlideTime, then starts again from the base position.
-        _timer = (_timer + Time.deltaTime) % SlideTime;
-        transform.localPosition = _basePosition - new Vector3(SlideDistance * _timer / SlideTime, 0, 0);
     }
 }

@@ -39,8 +39,15 @@ namespace Prime31
         {
             if (_failNextLogin)
             {
+                // As from the plugin's dialog, the failure comes later (next frame), after the caller's own code.
                 _failNextLogin = false;
-                loginFailedEvent?.Invoke(new P31Error { message = "Facebook login failed" });
+                Action failed = null;
+                failed = () =>
+                {
+                    UnityEngine.UnityHost.BeforeFrame -= failed;
+                    loginFailedEvent?.Invoke(new P31Error { message = "Facebook login failed" });
+                };
+                UnityEngine.UnityHost.BeforeFrame += failed;
                 return;
             }
             Facebook.instance.accessToken = "EAAP31" + Facebook.Hash("token:" + Facebook.UserId).ToString("x16");

@@ -21,7 +21,7 @@ namespace Game.Tests
         public string Data { get; }
         public string Screen { get; private set; }
 
-        public GameRun(string data = null, int seed = 1)
+        public GameRun(string data = null, int seed = 1, bool editor = false)
         {
             Data = data ?? NewDataFolder();
             foreach (var assembly in OwnAssemblies)
@@ -29,7 +29,7 @@ namespace Game.Tests
                 _context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, assembly + ".dll"));
             }
             var session = Type("Session");
-            _session = Activator.CreateInstance(session, Data, (int?)seed, false);
+            _session = Activator.CreateInstance(session, Data, (int?)seed, editor);
             Screen = (string)session.GetMethod("Screen").Invoke(_session, null);
         }
 

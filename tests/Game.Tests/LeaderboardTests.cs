@@ -1,0 +1,61 @@
+using System.IO;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class LeaderboardTests
+    {
+        private static GameRun SignedInGuest()
+        {
+            var run = new GameRun();
+            run.Do("tap LoginPopupController.OnClickGuestLogin", "tap LoginPopupController.OnClickOk");
+            return run;
+        }
+
+        [Fact]
+        public void LeaderboardShowsTheBestPlayersWithTheirPublicData()
+        {
+            var run = SignedInGuest();
+            string icon = Path.Combine(run.Data, "icon.png");
+            File.WriteAllBytes(icon, new byte[] { 1, 2, 3 });
+            // Other players on this store: each signs in (Facebook token), publishes its data and its rating.
+            dynamic playfab = run.Static("PlayfabManager", "I");
+            var players = new[] { ("Robin", 900, ""), ("Maximilian Longbowman", 700, "file://" + icon), ("Tell", 500, ""), ("Hood", 300, ""), ("Arrow", 50, "") };
+            for (int i = 0; i < players.Length; i++)
+            {
+                playfab.LoginWithFacebook("TITLE", "token" + i, null);
+                playfab.SetPublicData(players[i].Item1, (i + 2).ToString(), players[i].Item3);
+                playfab.UpdateStatistics("PeriodRate", players[i].Item2);
+            }
+            playfab.Login("TITLE", "", null);
+            playfab.UpdateStatistics("PeriodRate", 600);
+
+            var screen = run.Do("tap MainMenuController.OnClickShowLeaderboard", "wait 0.5");
+            Assert.Contains("Leaderboard/Row1/_txtName: Robin", screen);
+            Assert.Contains("Leaderboard/Row1/_txtValue: 900", screen);
+            Assert.Contains("Leaderboard/Row2/_txtName: Maximilian Lon...", screen);
+            Assert.Contains("Leaderboard/Row2/_txtLvl: 3", screen);
+            Assert.Contains("Leaderboard/Row3/_txtRange: 3", screen);
+            Assert.Contains("Leaderboard/Row3/_txtName: " + run.Model.PlayerInfo.Name, screen);
+            Assert.Contains("Leaderboard/Row3/_txtLvl: 1", screen);
+            Assert.Contains("Leaderboard/Row5/_txtName: Hood", screen);
+            Assert.DoesNotContain("Arrow", screen); // a sixth entry has no row
+            dynamic row1 = run.Call("GameObject", "Find", "Row1").transform, row2 = run.Call("GameObject", "Find", "Row2").transform;
+            Assert.True(row1.Find("_iconDefaul").gameObject.activeSelf && !row1.Find("_portraitFB").gameObject.activeSelf);
+            Assert.True(row2.Find("_portraitFB").gameObject.activeSelf && !row2.Find("_iconDefaul").gameObject.activeSelf);
+            Assert.Empty(run.Exceptions);
+        }
+
+        [Fact]
+        public void EmptyLeaderboardOpensWithoutRowsShowsMonthAndCloses()
+        {
+            var run = SignedInGuest();
+            var screen = run.Do("tap MainMenuController.OnClickShowLeaderboard");
+            Assert.Contains("menus: MainMenu, HUD, Leaderboard", screen);
+            Assert.DoesNotContain("/Row", screen);
+            Assert.Contains($"Leaderboard/Title/_title: {System.DateTime.Now:MMMM} Leaferboard", screen);
+            Assert.Matches(@"_timer: Tourney will close in: \d+ days \d\d:\d\d:\d\d", screen);
+            Assert.DoesNotContain("Leaderboard", run.Do("tap LeaderboardPopup.ClickClose"));
+        }
+    }
+}

@@ -1,0 +1,123 @@
+using System;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class OnlineTests
+    {
+        private static GameRun SavedPlayer()
+        {
+            var run = new GameRun();
+            run.Do("tap LoginPopupController.OnClickGuestLogin", "tap LoginPopupController.OnClickOk");
+            run.Model.GameController.IsTutor = false;
+            return run;
+        }
+
+        private static string Sent(dynamic bob)
+        {
+            var text = "";
+            foreach (var call in bob.Received) text += call.Item1 + " " + string.Join(",", (object[])call.Item2) + ";";
+            return text;
+        }
+
+        [Fact]
+        public void CategoryRoomWaitingThenBotAfter20s()
+        {
+            var run = SavedPlayer();
+            Assert.Contains("menus: HUD, Categories", run.Do("tap MainMenuController.OnClickMultiplayer"));
+            run.Do("tap MultiplayerMenuController.OnClickCategory Low");
+            Assert.Contains("Waiting/_prizeLabel: 50", run.Do("wait 1"));
+            Assert.Contains("Waiting/_playerName: Archer", run.Screen);
+            Assert.Equal("Left", run.Model.GameController.PlayerPosition.ToString());
+            Assert.True(run.Static("PhotonNetwork", "room").customProperties.ContainsKey("map"));
+
+            Assert.Contains("menus: PreBattle", run.Do("wait 20"));
+            Assert.DoesNotContain("Waiting", run.Screen);
+            Assert.Equal("Bot", run.Model.GameController.CurrentBattleType.ToString());
+            Assert.Empty(run.Exceptions);
+        }
+
+        [Fact]
+        public void NoEnergyBackAndNoBotInHigh()
+        {
+            var run = SavedPlayer();
+            run.Model.PlayerInfo.CheatLvl();
+            run.Model.PlayerInfo.CheatLvl(); // level 21: High is open
+            run.Call("PlayerEnergyManager", "RemoveEnergy", 10);
+            run.Do("tap MainMenuController.OnClickMultiplayer");
+            Assert.Contains("EnergyPopup", run.Do("tap MultiplayerMenuController.OnClickCategory Low"));
+
+            run.Do("tap FoodPopupUiController.OnClickClose");
+            run.Call("PlayerEnergyManager", "AddEnergy", 10);
+            run.Do("tap MultiplayerMenuController.OnClickCategory High", "wait 1");
+            Assert.Contains("menus: HUD, Categories", run.Do("tap PlayersMultiplayerInfoController.OnClickBack", "wait 1"));
+            Assert.Null(run.Static("PhotonNetwork", "room"));
+
+            run.Do("tap MultiplayerMenuController.OnClickCategory High", "wait 1");
+            Assert.Contains("menus: BlackBackground, Waiting", run.Do("wait 21"));
+            Assert.Empty(run.Exceptions);
+        }
+
+        // Bob waits in a room of "Your" (buy-in 50); the player joins it, on the right.
+        private static (GameRun run, dynamic bob) DuelWithBob()
+        {
+            var run = SavedPlayer();
+            run.Model.PlayerInfo.CheatLvl();
+            dynamic props = Activator.CreateInstance(run.Type("Hashtable"));
+            props["category"] = 2; props["map"] = 2;
+            dynamic bob = run.Call("PhotonRemotePlayer", "CreateWaitingRoom", "Bob", props);
+            run.Do("tap MainMenuController.OnClickMultiplayer", "tap MultiplayerMenuController.OnClickCategory Your", "wait 1");
+            Assert.Equal("Right", run.Model.GameController.PlayerPosition.ToString());
+            Assert.Contains("SetOpponentInfo ", Sent(bob));
+
+            bob.RPC("SetOpponentInfo", run.Call("CharacterInfo", "CreateBotInfo").ToString());
+            Assert.Contains("_opponentName: Comp", run.Do("wait 1"));
+            Assert.Contains("_timer/_timerLabel: 8", run.Screen);
+            Assert.Equal(50, (int)run.Model.PlayerInfo.Gold);
+
+            run.Do("tap PlayersMultiplayerInfoController.OnClickFightButton");
+            Assert.Contains("OpponentReady ", Sent(bob));
+            bob.RPC("OpponentReady");
+            Assert.Contains("Opponent turn", run.Do("wait 1"));
+            var game = run.Model.GameController; // mirrored: the player on the right is drawn left
+            Assert.True(game.Player.transform.position.x < game.Opponent.transform.position.x);
+            return (run, bob);
+        }
+
+        [Fact]
+        public void OpponentCallsActAndLeavingOpensCountdown()
+        {
+            var (run, bob) = DuelWithBob();
+            bob.RPC("RPCSendOpponentDamage", "30", "Corpus");
+            bob.RPC("OpponentTimeUp");
+            Assert.Contains("PlayerInfo/_hpController: 70%", run.Do("wait 1"));
+            Assert.Contains("Your turn!", run.Screen);
+
+            run.Do("tap ArrowsTypeController.OnClickArrow SimpleArrow", "wait 1", "aim -150 -40", "wait 4");
+            run.Do("tap ChatController.OnClickChatButton", "tap ChatController.OnClickPhrase Hello");
+            Assert.Contains("OpponentAction {", Sent(bob));
+            Assert.Contains("ChatSay Hello;", Sent(bob));
+
+            bob.Leave();
+            Assert.Contains("Opponent lost connection, please wait... / 14", run.Do("wait 1"));
+            Assert.Empty(run.Exceptions);
+        }
+
+        [Fact]
+        public void ResultReadyLabelsAndCloseCreditsAndSearches()
+        {
+            var (run, bob) = DuelWithBob();
+            bob.RPC("RPCSendOpponentDamage", "100", "Head");
+            Assert.Contains("OnlineResult/_prizeText: Collect / 20", run.Do("wait 1", "wait 4"));
+            bob.RPC("OnOpponentClickPlayAgain");
+            Assert.Contains("_opponentReadyLabel: Ready!", run.Do("wait 1"));
+            Assert.Contains("_playerReadyLabel: Ready!", run.Do("tap ResultMenuController.OnClickRematch"));
+
+            run.Do("tap ResultMenuController.OnClickClose");
+            Assert.Equal(70, (int)run.Model.PlayerInfo.Gold); // 100 - 50 buy-in + 20 for a loss
+            Assert.DoesNotContain("_opponentName", run.Do("wait 1"));
+            Assert.Contains("menus: BlackBackground, Waiting", run.Screen);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+}
