@@ -114,7 +114,7 @@ public class ArrowsAttackController : MonoBehaviour
         var gameType = AppModel.Instance.GameController.GameType;
 
         _arrowUiAiming = FindObjectOfType<ArrowUiAiming>();
-		_isUsedItem = false;
+		AiController.isUsedItem = false;
 
         _opponentTurn = !playerTurn;
 

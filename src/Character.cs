@@ -350,8 +350,10 @@ public class Character : MonoBehaviour
 		{
 			AppModel.Instance.GameController.UpdatePlayerHp(hpDamage, bodyPart);
 		}
-
-		AppModel.Instance.GameController.UpdateOpponentHp();
+		else
+		{
+			AppModel.Instance.GameController.UpdateOpponentHp();
+		}
 
 		// Hit or fall animations play only for the opponent and only while alive; a fire arrow
 		// knocks it down instead.

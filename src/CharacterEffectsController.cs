@@ -115,6 +115,7 @@ public class CharacterEffectsController : MonoBehaviour
     {
         AddEffect(HealingEffectName, _healingEffectPrefab, false);
         ShowLabel("+" + value, Color.green);
+        AppModel.Instance.GameController.UpdatePlayersHp();
     }
 
     public void SetShockDamage(int damage, bool isPlayer, bool isDead)
@@ -126,6 +127,7 @@ public class CharacterEffectsController : MonoBehaviour
         {
             _ragdoll.LightningHit();
         }
+        AppModel.Instance.GameController.UpdatePlayersHp();
     }
 
     public void RemoveFromEffectsDictionary(string effectName)

@@ -8,18 +8,8 @@ namespace UnityEngine
     /// <summary>An orthographic camera over the fixed Screen, looking along its transform's forward.</summary>
     public sealed class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
         public float aspect => (float)Screen.width / Screen.height;
-
-        public static Camera main
-        {
-            get
-            {
-                var cams = UnityHost.FindAll(typeof(Camera)).Cast<Camera>().Where(c => c.enabled).ToList();
-                return cams.FirstOrDefault(c => c.CompareTag("MainCamera")) ?? cams.FirstOrDefault();
-            }
-        }
 
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
@@ -51,7 +41,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public class Physics
@@ -150,13 +139,10 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         /// <summary>Stand-in: the mesh's local box (a real renderer takes it from its mesh).</summary>
         public Bounds localBounds = new Bounds(Vector3.zero, Vector3.one);
         public Bounds bounds => Collider.WorldBox(transform, localBounds);
     }
-
-    public sealed class MeshRenderer : Renderer { }
 
     public sealed class Rigidbody : Component
     {
@@ -208,8 +194,6 @@ namespace UnityEngine
 
         public string currentState => _state ?? defaultState;
         public void Play(string stateName) { _state = stateName; _stateTime = 0; }
-        public void Play(string stateName, int layer) => Play(stateName);
-        public void Play(string stateName, int layer, float normalizedTime) => Play(stateName);
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
@@ -219,10 +203,6 @@ namespace UnityEngine
         }
 
         public void SetBool(string name, bool value) => _params[name] = value ? 1 : 0;
-        public bool GetBool(string name) => _params.TryGetValue(name, out var v) && v != 0;
-        public void SetTrigger(string name) => _params[name] = 1;
-        public void SetFloat(string name, float value) => _params[name] = value;
-        public float GetFloat(string name) => _params.TryGetValue(name, out var v) ? v : 0;
 
         internal void Advance(float dt)
         {
@@ -242,10 +222,7 @@ namespace UnityEngine
         /// <summary>Stand-in: how long a Play lasts.</summary>
         public float length = 1f;
         private float _until = float.NegativeInfinity;
-        public bool isPlaying => Time.time < _until;
         public bool Play() { _until = Time.time + length; return true; }
-        public bool Play(string animation) => Play();
-        public void Stop() => _until = float.NegativeInfinity;
     }
 
     public sealed class AudioClip : Object
@@ -256,32 +233,22 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public bool loop, mute;
         private bool _playing;
-        public bool isPlaying => _playing;
         public void Play() => _playing = true;
-        public void Stop() => _playing = false;
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
     public sealed class ParticleSystem : Component
     {
         private bool _playing;
-        public bool isPlaying => _playing;
         public void Play() => _playing = true;
-        public void Stop() => _playing = false;
     }
 
     public class Texture : Object
     {
-        public int width { get; set; }
-        public int height { get; set; }
     }
 
     public sealed class Texture2D : Texture
     {
         public Texture2D() { }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
 }

@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16
+        Android = 11, LinuxPlayer = 13
     }
 
     public sealed class Application
@@ -20,15 +20,10 @@ namespace UnityEngine
         public static string streamingAssetsPath => UnityHost.StreamingAssetsPath;
         public static RuntimePlatform platform => UnityHost.Platform;
         public static bool isLoadingLevel => UnityHost.IsLoading;
-        public static bool isEditor => false;
-        public static bool isPlaying => true;
         /// <summary>Queued: the scene is built at the start of the next frame.</summary>
         public static void LoadLevelAdditive(string name) => UnityHost.QueueScene(name, true);
-        /// <summary>Queued: at the start of the next frame the scene's roots (but DontDestroyOnLoad ones) go, then the scene is built.</summary>
-        public static void LoadLevel(string name) => UnityHost.QueueScene(name, false);
         /// <summary>Does not exit: sets UnityHost.QuitRequested.</summary>
         public static void Quit() => UnityHost.QuitRequested = true;
-        public static void OpenURL(string url) { }
     }
 
     public sealed class Time
@@ -48,19 +43,14 @@ namespace UnityEngine
             realtimeSinceStartup += dt;
             frameCount++;
         }
-
-        internal static void Reset() { deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = 0; frameCount = 0; timeScale = 1; }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Moved = 1, Stationary, Ended, Canceled }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public enum KeyCode
@@ -86,16 +76,12 @@ namespace UnityEngine
             else { s_held.Remove(key); s_up.Add(key); }
         }
         internal static void EndFrame() { s_down.Clear(); s_up.Clear(); s_touches = new Touch[0]; }
-        internal static void Reset() { EndFrame(); s_held.Clear(); s_mouse = Vector3.zero; }
 
         public static Vector3 mousePosition => s_mouse;
         public static bool GetMouseButton(int button) => s_held.Contains(MouseKey(button));
         public static bool GetMouseButtonDown(int button) => s_down.Contains(MouseKey(button));
         public static bool GetMouseButtonUp(int button) => s_up.Contains(MouseKey(button));
         public static bool GetKey(KeyCode key) => s_held.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => s_down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => s_up.Contains(key);
-        public static bool anyKey => s_held.Count > 0;
         public static Touch[] touches => (Touch[])s_touches.Clone();
         public static int touchCount => s_touches.Length;
         public static Touch GetTouch(int index) => s_touches[index];
@@ -107,8 +93,6 @@ namespace UnityEngine
         public static void InitState(int seed) => s_rng = new System.Random(seed);
         /// <summary>max is excluded; min when max &lt;= min.</summary>
         public static int Range(int min, int max) => max <= min ? min : s_rng.Next(min, max);
-        public static float Range(float min, float max) => min + (float)s_rng.NextDouble() * (max - min);
-        public static float value => (float)s_rng.NextDouble();
     }
 
     /// <summary>Kept in PlayerPrefs.json under Application.persistentDataPath, written on every change.</summary>
@@ -140,17 +124,12 @@ namespace UnityEngine
         private static JToken Get(string key) => Data.TryGetValue(key, out var t) ? t : null;
 
         public static void SetInt(string key, int value) => Put(key, new JValue((long)value));
-        public static void SetFloat(string key, float value) => Put(key, new JValue((double)value));
         public static void SetString(string key, string value) => Put(key, new JValue(value ?? ""));
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Get(key) is JValue { Type: JTokenType.Integer } v ? (int)v : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static float GetFloat(string key, float defaultValue) =>
-            Get(key) is JValue { Type: JTokenType.Float or JTokenType.Integer } v ? (float)v : defaultValue;
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Get(key) is JValue { Type: JTokenType.String } v ? (string)v : defaultValue;
         public static bool HasKey(string key) => Get(key) != null;
-        public static void DeleteKey(string key) { if (Data.Remove(key)) Save(); }
         public static void DeleteAll() { Data.RemoveAll(); Save(); }
         public static void Save()
         {
@@ -164,27 +143,14 @@ namespace UnityEngine
     public sealed class Resources
     {
         public static Object Load(string path) => UnityHost.LoadPrefab(path);
-        public static T Load<T>(string path) where T : Object
-        {
-            var go = UnityHost.LoadPrefab(path);
-            if (go == null) return null;
-            return go as T ?? (typeof(Component).IsAssignableFrom(typeof(T)) ? (T)(object)go.GetComponent(typeof(T)) : null);
-        }
     }
 
     /// <summary>Writes to stderr, so the screen printed on stdout stays clean.</summary>
     public sealed class Debug
     {
         public static void Log(object message) => Console.Error.WriteLine(message ?? "Null");
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + (message ?? "Null"));
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + (message ?? "Null"));
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void Assert(bool condition) { }
-        public static void Assert(bool condition, object message) { }
     }
 
     public sealed class Screen
@@ -232,7 +198,7 @@ namespace UnityEngine
     }
 
     /// <summary>Reads file:// URLs and plain paths from disk at once; there is no network here.</summary>
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         public WWW(string url)
         {
@@ -258,41 +224,18 @@ namespace UnityEngine
         public string error { get; }
         public Texture2D texture { get; }
         public bool isDone => true;
-        public float progress => 1f;
         public override bool keepWaiting => !isDone;
-        public void Dispose() { }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Method)] public sealed class RPC : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
     }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public sealed class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : Attribute
-    {
-        public readonly float min, max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : Attribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
 }
 
 namespace UnityEngine.UI

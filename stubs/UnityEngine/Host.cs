@@ -54,9 +54,6 @@ namespace UnityEngine
         public static void SetMouseButton(int button, bool pressed) => Input.Set(Input.MouseKey(button), pressed);
         public static void SetKey(KeyCode key, bool pressed) => Input.Set(key, pressed);
 
-        /// <summary>All GameObjects in the scene, active or not, in creation order.</summary>
-        public static IEnumerable<GameObject> SceneObjects => s_objects.Where(g => !g._destroyed).ToArray();
-
         internal static readonly List<GameObject> s_objects = new List<GameObject>();
         internal static readonly List<Component> s_components = new List<Component>();
         private static readonly List<MonoBehaviour> s_pendingStart = new List<MonoBehaviour>();
@@ -229,21 +226,6 @@ namespace UnityEngine
             var now = go.activeInHierarchy;
             if (!was && now) ActivateTree(go);
             else if (was && !now) DeactivateTree(go);
-        }
-
-        internal static void EnabledChanged(Behaviour b)
-        {
-            if (!b._go.Live || !b._go.activeInHierarchy || b is MonoBehaviour { _awoken: false }) return;
-            if (b._enabled && !b._onEnabled)
-            {
-                b._onEnabled = true;
-                if (b is MonoBehaviour m) Call(m, "OnEnable");
-            }
-            else if (!b._enabled && b._onEnabled)
-            {
-                b._onEnabled = false;
-                if (b is MonoBehaviour m) Call(m, "OnDisable");
-            }
         }
 
         /// <summary>Calls a message (public or not, base classes too); false when there is none.</summary>
@@ -427,11 +409,6 @@ namespace UnityEngine
             foreach (var co in s_coroutines) if (co._owner == (object)mb && (routine == null || co._routine == routine)) co._done = true;
         }
 
-        internal static void AddInvoke(MonoBehaviour mb, string method, float time) => s_invokes.Add((mb, method, Time.time + time));
-        internal static void CancelInvokes(MonoBehaviour mb, string method) =>
-            s_invokes.RemoveAll(i => i.mb == (object)mb && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour mb, string method) => s_invokes.Any(i => i.mb == (object)mb && i.method == method);
-
         private static void RunInvokes()
         {
             foreach (var inv in s_invokes.Where(i => i.at <= Time.time).OrderBy(i => i.at).ToArray())
@@ -535,20 +512,6 @@ namespace UnityEngine
             }
             if (def == typeof(Dictionary<,>) || def == typeof(HashSet<>)) return Activator.CreateInstance(type, v);
             return v;
-        }
-
-        /// <summary>Forgets every object, scene, prefab, coroutine and input state (paths and platform stay).</summary>
-        public static void Reset()
-        {
-            foreach (var g in s_objects) { g._destroyed = true; foreach (var c in g._components) c._destroyed = true; }
-            s_objects.Clear(); s_components.Clear(); s_pendingStart.Clear(); s_scenes.Clear(); s_prefabBuilders.Clear();
-            s_prefabs.Clear(); s_sceneQueue.Clear(); s_destroyQueue.Clear(); s_timedDestroys.Clear(); s_coroutines.Clear();
-            s_invokes.Clear(); s_loadingNew = null; s_prefabMode = 0;
-            Exceptions.Clear();
-            QuitRequested = false;
-            Time.Reset();
-            Input.Reset();
-            Physics.s_contacts.Clear();
         }
     }
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
         internal virtual string GetName() => _name;
         internal virtual void SetName(string value) => _name = value ?? "";
 
-        public int GetInstanceID() => _id;
         public override string ToString() => _destroyed ? "null" : name;
         public override bool Equals(object other) => other is Object o ? this == o : other == null && _destroyed;
         public override int GetHashCode() => _id;
@@ -29,18 +28,12 @@ namespace UnityEngine
             return xn || yn ? xn && yn : ReferenceEquals(x, y);
         }
         public static bool operator !=(Object x, Object y) => !(x == y);
-        public static implicit operator bool(Object o) => !IsNull(o);
 
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t)
         {
             if (IsNull(obj)) return;
             UnityHost.QueueDestroy(obj, t);
-        }
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsNull(obj)) return;
-            UnityHost.DestroyNow(obj);
         }
         public static void DontDestroyOnLoad(Object target)
         {
@@ -60,15 +53,12 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type) => UnityHost.FindAll(type).ToArray();
     }
 
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> _components = new List<Component>();
         internal Transform _transform;
-        internal bool _activeSelf = true, _inScene, _deferred, _dontDestroy, _destroyQueued;
+        internal bool _activeSelf = true, _inScene, _deferred, _dontDestroy;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -77,16 +67,11 @@ namespace UnityEngine
             _components.Add(_transform);
             UnityHost.Register(this);
         }
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
 
         public GameObject gameObject => this;
         public Transform transform => _transform;
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool CompareTag(string t) => tag == t;
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && (_transform._parent == null || _transform._parent._go.activeInHierarchy);
         internal bool Live => _inScene && !_deferred && !_destroyed;
@@ -143,8 +128,6 @@ namespace UnityEngine
         }
 
         public void SendMessage(string methodName) => SendMessage(methodName, null);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => SendMessage(methodName, value);
         public void SendMessage(string methodName, object value)
         {
             foreach (var mb in _components.OfType<MonoBehaviour>().ToArray())
@@ -162,36 +145,21 @@ namespace UnityEngine
         internal GameObject _go;
         public GameObject gameObject => _go;
         public Transform transform => _go?._transform;
-        public string tag { get => _go.tag; set => _go.tag = value; }
         internal override string GetName() => _go != null ? _go.name : base.GetName();
         internal override void SetName(string value) { if (_go != null) _go.name = value; else base.SetName(value); }
-        public bool CompareTag(string t) => _go.tag == t;
 
         public T GetComponent<T>() => _go.GetComponent<T>();
         public Component GetComponent(Type type) => _go.GetComponent(type);
-        public T[] GetComponents<T>() => _go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => _go.GetComponentInParent<T>();
         public void SendMessage(string methodName) => _go.SendMessage(methodName, null);
-        public void SendMessage(string methodName, object value) => _go.SendMessage(methodName, value);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => _go.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
     {
         internal bool _enabled = true;
         internal bool _onEnabled;   // OnEnable ran and OnDisable not yet
-        public bool enabled
-        {
-            get => _enabled;
-            set
-            {
-                if (_enabled == value) return;
-                _enabled = value;
-                UnityHost.EnabledChanged(this);
-            }
-        }
         public bool isActiveAndEnabled => _enabled && _go != null && _go.activeInHierarchy && !_destroyed;
     }
 
@@ -200,17 +168,9 @@ namespace UnityEngine
         internal bool _awoken, _started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => UnityHost.StartCoroutine(this, routine);
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine._done = true; }
-        public void StopCoroutine(IEnumerator routine) => UnityHost.StopCoroutines(this, routine);
-        public void StopAllCoroutines() => UnityHost.StopCoroutines(this, null);
-        public void Invoke(string methodName, float time) => UnityHost.AddInvoke(this, methodName, time);
-        public void CancelInvoke() => UnityHost.CancelInvokes(this, null);
-        public void CancelInvoke(string methodName) => UnityHost.CancelInvokes(this, methodName);
-        public bool IsInvoking(string methodName) => UnityHost.IsInvoking(this, methodName);
-        public static void print(object message) => Debug.Log(message);
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform _parent;
         internal readonly List<Transform> _children = new List<Transform>();
@@ -220,7 +180,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => _lp; set => _lp = value; }
         public Quaternion localRotation { get => _lr; set => _lr = value.Normalized(); }
         public Vector3 localScale { get => _ls; set => _ls = value; }
-        public Vector3 localEulerAngles { get => _lr.eulerAngles; set => _lr = Quaternion.Euler(value); }
 
         public Vector3 position
         {
@@ -252,10 +211,8 @@ namespace UnityEngine
         }
         private static float Div(float a, float b) => Math.Abs(b) < 1e-12f ? 0 : a / b;
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         public Transform parent { get => _parent; set => SetParent(value, true); }
-        public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == _parent) return;
@@ -277,8 +234,6 @@ namespace UnityEngine
         }
 
         public Transform root { get { var t = this; while (t._parent != null) t = t._parent; return t; } }
-        public int childCount => _children.Count;
-        public Transform GetChild(int index) => _children[index];
         /// <summary>A direct child by name, or a path of names separated by '/'.</summary>
         public Transform Find(string n)
         {
@@ -286,14 +241,7 @@ namespace UnityEngine
             foreach (var part in n.Split('/')) if ((t = t?._children.FirstOrDefault(c => c.name == part)) == null) return null;
             return t;
         }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t._parent) if (t == p) return true; return false; }
-        public void DetachChildren() { foreach (var c in _children.ToArray()) c.SetParent(null, true); }
-        public void SetAsLastSibling() { if (_parent != null) { _parent._children.Remove(this); _parent._children.Add(this); } }
-        public void SetAsFirstSibling() { if (_parent != null) { _parent._children.Remove(this); _parent._children.Insert(0, this); } }
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
-        public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
 
-        public void LookAt(Transform target) { if (target != null) LookAt(target.position); }
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
@@ -301,7 +249,6 @@ namespace UnityEngine
             if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, worldUp);
         }
 
-        public void Rotate(Vector3 eulers) => Rotate(eulers.x, eulers.y, eulers.z);
         public void Rotate(float x, float y, float z) => localRotation = _lr * Quaternion.Euler(x, y, z);
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
