@@ -27,11 +27,6 @@ public static class PhotonNetwork
     public static PeerState connectionStateDetailed => _state;
     public static bool connected => _state >= PeerState.ConnectedToMaster && _state <= PeerState.Leaving;
     public static Room room => _room;
-    public static bool inRoom => _room != null;
-    public static PhotonPlayer player => LocalPlayer;
-    public static string playerName { get => LocalPlayer.name; set => LocalPlayer.name = value; }
-    public static PhotonPlayer[] playerList => _room != null ? _room.players.ToArray() : new[] { LocalPlayer };
-    public static PhotonPlayer[] otherPlayers => _room != null ? _room.players.Where(p => !p.isLocal).ToArray() : new PhotonPlayer[0];
     public static bool isMasterClient => LocalPlayer.isMasterClient;
 
     /// <summary>Connecting, then on a later frame ConnectedToMaster (OnConnectedToMaster) and JoinedLobby (OnJoinedLobby).</summary>
@@ -87,15 +82,6 @@ public static class PhotonNetwork
         });
     }
 
-    public static bool JoinRoom(string roomName) =>
-        Join("JoinRoom", () =>
-        {
-            var found = FindRoom(roomName);
-            if (found == null) Fail("OnPhotonJoinRoomFailed", 32758, "Game does not exist");
-            else if (!found.open || found.IsFull) Fail("OnPhotonJoinRoomFailed", 32765, "Game closed or full");
-            else Enter(found, false);
-        });
-
     /// <summary>On a later frame: out of the room, OnLeftRoom, then back in the lobby (OnJoinedLobby).</summary>
     public static bool LeaveRoom()
     {
@@ -112,23 +98,6 @@ public static class PhotonNetwork
             Broadcast("OnJoinedLobby");
         });
         return true;
-    }
-
-    /// <summary>On a later frame: out of any room and back to PeerCreated (ready to connect again), OnDisconnectedFromPhoton.</summary>
-    public static void Disconnect()
-    {
-        if (_state == PeerState.PeerCreated || _state == PeerState.Disconnected)
-            return;
-        _state = PeerState.Disconnecting;
-        Enqueue(() =>
-        {
-            if (_state != PeerState.Disconnecting)
-                return;
-            if (_room != null)
-                ExitRoom();
-            _state = PeerState.PeerCreated;
-            Broadcast("OnDisconnectedFromPhoton");
-        });
     }
 
     internal static void Enqueue(Action action) => _queue.Add(action);

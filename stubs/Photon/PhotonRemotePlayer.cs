@@ -16,24 +16,6 @@ public class PhotonRemotePlayer
     /// <summary>The RPCs the local side sent to Others or All (or to this player as master) while in its room.</summary>
     public List<(string method, object[] args)> Received { get; } = new List<(string method, object[] args)>();
 
-    /// <summary>Joins the local player's room on the next frame; the local side gets OnPhotonPlayerConnected.</summary>
-    public static PhotonRemotePlayer JoinCurrentRoom(string name)
-    {
-        var remote = new PhotonRemotePlayer(name);
-        PhotonNetwork.Enqueue(() =>
-        {
-            var room = PhotonNetwork.room;
-            if (room == null || room.IsFull)
-            {
-                UnityEngine.Debug.LogWarning("PhotonRemotePlayer " + name + ": no room to join");
-                return;
-            }
-            room.AddPlayer(remote.Player);
-            PhotonNetwork.Broadcast("OnPhotonPlayerConnected", remote.Player);
-        });
-        return remote;
-    }
-
     /// <summary>At once: an open, visible room for two holding the properties, with this player in it (as master).</summary>
     public static PhotonRemotePlayer CreateWaitingRoom(string name, Hashtable properties)
     {

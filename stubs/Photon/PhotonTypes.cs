@@ -25,13 +25,13 @@ namespace Photon
 
 public enum PeerState
 {
-    Uninitialized, PeerCreated, Connecting, Connected, ConnectedToMaster, JoinedLobby,
-    Joining, Joined, Leaving, Disconnecting, Disconnected
+    PeerCreated, Connecting, ConnectedToMaster, JoinedLobby,
+    Joining, Joined, Leaving, Disconnected
 }
 
-public enum ConnectionState { Disconnected, Connecting, Connected, Disconnecting, InitializingApplication }
+public enum ConnectionState { }
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered }
+public enum PhotonTargets { All, Others, MasterClient, AllBuffered }
 
 public class RoomOptions
 {
@@ -43,8 +43,6 @@ public class RoomOptions
 
 public class TypedLobby
 {
-    public static readonly TypedLobby Default = new TypedLobby();
-    public string Name = "";
 }
 
 public class PhotonPlayer
@@ -57,7 +55,6 @@ public class PhotonPlayer
     /// <summary>Actor number in the room, -1 outside one.</summary>
     public int ID { get; internal set; } = -1;
     public string name { get; set; }
-    public string NickName { get => name; set => name = value; }
     public bool isLocal { get; }
     public bool isMasterClient => room != null && room.masterClientId == ID;
     public override string ToString() => "#" + ID + " '" + name + "'";
