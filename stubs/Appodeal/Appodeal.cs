@@ -34,7 +34,7 @@ namespace AppodealAds.Unity.Api
 
     public class Appodeal
     {
-        public const int NONE = 0, INTERSTITIAL = 1, BANNER = 4, REWARDED_VIDEO = 128;
+        public const int INTERSTITIAL = 1, REWARDED_VIDEO = 128;
 
         private static IInterstitialAdListener _interstitialListener;
         private static IRewardedVideoAdListener _rewardedVideoListener;
@@ -43,7 +43,6 @@ namespace AppodealAds.Unity.Api
         public static void initialize(string appKey, int adTypes) { }
         public static void setInterstitialCallbacks(IInterstitialAdListener listener) => _interstitialListener = listener;
         public static void setRewardedVideoCallbacks(IRewardedVideoAdListener listener) => _rewardedVideoListener = listener;
-        public static bool isLoaded(int adTypes) => true;
 
         /// <summary>Both permissions answer granted (0).</summary>
         public static void requestAndroidMPermissions(IPermissionGrantedListener listener)

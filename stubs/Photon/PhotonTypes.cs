@@ -25,8 +25,8 @@ namespace Photon
 
 public enum PeerState
 {
-    PeerCreated, Connecting, ConnectedToMaster, JoinedLobby,
-    Joining, Joined, Leaving, Disconnected
+    PeerCreated = 1, Connecting, ConnectedToMaster = 4, JoinedLobby,
+    Joining, Joined, Leaving, Disconnected = 10
 }
 
 public enum ConnectionState { }

@@ -5,23 +5,19 @@ using System.Linq;
 
 namespace PlayFab.PlayStreamModels
 {
-    public enum LoginIdentityProvider { Unknown, PlayFab, Custom, Facebook }
-    public enum PushNotificationPlatform { ApplePushNotificationService, GoogleCloudMessaging }
+    public enum LoginIdentityProvider { }
+    public enum PushNotificationPlatform { }
 }
 
 namespace PlayFab
 {
-    public enum PlayFabErrorCode { Unknown, Success, NotAuthenticated, AccountNotFound, InvalidParams }
+    public enum PlayFabErrorCode { NotAuthenticated = 2, AccountNotFound, InvalidParams }
 
     public class PlayFabError
     {
         public PlayFabErrorCode Error;
         public string ErrorMessage;
         public Dictionary<string, List<string>> ErrorDetails = new Dictionary<string, List<string>>();
-
-        public string GenerateErrorReport() =>
-            Error + ": " + ErrorMessage + string.Concat((ErrorDetails ?? new Dictionary<string, List<string>>())
-                .Select(p => "\n" + p.Key + ": " + string.Join(", ", p.Value)));
     }
 
     public static class PlayFabSettings

@@ -11,9 +11,9 @@ using System.Linq;
 
 namespace Prime31
 {
-    public enum HTTPVerb { GET, POST, PUT, DELETE }
+    public enum HTTPVerb { GET, POST, DELETE = 3 }
 
-    public enum FacebookSessionLoginBehavior { SSOWithFallback, SSOOnly, SuppressSSO, FallbackToWebViewOnly }
+    public enum FacebookSessionLoginBehavior { FallbackToWebViewOnly = 3 }
 
     public class P31Error
     {
@@ -63,7 +63,6 @@ namespace Prime31
         public static string getAccessToken() => Facebook.instance.accessToken ?? "";
         /// <summary>Signs in at once (sessionOpenedEvent), or fails after FacebookManager.FailNextLogin.</summary>
         public static void loginWithPublishPermissions(string[] permissions) => FacebookManager.SignIn();
-        public static void loginWithReadPermissions(string[] permissions) => FacebookManager.SignIn();
         public static void logout() => Facebook.instance.accessToken = null;
         /// <summary>There is no login dialog, so this changes nothing.</summary>
         public static void setSessionLoginBehavior(FacebookSessionLoginBehavior loginBehavior) { }

@@ -1,26 +1,19 @@
 // Stand-in for the Prime31 IAP Combo plugin (Google Play billing) and the Prime31 AdMob plugins (ads).
-// Billing: every purchase answers unpaid, unless a test's own call to IAP.SetPaidForTests made it
-// paid. AdMob: no ad is ever ready and requests do nothing.
+// Billing: every purchase answers unpaid. AdMob: no ad is ever ready and requests do nothing.
 using System;
 
 namespace Prime31
 {
     public static class IAP
     {
-        private static bool _paidForTests;
-
         /// <summary>There is no store to connect to.</summary>
         public static void init(string androidPublicKey) { }
 
-        /// <summary>Answers at once: (false, "purchase not completed"), or (true, null) after SetPaidForTests(true).</summary>
+        /// <summary>Answers at once, unpaid: (false, "purchase not completed").</summary>
         public static void purchaseConsumableProduct(string productId, Action<bool, string> completionHandler)
         {
-            bool paid = _paidForTests && !string.IsNullOrEmpty(productId);
-            completionHandler?.Invoke(paid, paid ? null : "purchase not completed");
+            completionHandler?.Invoke(false, "purchase not completed");
         }
-
-        /// <summary>The stand-in's test hook: whether later purchases answer paid.</summary>
-        public static void SetPaidForTests(bool paid) => _paidForTests = paid;
     }
 }
 

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public abstract class tk2dBaseSprite : MonoBehaviour
 {
-    public enum Anchor { LowerLeft, LowerCenter, LowerRight, MiddleLeft, MiddleCenter, MiddleRight, UpperLeft, UpperCenter, UpperRight }
+    public enum Anchor { MiddleCenter = 4 }
 
     /// <summary>Stand-in field: the sprite last given to SetSprite (or the texture's name, see tk2dSpriteFromTexture).</summary>
     public string CurrentSpriteName;

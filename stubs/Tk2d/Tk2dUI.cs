@@ -1,44 +1,13 @@
 // Stand-in for 2D Toolkit (tk2d) UI controls: buttons, toggle buttons and groups, layouts, the
 // scrollable area, the progress bar and the text input. Fields and calls only: nothing is drawn and
-// there is no touch handling; a tap is simulated with tk2dUIItem.SimulateClick.
+// there is no touch handling: the start program calls the handlers a tap would reach.
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Reflection;
 using UnityEngine;
-
-/// <summary>Sends a handler name to a target by SendMessage, as tk2d controls do.</summary>
-internal static class Tk2dMessage
-{
-    /// <summary>The sender goes along when the handler takes one parameter of the sender's type (e.g. OnClickTab(tk2dUIItem)).</summary>
-    public static void Send(GameObject target, string methodName, Component sender)
-    {
-        if (target == null || string.IsNullOrEmpty(methodName))
-            return;
-        const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-        var method = target.GetComponents<MonoBehaviour>().Select(b => b.GetType().GetMethod(methodName, flags)).FirstOrDefault(m => m != null);
-        var parameters = method?.GetParameters();
-        if (parameters?.Length == 1 && parameters[0].ParameterType.IsInstanceOfType(sender))
-            target.SendMessage(methodName, sender);
-        else
-            target.SendMessage(methodName);
-    }
-}
 
 /// <summary>A button.</summary>
 public class tk2dUIItem : MonoBehaviour
 {
-    public GameObject sendMessageTarget;
-    public string SendMessageOnClickMethodName = "";
-
-    public event Action OnClick;
-
-    /// <summary>Stand-in method: a tap on the button raises OnClick and sends the click handler to the target.</summary>
-    public void SimulateClick()
-    {
-        OnClick?.Invoke();
-        Tk2dMessage.Send(sendMessageTarget, SendMessageOnClickMethodName, this);
-    }
 }
 
 /// <summary>An entry of a layout: the object placed in it.</summary>
@@ -91,18 +60,14 @@ public class tk2dUITextInput : MonoBehaviour
 {
     public tk2dTextMesh emptyDisplayLabel;
     public string emptyDisplayText = "";
-    [SerializeField] private string _text = "";
-
-    public string Text { get => _text; set => _text = value ?? ""; }
 }
 
 public class tk2dUIToggleButton : MonoBehaviour
 {
-    public GameObject offStateGO, onStateGO, sendMessageTarget;
-    public string SendMessageOnToggleMethodName = "";
+    public GameObject offStateGO, onStateGO;
     [SerializeField] private bool _isOn;
 
-    /// <summary>A change shows the matching state object (when set) and sends the toggle handler to the target.</summary>
+    /// <summary>A change shows the matching state object (when set).</summary>
     public bool IsOn
     {
         get => _isOn;
@@ -113,7 +78,6 @@ public class tk2dUIToggleButton : MonoBehaviour
             _isOn = value;
             if (onStateGO != null) onStateGO.SetActive(value);
             if (offStateGO != null) offStateGO.SetActive(!value);
-            Tk2dMessage.Send(sendMessageTarget, SendMessageOnToggleMethodName, this);
         }
     }
 }
@@ -121,29 +85,21 @@ public class tk2dUIToggleButton : MonoBehaviour
 /// <summary>A radio group: at most one of its toggle buttons is on.</summary>
 public class tk2dUIToggleButtonGroup : MonoBehaviour
 {
-    public GameObject sendMessageTarget;
-    public string SendMessageOnChangeMethodName = "";
     [SerializeField] private tk2dUIToggleButton[] _toggleBtns = new tk2dUIToggleButton[0];
     [SerializeField] private int _selectedIndex = -1;
 
     public tk2dUIToggleButton[] ToggleBtns => _toggleBtns;
 
-    /// <summary>-1 selects nothing. Selecting turns that button on and the others off; a change sends the change handler.</summary>
+    /// <summary>-1 selects nothing. Selecting turns that button on and the others off.</summary>
     public int SelectedIndex
     {
         get => _selectedIndex;
         set
         {
-            bool changed = _selectedIndex != value;
             _selectedIndex = value;
             ApplySelection();
-            if (changed)
-                Tk2dMessage.Send(sendMessageTarget, SendMessageOnChangeMethodName, this);
         }
     }
-
-    public tk2dUIToggleButton SelectedToggleButton =>
-        _selectedIndex >= 0 && _selectedIndex < _toggleBtns.Length ? _toggleBtns[_selectedIndex] : null;
 
     /// <summary>The group's buttons become these; the current selection applies to them.</summary>
     public void AddNewToggleButtons(tk2dUIToggleButton[] newToggleBtns)

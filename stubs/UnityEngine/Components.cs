@@ -219,10 +219,7 @@ namespace UnityEngine
 
     public sealed class Animation : Behaviour
     {
-        /// <summary>Stand-in: how long a Play lasts.</summary>
-        public float length = 1f;
-        private float _until = float.NegativeInfinity;
-        public bool Play() { _until = Time.time + length; return true; }
+        public bool Play() => true;
     }
 
     public sealed class AudioClip : Object
@@ -233,14 +230,12 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        private bool _playing;
-        public void Play() => _playing = true;
+        public void Play() { }
     }
 
     public sealed class ParticleSystem : Component
     {
-        private bool _playing;
-        public void Play() => _playing = true;
+        public void Play() { }
     }
 
     public class Texture : Object

@@ -18,9 +18,9 @@ namespace UnityEngine
     /// <item>RegisterPrefab(name, build): Resources.Load(name) runs the builder once, outside the scene
     /// (no callbacks, not found by Find*), and caches the root; Instantiate copies it into the scene.</item>
     /// <item>Step(dt): one frame: BeforeFrame hooks, queued scenes, Start, Update, animators, physics,
-    /// coroutines and Invokes, LateUpdate, end-of-frame coroutines, destroys, then one-frame input is cleared.</item>
+    /// coroutines, LateUpdate, end-of-frame coroutines, destroys, then one-frame input is cleared.</item>
     /// <item>Input for the next frame: MousePosition, SetMouseButton, Touches (one frame), SetKey.</item>
-    /// <item>Exceptions thrown by messages, coroutines and Invokes are written to stderr and kept in Exceptions.</item>
+    /// <item>Exceptions thrown by messages and coroutines are written to stderr and kept in Exceptions.</item>
     /// </list>
     /// </summary>
     public static class UnityHost
@@ -64,7 +64,6 @@ namespace UnityEngine
         private static readonly List<Object> s_destroyQueue = new List<Object>();
         private static readonly List<(Object obj, float at)> s_timedDestroys = new List<(Object, float)>();
         private static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-        private static readonly List<(MonoBehaviour mb, string method, float at)> s_invokes = new List<(MonoBehaviour, string, float)>();
         private static readonly Dictionary<(Type, string), (MethodInfo, Type)> s_methods = new Dictionary<(Type, string), (MethodInfo, Type)>();
         private static List<GameObject> s_loadingNew;   // objects made while a scene builder runs
         private static int s_prefabMode;
@@ -146,7 +145,6 @@ namespace UnityEngine
             foreach (var a in s_components.OfType<Animator>().ToArray()) if (a.isActiveAndEnabled) a.Advance(Time.deltaTime);
             Physics.Step(Time.deltaTime);
             RunCoroutines(false);
-            RunInvokes();
             foreach (var mb in Behaviours()) if (mb._started && mb.isActiveAndEnabled) Call(mb, "LateUpdate");
             RunCoroutines(true);
             ProcessDestroys();
@@ -316,7 +314,6 @@ namespace UnityEngine
             go._transform._parent = null;
             s_objects.RemoveAll(g => g._destroyed);
             s_components.RemoveAll(c => c._destroyed);
-            s_invokes.RemoveAll(i => i.mb._destroyed);
         }
 
         private static void DestroyComponent(Component c)
@@ -333,10 +330,9 @@ namespace UnityEngine
             c._destroyed = true;
             c._go._components.Remove(c);
             s_components.Remove(c);
-            s_invokes.RemoveAll(i => i.mb == (object)c);
         }
 
-        // ---- coroutines and Invoke ----
+        // ---- coroutines ----
 
         internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, bool nested = false)
         {
@@ -407,15 +403,6 @@ namespace UnityEngine
         internal static void StopCoroutines(MonoBehaviour mb, IEnumerator routine)
         {
             foreach (var co in s_coroutines) if (co._owner == (object)mb && (routine == null || co._routine == routine)) co._done = true;
-        }
-
-        private static void RunInvokes()
-        {
-            foreach (var inv in s_invokes.Where(i => i.at <= Time.time).OrderBy(i => i.at).ToArray())
-            {
-                if (!s_invokes.Remove(inv) || inv.mb._destroyed) continue;
-                if (!Call(inv.mb, inv.method)) Debug.LogError("Trying to Invoke method: " + inv.mb.GetType().Name + "." + inv.method + " couldn't be called.");
-            }
         }
 
         // ---- Instantiate ----
