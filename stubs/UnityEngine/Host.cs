@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -126,7 +128,9 @@ namespace UnityEngine
 
         // ---- the frame ----
 
-        public static void Step(float deltaTime)
+        public static void Step(float deltaTime) => s_mainThread.Run(() => Frame(deltaTime));
+
+        private static void Frame(float deltaTime)
         {
             Time.Advance(deltaTime);
             try { BeforeFrame?.Invoke(); } catch (Exception e) { Report(e, "BeforeFrame"); }
@@ -334,7 +338,42 @@ namespace UnityEngine
 
         // ---- coroutines ----
 
+        /// <summary>
+        /// The player's main thread: frames, and coroutines started from outside a frame, run as its tasks,
+        /// so the continuations that game code chains on tasks (ContinueWith) run on it as well, right after,
+        /// instead of on the thread pool beside the frames.
+        /// </summary>
+        private sealed class MainThread : TaskScheduler
+        {
+            private readonly Queue<Task> _queue = new Queue<Task>();
+            protected override void QueueTask(Task task) { lock (_queue) _queue.Enqueue(task); }
+            protected override bool TryExecuteTaskInline(Task task, bool taskWasPreviouslyQueued) => false;
+            protected override IEnumerable<Task> GetScheduledTasks() { lock (_queue) return _queue.ToArray(); }
+
+            public void Run(Action action)
+            {
+                if (Current == this) { action(); return; }
+                var task = Task.Factory.StartNew(action, CancellationToken.None, TaskCreationOptions.None, this);
+                while (true)
+                {
+                    Task next;
+                    lock (_queue) { if (_queue.Count == 0) break; next = _queue.Dequeue(); }
+                    TryExecuteTask(next);
+                }
+                task.GetAwaiter().GetResult();
+            }
+        }
+
+        private static readonly MainThread s_mainThread = new MainThread();
+
         internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, bool nested = false)
+        {
+            Coroutine started = null;
+            s_mainThread.Run(() => started = Start(mb, routine, nested));
+            return started;
+        }
+
+        private static Coroutine Start(MonoBehaviour mb, IEnumerator routine, bool nested)
         {
             if (routine == null) return null;
             if (!nested && (mb._destroyed || !mb._go.activeInHierarchy))

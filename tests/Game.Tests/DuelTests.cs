@@ -7,8 +7,7 @@ namespace Game.Tests
         /// <summary>A saved guest past the tutorial: the profile says so on the server too.</summary>
         public static GameRun SavedPlayer()
         {
-            var run = new GameRun();
-            run.Do("tap LoginPopupController.OnClickGuestLogin", "tap LoginPopupController.OnClickOk");
+            var run = GameRun.Guest();
             run.Model.GameController.IsTutor = false;
             run.Static("DataReader", "Instance").SavePlayerInfo(run.Model.PlayerInfo);
             return new GameRun(run.Data);

@@ -33,6 +33,22 @@ namespace Game.Tests
             Screen = (string)session.GetMethod("Screen").Invoke(_session, null);
         }
 
+        /// <summary>
+        /// A first start signed in as a guest; pastTutorial then ends the tutorial through its last
+        /// step, the add-gems button.
+        /// </summary>
+        public static GameRun Guest(bool pastTutorial = false)
+        {
+            var run = new GameRun();
+            run.Do("tap LoginPopupController.OnClickGuestLogin", "tap LoginPopupController.OnClickOk");
+            if (pastTutorial) run.Do("tap PlayerStatsController.OnClickAddMoney");
+            return run;
+        }
+
+        /// <summary>A private field of one of the run's objects.</summary>
+        public static dynamic Field(object target, string name)
+            => target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+
         public static string NewDataFolder() => Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 
         /// <summary>Typed commands, as at the start's prompt; returns the last screen.</summary>

@@ -1,4 +1,3 @@
-using System.Reflection;
 using Xunit;
 
 namespace Game.Tests
@@ -10,9 +9,7 @@ namespace Game.Tests
 
         private static GameRun StartApple()
         {
-            var run = new GameRun();
-            run.Do("tap LoginPopupController.OnClickGuestLogin", "tap LoginPopupController.OnClickOk",
-                "tap PlayerStatsController.OnClickAddMoney"); // the game's own end of the tutorial
+            var run = GameRun.Guest(pastTutorial: true);
             Assert.False((bool)run.Model.GameController.IsTutor);
             var screen = run.Do("tap MainMenuController.OnClickHitTheApple");
             Assert.Contains("_roundLabel: Round 1", screen);
@@ -67,10 +64,9 @@ namespace Game.Tests
             run.Do(AppleShot, "wait 3", "release", "wait 4");
             run.Do("tap GameMenuController.OnClickMenu");
             var menu = run.Call("Object", "FindObjectOfType", run.Type("GameMenuController"));
-            dynamic Field(string name) => menu.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
-            Assert.True((bool)Field("_restartButton").activeSelf);
+            Assert.True((bool)GameRun.Field(menu, "_restartButton").activeSelf);
             run.Do("tap GameMenuController.OnClickResume");
-            Assert.False((bool)Field("_menu").activeSelf);
+            Assert.False((bool)GameRun.Field(menu, "_menu").activeSelf);
 
             var screen = run.Do("tap GameMenuController.OnClickMenu", "tap GameMenuController.OnClickRestart", "wait 3");
             Assert.Contains("_roundLabel: Round 1", screen);

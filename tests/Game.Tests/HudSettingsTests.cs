@@ -1,26 +1,15 @@
-using System.Reflection;
 using Xunit;
 
 namespace Game.Tests
 {
     public class HudSettingsTests
     {
-        private static dynamic Field(object target, string name)
-            => target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-
-        private static GameRun Player()
-        {
-            var run = new GameRun();
-            // Past the tutorial: its last step, the add-gems button, ends it.
-            run.Do("tap LoginPopupController.OnClickGuestLogin", "tap LoginPopupController.OnClickOk", "tap PlayerStatsController.OnClickAddMoney");
-            Assert.False((bool)run.Model.GameController.IsTutor);
-            return run;
-        }
+        private static dynamic Field(object target, string name) => GameRun.Field(target, name);
 
         [Fact]
         public void HudShowsShortNameLevelExperienceMoneyAndParamsShowCheat()
         {
-            var run = Player();
+            var run = GameRun.Guest(pastTutorial: true);
             run.Model.PlayerInfo.SetNewName("Robin of Locksley");
             run.Model.PlayerInfo.SetMoney(250, 7);
             run.Model.PlayerInfo.AddExperience(5);
@@ -48,7 +37,7 @@ namespace Game.Tests
         [Fact]
         public void MusicAndSoundSwitchedOffStayOffAfterRestart()
         {
-            var run = Player();
+            var run = GameRun.Guest(pastTutorial: true);
             Assert.Contains("Settings", run.Do("tap MainMenuController.OnClickSettings"));
             var settings = Field(run.Model.GameController.MenuManager.MainMenu, "_settings");
             Assert.True((bool)Field(settings, "_music").IsOn);

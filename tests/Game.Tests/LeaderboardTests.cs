@@ -5,17 +5,10 @@ namespace Game.Tests
 {
     public class LeaderboardTests
     {
-        private static GameRun SignedInGuest()
-        {
-            var run = new GameRun();
-            run.Do("tap LoginPopupController.OnClickGuestLogin", "tap LoginPopupController.OnClickOk");
-            return run;
-        }
-
         [Fact]
         public void LeaderboardShowsTheBestPlayersWithTheirPublicData()
         {
-            var run = SignedInGuest();
+            var run = GameRun.Guest();
             string icon = Path.Combine(run.Data, "icon.png");
             File.WriteAllBytes(icon, new byte[] { 1, 2, 3 });
             // Other players on this store: each signs in (Facebook token), publishes its data and its rating.
@@ -49,7 +42,7 @@ namespace Game.Tests
         [Fact]
         public void EmptyLeaderboardOpensWithoutRowsShowsMonthAndCloses()
         {
-            var run = SignedInGuest();
+            var run = GameRun.Guest();
             var screen = run.Do("tap MainMenuController.OnClickShowLeaderboard");
             Assert.Contains("menus: MainMenu, HUD, Leaderboard", screen);
             Assert.DoesNotContain("/Row", screen);

@@ -7,8 +7,7 @@ namespace Game.Tests
     {
         private static GameRun SavedPlayer()
         {
-            var run = new GameRun();
-            run.Do("tap LoginPopupController.OnClickGuestLogin", "tap LoginPopupController.OnClickOk");
+            var run = GameRun.Guest();
             run.Model.GameController.IsTutor = false;
             return run;
         }

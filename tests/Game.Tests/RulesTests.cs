@@ -5,13 +5,6 @@ namespace Game.Tests
 {
     public class RulesTests
     {
-        private static GameRun SignedIn()
-        {
-            var run = new GameRun();
-            run.Do("tap LoginPopupController.OnClickGuestLogin", "tap LoginPopupController.OnClickOk");
-            return run;
-        }
-
         private static int Damage(GameRun run, string level, string arrow, int baseDamage, bool critical, string part, float amplifier = 1f)
         {
             var info = Activator.CreateInstance(run.Type("ArrowInfo"), false, 0f, 0f, run.Enum("ArrowType", arrow), baseDamage, 0,
@@ -22,7 +15,7 @@ namespace Game.Tests
         [Fact]
         public void DamageFollowsBodyPartArrowCriticalAndPeasantSuitWithMinimumAndAppleMode()
         {
-            var run = SignedIn();
+            var run = GameRun.Guest();
             // Peasant suit: head 1, body 2, legs 1.
             Assert.Equal(29, Damage(run, "AiOpponent", "SimpleArrow", 20, false, "Head"));
             Assert.Equal(18, Damage(run, "AiOpponent", "SimpleArrow", 20, false, "Corpus"));
@@ -38,7 +31,7 @@ namespace Game.Tests
         [Fact]
         public void WindScenarioZeroIsCalmAndOthersAdvanceAndWrapByTurn()
         {
-            var run = SignedIn();
+            var run = GameRun.Guest();
             dynamic wind = Activator.CreateInstance(run.Type("WindScenario"));
             Assert.InRange((int)wind.NumbCurrentScenario, 1, 6);
             wind.NumbCurrentScenario = 0;
@@ -53,7 +46,7 @@ namespace Game.Tests
         [Fact]
         public void ProfileRoundTripsThroughServerJson()
         {
-            var run = SignedIn();
+            var run = GameRun.Guest();
             var player = run.Model.PlayerInfo;
             player.AddMoney((dynamic)run.Enum("MoneyType", "Gold"), 70);
             player.AddRating(12);

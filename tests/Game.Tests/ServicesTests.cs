@@ -40,7 +40,7 @@ namespace Game.Tests
             string friendId = null;
             Action<string, object> created = (e, r) => friendId = ((dynamic)r)["id"];
             fb.SetGraphRequest("me/friends", new Dictionary<string, object> { { "name", "Ann" } }, (dynamic)run.Enum("HTTPVerb", "POST"), created);
-            List<string> Friends() => (List<string>)run.Type("FBManager").GetField("_listAllFriendsFacebook", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(fb);
+            List<string> Friends() => (List<string>)GameRun.Field(fb, "_listAllFriendsFacebook");
             fb.GetAllFriends(complete);
             Assert.Equal(new[] { friendId }, Friends());
             fb.PostMessage("Hi", complete, ok);

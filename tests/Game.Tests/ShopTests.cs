@@ -7,10 +7,7 @@ namespace Game.Tests
         /// <summary>A saved guest past the tutorial, with the given money.</summary>
         private static GameRun Player(int gold, int gems)
         {
-            var run = new GameRun();
-            // Past the tutorial: its last step, the add-gems button, ends it.
-            run.Do("tap LoginPopupController.OnClickGuestLogin", "tap LoginPopupController.OnClickOk", "tap PlayerStatsController.OnClickAddMoney");
-            Assert.False((bool)run.Model.GameController.IsTutor);
+            var run = GameRun.Guest(pastTutorial: true);
             run.Model.PlayerInfo.SetMoney(gold, gems);
             return run;
         }

@@ -1,13 +1,11 @@
 using System.Linq;
-using System.Reflection;
 using Xunit;
 
 namespace Game.Tests
 {
     public class TutorialTests
     {
-        private static dynamic Field(object o, string name)
-            => o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        private static dynamic Field(object o, string name) => GameRun.Field(o, name);
 
         private static bool Active(object component) => ((dynamic)component).gameObject.activeSelf;
 
@@ -76,13 +74,11 @@ namespace Game.Tests
         [Fact]
         public void TutorialSkipsEnergyCheckButLaterDuelsNeedEnergyAndGetNoForcedItems()
         {
-            var run = new GameRun();
-            run.Do("tap LoginPopupController.OnClickGuestLogin", "tap LoginPopupController.OnClickOk");
+            var run = GameRun.Guest();
             run.Call("PlayerEnergyManager", "RemoveEnergy", 10);
             Assert.Contains("menus: Game", run.Do("tap MainMenuController.OnStartAiGame"));
 
-            var other = new GameRun();
-            other.Do("tap LoginPopupController.OnClickGuestLogin", "tap LoginPopupController.OnClickOk");
+            var other = GameRun.Guest();
             other.Model.GameController.IsTutor = false;
             other.Call("PlayerEnergyManager", "RemoveEnergy", 10);
             var screen = other.Do("tap MainMenuController.OnStartAiGame");
