@@ -63,12 +63,17 @@ public class MenusManager : MonoBehaviour
         if (_hasPlayerName)
         {
             // SkipLogin signs in under the popup's NameField, which only the guest login fills, so
-            // the profile name is emptied on the way (and uploaded so when the server had no
-            // profile); the saved name is put back and uploaded.
+            // the profile name is emptied on the way; the server's profile brings it back, and with
+            // none there the saved name is put back and uploaded.
             var playerName = AppModel.Instance.PlayerInfo.Name;
             _loginPopup.SkipLogin();
-            AppModel.Instance.PlayerInfo.SetNewName(playerName);
-            DataReader.Instance.SavePlayerInfo(AppModel.Instance.PlayerInfo);
+            if (string.IsNullOrEmpty(AppModel.Instance.PlayerInfo.Name))
+            {
+                AppModel.Instance.PlayerInfo.SetNewName(playerName);
+                DataReader.Instance.SavePlayerInfo(AppModel.Instance.PlayerInfo);
+            }
+            // The HUD showed the local copy before the sign-in brought the server's.
+            _staticMenu.HUDPlayerStats.RefreshAllPlayerStats();
         }
     }
 }

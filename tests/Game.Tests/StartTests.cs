@@ -5,7 +5,7 @@ namespace Game.Tests
     public class StartTests
     {
         [Fact]
-        public void FirstStartAsksForSignInAndGuestGetsProfileKeptAcrossRestart()
+        public void FirstStartAsksForSignInAndSavedPlayerGetsServerProfileBack()
         {
             var run = new GameRun();
             Assert.Contains("menus: LoginPopup", run.Screen);
@@ -17,9 +17,14 @@ namespace Game.Tests
             Assert.Contains("menus: MainMenu, HUD", screen);
             Assert.Contains("_playerName/_text: " + name, screen);
 
+            // The profile on the server wins over the local copy at the next start.
+            run.Model.PlayerInfo.AddMoney((dynamic)run.Enum("MoneyType", "Gold"), 70);
+            run.Call("PlayerPrefs", "SetInt", "gold", 0);
             var again = new GameRun(run.Data);
             Assert.Contains("menus: MainMenu, HUD", again.Screen);
+            Assert.Contains("PlayerStats/_gold: 70", again.Screen);
             Assert.Equal(name, (string)again.Model.PlayerInfo.Name);
+            Assert.Equal("Toy bow", (string)again.Model.PlayerInfo.Bow.Name);
             Assert.Empty(again.Exceptions);
         }
     }
