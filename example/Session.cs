@@ -159,7 +159,8 @@ namespace Example
         }
 
         /// <summary>
-        /// What the screen shows: the active menus, the texts of active labels, the HP bars.
+        /// What the screen shows: the active menus, the texts of active labels, the HP bars; in the map
+        /// editor, its camera and the level's objects.
         /// </summary>
         public string Screen()
         {
@@ -174,6 +175,15 @@ namespace Example
             {
                 var value = bar.GetComponentInChildren<tk2dUIProgressBar>().Value;
                 text.Append("  ").Append(Path(bar.transform)).Append(": ").AppendLine((value * 100).ToString("0", CultureInfo.InvariantCulture) + "%");
+            }
+            foreach (var editor in UnityEngine.Object.FindObjectsOfType<EditorMapController>())
+            {
+                var camera = Kit.Get<Camera>(editor, "_mapCamera");
+                text.AppendLine("  map camera: size " + camera.orthographicSize + " at " + camera.transform.position);
+                foreach (Transform obj in editor.transform)
+                {
+                    if (obj != camera.transform) text.AppendLine("  " + obj.name + " at " + obj.position + (editor.SelectedObject == obj.gameObject ? " (selected)" : ""));
+                }
             }
             return text.ToString().TrimEnd();
         }

@@ -177,6 +177,9 @@ namespace UnityEngine
         private Vector3 _lp, _ls = Vector3.one;
         private Quaternion _lr = Quaternion.identity;
 
+        /// <summary>The children, for foreach.</summary>
+        public System.Collections.IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
+
         public Vector3 localPosition { get => _lp; set => _lp = value; }
         public Quaternion localRotation { get => _lr; set => _lr = value.Normalized(); }
         public Vector3 localScale { get => _ls; set => _ls = value; }
