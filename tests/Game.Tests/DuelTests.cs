@@ -4,19 +4,10 @@ namespace Game.Tests
 {
     public class DuelTests
     {
-        /// <summary>A saved guest past the tutorial: the profile says so on the server too.</summary>
-        public static GameRun SavedPlayer()
-        {
-            var run = GameRun.Guest();
-            run.Model.GameController.IsTutor = false;
-            run.Static("DataReader", "Instance").SavePlayerInfo(run.Model.PlayerInfo);
-            return new GameRun(run.Data);
-        }
-
         [Fact]
         public void DuelAgainstComputerEatsMeatEndsWithRatingGoldAndLevelUp()
         {
-            var run = SavedPlayer();
+            var run = GameRun.SavedPlayer();
             var screen = run.Do("tap MainMenuController.OnStartAiGame");
             Assert.Contains("menus: PreBattle", screen);
             Assert.Contains("_opponentName/_text: Comp", screen);

@@ -7,7 +7,7 @@ namespace Game.Tests
     {
         private static GameRun Duel(string powerUp = null)
         {
-            var run = DuelTests.SavedPlayer();
+            var run = GameRun.SavedPlayer();
             if (powerUp != null)
             {
                 var item = (dynamic)run.Enum("PowerUp", powerUp);
@@ -81,7 +81,7 @@ namespace Game.Tests
         [Fact]
         public void MeatComesBackEveryFiveMinutesGemsBuyTenAndLevelsPastSevenAskForRating()
         {
-            var run = DuelTests.SavedPlayer();
+            var run = GameRun.SavedPlayer();
             // Three meat left, the last change eleven minutes ago: two come back when the HUD shows.
             run.Call("PlayerPrefs", "SetInt", "energy", 3);
             run.Call("PlayerPrefs", "SetString", "MeatTime", DateTime.Now.AddMinutes(-11).ToString());

@@ -45,6 +45,15 @@ namespace Game.Tests
             return run;
         }
 
+        /// <summary>A restart of a guest past the tutorial, whose profile on the server says so too.</summary>
+        public static GameRun SavedPlayer()
+        {
+            var run = Guest();
+            run.Model.GameController.IsTutor = false;
+            run.Static("DataReader", "Instance").SavePlayerInfo(run.Model.PlayerInfo);
+            return new GameRun(run.Data);
+        }
+
         /// <summary>A private field of one of the run's objects.</summary>
         public static dynamic Field(object target, string name)
             => target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);

@@ -5,13 +5,6 @@ namespace Game.Tests
 {
     public class OnlineTests
     {
-        private static GameRun SavedPlayer()
-        {
-            var run = GameRun.Guest();
-            run.Model.GameController.IsTutor = false;
-            return run;
-        }
-
         private static string Sent(dynamic bob)
         {
             var text = "";
@@ -22,7 +15,7 @@ namespace Game.Tests
         [Fact]
         public void CategoryRoomWaitingThenBotAfter20s()
         {
-            var run = SavedPlayer();
+            var run = GameRun.SavedPlayer();
             Assert.Contains("menus: HUD, Categories", run.Do("tap MainMenuController.OnClickMultiplayer"));
             run.Do("tap MultiplayerMenuController.OnClickCategory Low");
             Assert.Contains("Waiting/_prizeLabel: 50", run.Do("wait 1"));
@@ -39,7 +32,7 @@ namespace Game.Tests
         [Fact]
         public void NoEnergyBackAndNoBotInHigh()
         {
-            var run = SavedPlayer();
+            var run = GameRun.SavedPlayer();
             run.Model.PlayerInfo.CheatLvl();
             run.Model.PlayerInfo.CheatLvl(); // level 21: High is open
             run.Call("PlayerEnergyManager", "RemoveEnergy", 10);
@@ -53,14 +46,14 @@ namespace Game.Tests
             Assert.Null(run.Static("PhotonNetwork", "room"));
 
             run.Do("tap MultiplayerMenuController.OnClickCategory High", "wait 1");
-            Assert.Contains("menus: BlackBackground, Waiting", run.Do("wait 21"));
+            Assert.Contains("menus: Waiting", run.Do("wait 21"));
             Assert.Empty(run.Exceptions);
         }
 
         // Bob waits in a room of "Your" (buy-in 50); the player joins it, on the right.
         private static (GameRun run, dynamic bob) DuelWithBob()
         {
-            var run = SavedPlayer();
+            var run = GameRun.SavedPlayer();
             run.Model.PlayerInfo.CheatLvl();
             dynamic props = Activator.CreateInstance(run.Type("Hashtable"));
             props["category"] = 2; props["map"] = 2;
@@ -115,7 +108,7 @@ namespace Game.Tests
             run.Do("tap ResultMenuController.OnClickClose");
             Assert.Equal(70, (int)run.Model.PlayerInfo.Gold); // 100 - 50 buy-in + 20 for a loss
             Assert.DoesNotContain("_opponentName", run.Do("wait 1"));
-            Assert.Contains("menus: BlackBackground, Waiting", run.Screen);
+            Assert.Contains("menus: Waiting", run.Screen);
             Assert.Empty(run.Exceptions);
         }
     }
