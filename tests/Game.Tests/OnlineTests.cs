@@ -111,5 +111,35 @@ namespace Game.Tests
             Assert.Contains("menus: Waiting", run.Screen);
             Assert.Empty(run.Exceptions);
         }
+        [Fact]
+        public void OpponentPowerUpsWindShotAndResyncAct()
+        {
+            var (run, bob) = DuelWithBob();
+            var game = run.Model.GameController;
+            Assert.DoesNotContain("Wind/Wind: 0", run.Screen);
+            int opponentHp = game.Opponent.HitPoints;
+            bob.RPC("HealingOpponent", 20);
+            bob.RPC("LightningHitPlayer", 25);
+            bob.RPC("OpponentShield");
+            bob.RPC("OpponentAmplifierDamage");
+            bob.RPC("ChangeWind", "0");
+            var screen = run.Do("wait 0.1");
+            Assert.Equal(opponentHp + 20, (int)game.Opponent.HitPoints);
+            Assert.Contains("PlayerInfo/_hpController: 75%", screen);
+            Assert.True((bool)game.Opponent.ShieldOn);
+            Assert.True((bool)game.Opponent.ArrowGetAmplifierDamage);
+            Assert.Contains("Wind/Wind: 0", screen); // scenario 0 is calm
+
+            // Bob's shot flies from his side; when it lands the turn comes back to the player.
+            var start = Activator.CreateInstance(run.Type("Vector3"), 0f, 2f, 0f);
+            var shot = Activator.CreateInstance(run.Type("ArrowInfo"), false, 0.6f, 9f, run.Enum("ArrowType", "SimpleArrow"), 10, 0, false, 0f, start, 1f);
+            bob.RPC("OpponentAction", shot.ToString());
+            Assert.Contains("Your turn!", run.Do("wait 6"));
+
+            bob.RPC("SyncAfterDisconnect", 50, 50, false);
+            run.Do("wait 2");
+            Assert.True((bool)game.OpponentTurn);
+            Assert.Empty(run.Exceptions);
+        }
     }
 }
