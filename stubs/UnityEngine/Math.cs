@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: vectors, quaternions, Mathf, Color, Bounds, Ray, Rect.
+// Stand-in for the Unity engine: vectors, quaternions, Mathf, Color, Bounds, Ray.
 using System;
 using System.Globalization;
 
