@@ -21,11 +21,11 @@ namespace Example
             UnityHost.RegisterPrefab("Ground", () => Block("Ground", ObstacleType.Ground, new Vector3(4f, 2f, 1f)));
             UnityHost.RegisterPrefab("GroundUp", () => Block("GroundUp", ObstacleType.Ground, new Vector3(4f, 2f, 1f)));
             UnityHost.RegisterPrefab("GroundDown", () => Block("GroundDown", ObstacleType.Ground, new Vector3(4f, 2f, 1f)));
-            UnityHost.RegisterPrefab("RoundSignboard", RoundSignboard);
+            UnityHost.RegisterPrefab("RoundSignboard", () => Single<RoundSignboardController>("RoundSignboard"));
             UnityHost.RegisterPrefab("TimeUp", TimeUp);
-            UnityHost.RegisterPrefab("MeatPoints", () => Points("MeatPoints"));
-            UnityHost.RegisterPrefab("BuyConsumableItemPoints", () => Points("BuyConsumableItemPoints"));
-            UnityHost.RegisterPrefab("MessageWindow", MessageWindow);
+            UnityHost.RegisterPrefab("MeatPoints", () => Single<PointsController>("MeatPoints"));
+            UnityHost.RegisterPrefab("BuyConsumableItemPoints", () => Single<PointsController>("BuyConsumableItemPoints"));
+            UnityHost.RegisterPrefab("MessageWindow", () => Single<MessageWindow>("MessageWindow"));
             UnityHost.RegisterPrefab("Multiplayer", Multiplayer);
         }
 
@@ -117,14 +117,6 @@ namespace Example
             return root;
         }
 
-        private static GameObject RoundSignboard()
-        {
-            var root = Kit.Obj("RoundSignboard");
-            Kit.Add<RoundSignboardController>(root);
-            Kit.Fill(root);
-            return root;
-        }
-
         /// <summary>A label that rises and goes away: it moves between two points beside it.</summary>
         private static GameObject TimeUp()
         {
@@ -139,18 +131,11 @@ namespace Example
             return root;
         }
 
-        private static GameObject Points(string name)
+        /// <summary>A prefab of one of the game's components, the rest blank placeholders.</summary>
+        private static GameObject Single<T>(string name) where T : Component
         {
             var root = Kit.Obj(name);
-            Kit.Add<PointsController>(root);
-            Kit.Fill(root);
-            return root;
-        }
-
-        private static GameObject MessageWindow()
-        {
-            var root = Kit.Obj("MessageWindow");
-            Kit.Add<MessageWindow>(root);
+            Kit.Add<T>(root);
             Kit.Fill(root);
             return root;
         }
