@@ -31,25 +31,12 @@ public class CategoryUiController : MonoBehaviour
             return;
         }
 
-        AppModel.Instance.GameController.CurrentCategory = GetArenaNumber(_category);
+        // The arena keys of progress.xml run from "1" for Low up to "4" for Elit.
+        AppModel.Instance.GameController.CurrentCategory = (int)_category + 1;
 
         GameObject obj = Instantiate(Resources.Load("Multiplayer") as GameObject);
         AppModel.Instance.MultiplayerController = obj.GetComponent<MultiplayerController>();
         AppModel.Instance.ConnectionController = obj.GetComponent<ConnectionController>();
         AppModel.Instance.ConnectionController.Initialize();
-    }
-
-    /// <summary>
-    /// Arena keys of progress.xml: "1" for Low up to "4" for Elit.
-    /// </summary>
-    private static int GetArenaNumber(Category category)
-    {
-        switch (category)
-        {
-            case Category.Your: return 2;
-            case Category.High: return 3;
-            case Category.Elit: return 4;
-            default: return 1;
-        }
     }
 }
