@@ -240,8 +240,8 @@ public class Character : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Death is exact zero; damage paths clamp with Mathf.Max so HP never goes negative, while
-	/// Healing has no upper cap.
+	/// Death is exact zero; damage paths clamp with Mathf.Max so HP never goes negative, and
+	/// Healing stops at MaxHitPoints.
 	/// </summary>
 	public bool IsDead => HitPoints == 0;
 
@@ -259,10 +259,10 @@ public class Character : MonoBehaviour
 
 	public void Healing(int valueHealing)
 	{
-		// Healing adds without clamping to MaxHitPoints, so 40 healing at 90 of 100 leaves 130.
+		// Healing stops at MaxHitPoints, so 40 healing at 90 of 100 leaves 100.
 		var fHealth = valueHealing;
 
-		HitPoints += fHealth;
+		HitPoints = Mathf.Min(MaxHitPoints, HitPoints + fHealth);
 
 		_characterEffectsController.SetHealingEffect(fHealth, Position == AppModel.Instance.GameController.PlayerPosition);
 	}

@@ -117,14 +117,14 @@ namespace Game.Tests
             var (run, bob) = DuelWithBob();
             var game = run.Model.GameController;
             Assert.DoesNotContain("Wind/Wind: 0", run.Screen);
-            int opponentHp = game.Opponent.HitPoints;
             bob.RPC("HealingOpponent", 20);
             bob.RPC("LightningHitPlayer", 25);
             bob.RPC("OpponentShield");
             bob.RPC("OpponentAmplifierDamage");
             bob.RPC("ChangeWind", "0");
             var screen = run.Do("wait 0.1");
-            Assert.Equal(opponentHp + 20, (int)game.Opponent.HitPoints);
+            Assert.Equal((int)game.Opponent.MaxHitPoints, (int)game.Opponent.HitPoints); // a heal at full health stops at the maximum
+            Assert.Contains("OpponentInfo/_hpController: 100%", screen);
             Assert.Contains("PlayerInfo/_hpController: 75%", screen);
             Assert.True((bool)game.Opponent.ShieldOn);
             Assert.True((bool)game.Opponent.ArrowGetAmplifierDamage);

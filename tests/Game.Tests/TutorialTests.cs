@@ -43,7 +43,10 @@ namespace Game.Tests
             Assert.Contains("Tutor/Text5/", screen);
             Assert.True(Active(Field(attack, "_fingerEffectSecond")));
 
-            run.Do("tap BattleItemsController.OnClickItem");
+            screen = run.Do("tap BattleItemsController.OnClickItem", "wait 1");
+            Assert.Equal((int)game.Player.MaxHitPoints, (int)game.Player.HitPoints); // a heal stops at the maximum
+            Assert.DoesNotContain("Tutor/Text5/", screen);
+            Assert.False(Active(Field(attack, "_fingerEffectSecond")));
             Assert.True(Active(Field(attack, "_fingerEffectThird")));
             Assert.False(Active(((System.Collections.IList)Field(Field(attack, "_arrowsTypeController"), "_blocks"))[1]));
 
