@@ -76,7 +76,9 @@ public class LoginPopupController : MonoBehaviour
 
     private void FacebookLoginToPlayfab()
     {
-        PlayfabManager.I.LoginWithFacebook("YOUR_PLAYFAB_TITLE_ID", FBManager.Instance.UserAccessToken, SwitchScenes);
+        PlayfabManager.I.onEmptyUserData += DataEmpty;
+        DataReader.Instance.ReadComplete += ReadDataComplete;
+        PlayfabManager.I.LoginWithFacebook("YOUR_PLAYFAB_TITLE_ID", FBManager.Instance.UserAccessToken, null);
     }
 
     private void ReadDataComplete()

@@ -31,6 +31,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FacebookSignInUploadsTheProfileAndGetsItBackAfterANewInstall()
+        {
+            var run = Start(Fb);
+            Assert.Contains("DataInfo", System.IO.File.ReadAllText(System.IO.Path.Combine(run.Data, "playfab.json")));
+            run.Model.GameController.IsTutor = false;
+            run.Model.PlayerInfo.AddMoney((dynamic)run.Enum("MoneyType", "Gold"), 777);
+
+            System.IO.File.Delete(System.IO.Path.Combine(run.Data, "PlayerPrefs.json"));
+            var screen = new GameRun(run.Data).Do("tap " + Fb);
+            Assert.Contains("PlayerStats/_gold: 777", screen);
+            Assert.DoesNotContain("BlackBackground", screen);
+        }
+
+        [Fact]
         public void FacebookSocialCallsReachTheirCallbacks()
         {
             var run = Start(Fb);
