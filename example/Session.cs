@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -16,6 +17,12 @@ namespace Example
         public const float FrameTime = 1f / 30f;
 
         private static readonly Vector3 TouchStart = new Vector3(900, 300, 0);
+
+        /// <summary>The handlers of the settings' toggles, with the toggle each belongs to.</summary>
+        private static readonly Dictionary<string, string> Toggles = new Dictionary<string, string>
+        {
+            { "MenuGameSettingsController.OnMusicClick", "_music" }, { "MenuGameSettingsController.OnSoundClick", "_sound" },
+        };
 
         public bool Quit => UnityHost.QuitRequested;
 
@@ -65,7 +72,8 @@ namespace Example
 
         /// <summary>
         /// A tap on a button: the active component of that type gets the call, as 2D Toolkit's UI
-        /// sends it; a handler that takes a tk2dUIItem gets the active item of that name.
+        /// sends it; a handler that takes a tk2dUIItem gets the active item of that name. A toggle's
+        /// tap flips it before its handler runs, as 2D Toolkit's toggle does.
         /// </summary>
         public void Tap(string target, string item = null)
         {
@@ -80,6 +88,11 @@ namespace Example
             if (args.Length > 0)
             {
                 args[0] = UnityEngine.Object.FindObjectsOfType<tk2dUIItem>().FirstOrDefault(i => i.name == item) ?? throw new ArgumentException("no active item " + item);
+            }
+            if (Toggles.TryGetValue(target, out var field))
+            {
+                var toggle = Kit.Get<tk2dUIToggleButton>(component, field);
+                toggle.IsOn = !toggle.IsOn;
             }
             try
             {

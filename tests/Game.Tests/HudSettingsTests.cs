@@ -41,8 +41,6 @@ namespace Game.Tests
             Assert.Contains("Settings", run.Do("tap MainMenuController.OnClickSettings"));
             var settings = Field(run.Model.GameController.MenuManager.MainMenu, "_settings");
             Assert.True((bool)Field(settings, "_music").IsOn);
-            Field(settings, "_music").IsOn = false;
-            Field(settings, "_sound").IsOn = false;
             run.Do("tap MenuGameSettingsController.OnMusicClick", "tap MenuGameSettingsController.OnSoundClick");
             Assert.False((bool)run.Model.ControllersManager.MusicController.IsMusicEnabled);
 
@@ -51,6 +49,8 @@ namespace Game.Tests
             Assert.False((bool)again.Model.ControllersManager.SoundController.IsSoundEnabled);
             again.Do("tap MainMenuController.OnClickSettings");
             Assert.False((bool)Field(Field(again.Model.GameController.MenuManager.MainMenu, "_settings"), "_music").IsOn);
+            again.Do("tap MenuGameSettingsController.OnMusicClick");
+            Assert.True((bool)again.Model.ControllersManager.MusicController.IsMusicEnabled);
             Assert.Empty(again.Exceptions);
         }
     }
