@@ -1,6 +1,6 @@
 // Stand-in for Photon PUN classic (a game server for rooms and remote calls): the PhotonNetwork
 // client. Rooms live in a static list in this process. What this client asks for (connect, join,
-// create, leave, disconnect) happens on a later frame: the work is queued and run when
+// create, leave) happens on a later frame: the work is queued and run when
 // UnityHost.BeforeFrame is raised, and PUN's callbacks (OnJoinedRoom, ...) are then sent by name to
 // every active MonoBehaviour. Other players exist only as PhotonRemotePlayer test hooks, so alone in a
 // room nobody answers.
@@ -12,7 +12,7 @@ using ExitGames.Client.Photon;
 public static class PhotonNetwork
 {
     internal static readonly List<Room> Rooms = new List<Room>();
-    private static readonly PhotonPlayer LocalPlayer = new PhotonPlayer("", true);
+    private static readonly PhotonPlayer LocalPlayer = new PhotonPlayer("");
     private static List<Action> _queue = new List<Action>();
     private static PeerState _state = PeerState.PeerCreated;
     private static Room _room;
@@ -56,13 +56,13 @@ public static class PhotonNetwork
         {
             var found = Rooms.FirstOrDefault(r => r.open && r.visible && !r.IsFull
                 && (expectedMaxPlayers == 0 || r.maxPlayers == expectedMaxPlayers)
-                && expected.All(e => SameValue(r.customProperties[e.Key], e.Value)));
+                && expected.All(e => Equals(r.customProperties[e.Key], e.Value)));
             if (found == null) Fail("OnPhotonRandomJoinFailed", 32760, "No match found");
             else Enter(found, false);
         });
     }
 
-    /// <summary>OnCreatedRoom then OnJoinedRoom; OnPhotonCreateRoomFailed if the name is taken.</summary>
+    /// <summary>OnCreatedRoom then OnJoinedRoom.</summary>
     public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
     {
         string name = string.IsNullOrEmpty(roomName) ? "room-" + NextRoomNumber() + "-" + Guid.NewGuid().ToString("N").Substring(0, 8) : roomName;
@@ -71,11 +71,6 @@ public static class PhotonNetwork
             { MaxPlayers = options.MaxPlayers, IsOpen = options.IsOpen, IsVisible = options.IsVisible, CustomRoomProperties = Copy(options.CustomRoomProperties) };
         return Join("CreateRoom", () =>
         {
-            if (FindRoom(name) != null)
-            {
-                Fail("OnPhotonCreateRoomFailed", 32766, "A game with this name already exists");
-                return;
-            }
             var created = new Room(name, copy);
             Rooms.Add(created);
             Enter(created, true);
@@ -112,12 +107,12 @@ public static class PhotonNetwork
         }
     }
 
-    /// <summary>An RPC to the other players of this client's room (to the master only when toMasterOnly).</summary>
-    internal static void SendToOthers(string methodName, object[] args, bool toMasterOnly)
+    /// <summary>An RPC to the other players of this client's room.</summary>
+    internal static void SendToOthers(string methodName, object[] args)
     {
         if (_room == null)
             UnityEngine.Debug.LogWarning("PhotonView.RPC " + methodName + ": not in a room, not sent");
-        foreach (var other in _room?.players.Where(p => p.remote != null && (!toMasterOnly || p.isMasterClient)) ?? new PhotonPlayer[0])
+        foreach (var other in _room?.players.Where(p => p.remote != null) ?? new PhotonPlayer[0])
             other.remote.Received.Add((methodName, (object[])args.Clone()));
     }
 
@@ -184,11 +179,4 @@ public static class PhotonNetwork
         _state = PeerState.JoinedLobby;
         Broadcast(callback, new object[] { new object[] { code, message } });
     }
-
-    private static Room FindRoom(string roomName) => Rooms.FirstOrDefault(r => r.name == roomName);
-
-    private static bool SameValue(object a, object b) => Equals(a, b) || (IsNumber(a) && IsNumber(b) && Convert.ToDouble(a) == Convert.ToDouble(b));
-
-    private static bool IsNumber(object value) =>
-        value is IConvertible c && c.GetTypeCode() >= TypeCode.SByte && c.GetTypeCode() <= TypeCode.Decimal;
 }

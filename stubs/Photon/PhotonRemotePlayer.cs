@@ -8,12 +8,12 @@ using ExitGames.Client.Photon;
 
 public class PhotonRemotePlayer
 {
-    private PhotonRemotePlayer(string name) => Player = new PhotonPlayer(name, false) { remote = this };
+    private PhotonRemotePlayer(string name) => Player = new PhotonPlayer(name) { remote = this };
 
     /// <summary>This player as the local side sees it (OnPhotonPlayerConnected, PhotonNetwork.otherPlayers).</summary>
     public PhotonPlayer Player { get; }
 
-    /// <summary>The RPCs the local side sent to Others or All (or to this player as master) while in its room.</summary>
+    /// <summary>The RPCs the local side sent to Others or All while in its room.</summary>
     public List<(string method, object[] args)> Received { get; } = new List<(string method, object[] args)>();
 
     /// <summary>At once: an open, visible room for two holding the properties, with this player in it (as master).</summary>

@@ -1,6 +1,5 @@
 // Stand-in for Photon PUN classic (a game server for rooms and remote calls): the value types, rooms,
 // players and PhotonView. The network itself is in PhotonNetwork.cs; rooms live in this process.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -31,7 +30,7 @@ public enum PeerState
 
 public enum ConnectionState { }
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered }
+public enum PhotonTargets { All, Others }
 
 public class RoomOptions
 {
@@ -50,14 +49,12 @@ public class PhotonPlayer
     internal Room room;
     internal PhotonRemotePlayer remote;
 
-    internal PhotonPlayer(string name, bool isLocal) { this.name = name; this.isLocal = isLocal; }
+    internal PhotonPlayer(string name) { this.name = name; }
 
     /// <summary>Actor number in the room, -1 outside one.</summary>
     public int ID { get; internal set; } = -1;
     public string name { get; set; }
-    public bool isLocal { get; }
     public bool isMasterClient => room != null && room.masterClientId == ID;
-    public override string ToString() => "#" + ID + " '" + name + "'";
 }
 
 public class RoomInfo
@@ -121,16 +118,14 @@ public class PhotonView : Photon.MonoBehaviour
 {
     /// <summary>
     /// All runs the [RPC] method on this object at once and sends it to the other players; Others only
-    /// sends it. MasterClient runs here when this client is master, otherwise it goes to the master.
+    /// sends it.
     /// </summary>
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
         var args = parameters ?? new object[0];
-        bool masterHere = target == PhotonTargets.MasterClient && PhotonNetwork.isMasterClient;
-        if ((target == PhotonTargets.All || target == PhotonTargets.AllBuffered || masterHere) && !Execute(methodName, args))
+        if (target == PhotonTargets.All && !Execute(methodName, args))
             UnityEngine.Debug.LogError("PhotonView: no [RPC] method " + methodName + " on " + gameObject.name);
-        if (!masterHere)
-            PhotonNetwork.SendToOthers(methodName, args, target == PhotonTargets.MasterClient);
+        PhotonNetwork.SendToOthers(methodName, args);
     }
 
     internal bool Execute(string methodName, object[] args)
@@ -165,7 +160,7 @@ internal static class PhotonDispatch
             {
                 method.Invoke(target, callArgs);
             }
-            catch (Exception e) when (e is TargetInvocationException || e is ArgumentException || e is TargetParameterCountException)
+            catch (TargetInvocationException e)
             {
                 // Reported like an exception in any Unity message: logged and kept in UnityHost.Exceptions.
                 UnityEngine.Debug.LogError("Photon: " + type.Name + "." + methodName + ": " + (e.InnerException ?? e));
