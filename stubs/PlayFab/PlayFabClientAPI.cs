@@ -1,7 +1,7 @@
 // Stand-in for the PlayFab client SDK (a game server with sign-in, saved data, statistics and a
-// leaderboard). The "server" is a JSON file, playfab.json, under Application.persistentDataPath (read
-// again when that path changes, written after every change), so accounts and their data outlive a
-// restart. Results reach the callbacks at once, computed from it; calls before a login fail.
+// leaderboard). The "server" is a JSON file, playfab.json, under Application.persistentDataPath (written
+// after every change), so accounts and their data outlive a restart. Results reach the callbacks at
+// once, computed from it; calls before a login fail.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -74,7 +74,7 @@ namespace PlayFab
                 {
                     Data = owner.UserData
                         .Where(p => (owner == me || p.Value.Permission == UserDataPermission.Public) && Wanted(request.Keys, p.Key))
-                        .ToDictionary(p => p.Key, p => new UserDataRecord { Value = p.Value.Value, Permission = p.Value.Permission })
+                        .ToDictionary(p => p.Key, p => new UserDataRecord { Value = p.Value.Value })
                 };
             });
 
@@ -84,7 +84,7 @@ namespace PlayFab
             Call(resultCallback, errorCallback, me => new GetUserDataResult
             {
                 Data = Owner(request, me).PublisherData.Where(p => Wanted(request.Keys, p.Key))
-                    .ToDictionary(p => p.Key, p => new UserDataRecord { Value = p.Value, Permission = UserDataPermission.Public })
+                    .ToDictionary(p => p.Key, p => new UserDataRecord { Value = p.Value })
             });
 
         /// <summary>Stores each key with the given permission (Private when none); a null value removes the key.</summary>
@@ -117,17 +117,13 @@ namespace PlayFab
 
         public static void GetPlayerStatistics(GetPlayerStatisticsRequest request, Action<GetPlayerStatisticsResult> resultCallback,
             Action<PlayFabError> errorCallback, object customData = null) =>
-            Call(resultCallback, errorCallback, me =>
+            Call(resultCallback, errorCallback, me => new GetPlayerStatisticsResult
             {
-                var names = request?.StatisticNames?.Count > 0 ? request.StatisticNames : null;
-                return new GetPlayerStatisticsResult
-                {
-                    Statistics = me.Statistics.Where(p => Wanted(names, p.Key))
-                        .Select(p => new StatisticValue { StatisticName = p.Key, Value = p.Value.Value, Version = p.Value.Version }).ToList()
-                };
+                Statistics = me.Statistics
+                    .Select(p => new StatisticValue { StatisticName = p.Key, Value = p.Value.Value, Version = p.Value.Version }).ToList()
             });
 
-        /// <summary>Every account with the statistic, highest value first, positions from 0 (100 entries unless asked otherwise).</summary>
+        /// <summary>Every account with the statistic, highest value first, positions from 0 (the first 100 entries).</summary>
         public static void GetLeaderboard(GetLeaderboardRequest request, Action<GetLeaderboardResult> resultCallback,
             Action<PlayFabError> errorCallback, object customData = null) =>
             Call(resultCallback, errorCallback, me =>
@@ -141,7 +137,7 @@ namespace PlayFab
                         .OrderByDescending(a => a.Statistics[name].Value)
                         .Select((a, i) => new PlayerLeaderboardEntry
                             { PlayFabId = a.PlayFabId, DisplayName = a.DisplayName, StatValue = a.Statistics[name].Value, Position = i })
-                        .Skip(Math.Max(0, request.StartPosition ?? 0)).Take(Math.Max(0, request.MaxResultsCount ?? 100)).ToList()
+                        .Take(100).ToList()
                 };
             });
 
@@ -220,28 +216,16 @@ namespace PlayFab
 
         private static Storage Load()
         {
-            string path = Path.Combine(UnityEngine.Application.persistentDataPath ?? "", "playfab.json");
-            if (_store != null && path == _storePath)
+            if (_store != null)
                 return _store;
-            _storePath = path;
-            _store = null;
-            try
-            {
-                if (File.Exists(path))
-                    _store = JsonConvert.DeserializeObject<Storage>(File.ReadAllText(path));
-            }
-            catch (Exception e)
-            {
-                UnityEngine.Debug.LogWarning("PlayFab stand-in: unreadable " + path + ": " + e.Message);
-            }
+            _storePath = Path.Combine(UnityEngine.Application.persistentDataPath ?? "", "playfab.json");
+            if (File.Exists(_storePath))
+                _store = JsonConvert.DeserializeObject<Storage>(File.ReadAllText(_storePath));
             return _store ??= new Storage();
         }
 
         private static void Save()
         {
-            string directory = Path.GetDirectoryName(_storePath);
-            if (!string.IsNullOrEmpty(directory))
-                Directory.CreateDirectory(directory);
             File.WriteAllText(_storePath, JsonConvert.SerializeObject(_store, Formatting.Indented));
         }
     }

@@ -31,7 +31,7 @@ namespace PlayFab.ClientModels
 {
     public enum UserDataPermission { Private, Public }
 
-    public class UserDataRecord { public string Value; public UserDataPermission? Permission; }
+    public class UserDataRecord { public string Value; }
     public class LoginWithCustomIDRequest { public string TitleId; public string CustomId; public bool? CreateAccount; }
     public class LoginWithFacebookRequest { public string TitleId; public string AccessToken; public bool? CreateAccount; }
     public class LoginResult { public string PlayFabId; public bool NewlyCreated; }
@@ -48,11 +48,10 @@ namespace PlayFab.ClientModels
     public class StatisticValue { public string StatisticName; public int Value; public uint Version; }
     public class UpdatePlayerStatisticsRequest { public List<StatisticUpdate> Statistics; }
     public class UpdatePlayerStatisticsResult { }
-    /// <summary>StatisticNames: only these (null or empty: all).</summary>
-    public class GetPlayerStatisticsRequest { public List<string> StatisticNames; }
+    public class GetPlayerStatisticsRequest { }
     public class GetPlayerStatisticsResult { public List<StatisticValue> Statistics; }
 
-    public class GetLeaderboardRequest { public string StatisticName; public int? StartPosition; public int? MaxResultsCount; }
+    public class GetLeaderboardRequest { public string StatisticName; }
     public class GetLeaderboardResult { public List<PlayerLeaderboardEntry> Leaderboard; }
     public class PlayerLeaderboardEntry { public string PlayFabId; public string DisplayName; public int StatValue; public int Position; }
 }
