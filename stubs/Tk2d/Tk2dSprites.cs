@@ -1,13 +1,10 @@
 // Stand-in for 2D Toolkit (tk2d) sprites and text meshes: the fields and calls the game uses, kept as
-// plain state on MonoBehaviours. Nothing is drawn; a sprite only remembers which sprite it shows.
+// plain state on MonoBehaviours. Nothing is drawn.
 using UnityEngine;
 
 public abstract class tk2dBaseSprite : MonoBehaviour
 {
     public enum Anchor { MiddleCenter = 4 }
-
-    /// <summary>Stand-in field: the sprite last given to SetSprite (or the texture's name, see tk2dSpriteFromTexture).</summary>
-    public string CurrentSpriteName;
 
     [SerializeField] private Color _color = Color.white;
     [SerializeField] private int _sortingOrder;
@@ -15,12 +12,9 @@ public abstract class tk2dBaseSprite : MonoBehaviour
     public Color color { get => _color; set => _color = value; }
     public int SortingOrder { get => _sortingOrder; set => _sortingOrder = value; }
 
-    /// <summary>There is no sprite collection here, so any non-empty name is accepted.</summary>
+    /// <summary>There is no sprite collection here, so any name is accepted.</summary>
     public bool SetSprite(string spriteName)
     {
-        if (string.IsNullOrEmpty(spriteName))
-            return false;
-        CurrentSpriteName = spriteName;
         return true;
     }
 }
@@ -34,22 +28,13 @@ public class tk2dSpriteCollectionSize
     public float pixelsPerMeter = 100f;
 }
 
-/// <summary>Makes a sprite of a texture: the texture is kept and a tk2dSprite is put on the same object.</summary>
+/// <summary>Makes a sprite of a texture: a tk2dSprite is put on the same object.</summary>
 public class tk2dSpriteFromTexture : MonoBehaviour
 {
-    public Texture texture;
-    public tk2dSpriteCollectionSize spriteCollectionSize;
-    public tk2dBaseSprite.Anchor anchor = tk2dBaseSprite.Anchor.MiddleCenter;
-
     public void Create(tk2dSpriteCollectionSize spriteCollectionSize, Texture texture, tk2dBaseSprite.Anchor anchor)
     {
-        this.spriteCollectionSize = spriteCollectionSize;
-        this.texture = texture;
-        this.anchor = anchor;
-        var sprite = gameObject.GetComponent<tk2dSprite>();
-        if (sprite == null)
-            sprite = gameObject.AddComponent<tk2dSprite>();
-        sprite.CurrentSpriteName = texture != null ? texture.name : null;
+        if (gameObject.GetComponent<tk2dSprite>() == null)
+            gameObject.AddComponent<tk2dSprite>();
     }
 }
 

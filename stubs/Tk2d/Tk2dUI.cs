@@ -15,7 +15,6 @@ public class tk2dUILayoutItem
 {
     public bool fixedSize;
     public GameObject gameObj;
-    public tk2dUILayout layout;
 }
 
 public class tk2dUILayout : MonoBehaviour
@@ -26,12 +25,11 @@ public class tk2dUILayout : MonoBehaviour
 
 public abstract class tk2dUILayoutContainer : tk2dUILayout
 {
-    /// <summary>Inserts the item (for that layout) at index, clamped, and parents the layout's object under the container.</summary>
+    /// <summary>Inserts the item (for that layout) at index and parents the layout's object under the container.</summary>
     public void AddLayoutAtIndex(tk2dUILayout layout, tk2dUILayoutItem item, int index)
     {
-        item.layout = layout;
         item.gameObj = layout.gameObject;
-        layoutItems.Insert(Math.Max(0, Math.Min(index, layoutItems.Count)), item);
+        layoutItems.Insert(index, item);
         layout.transform.parent = transform;
     }
 }
@@ -49,11 +47,10 @@ public class tk2dUIProgressBar : MonoBehaviour
 
 public class tk2dUIScrollableArea : MonoBehaviour
 {
-    /// <summary>The container of the scrolled content; when empty, the first one among the children.</summary>
+    /// <summary>The container of the scrolled content.</summary>
     public tk2dUILayoutContainer contentContainer;
 
-    public tk2dUILayoutContainer ContentLayoutContainer =>
-        contentContainer != null ? contentContainer : (contentContainer = GetComponentInChildren<tk2dUILayoutContainer>());
+    public tk2dUILayoutContainer ContentLayoutContainer => contentContainer;
 }
 
 public class tk2dUITextInput : MonoBehaviour
