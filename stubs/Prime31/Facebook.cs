@@ -1,8 +1,8 @@
 // Stand-in for the Prime31 Facebook plugin (Facebook sign-in and the Graph API). A local user signs
 // in: the machine user (Environment.UserName) is the Facebook user, and a login makes the session
 // valid with an access token derived from it (the same on every run). Friends, posts, scores and graph
-// requests answer at once from an in-memory store: GET on a path gives {"data": [what POSTs stored
-// there]}, DELETE removes; everything before a login answers with an error string.
+// requests answer at once, all but scores from an in-memory store: GET on a path gives {"data": [what
+// POSTs stored there]}, DELETE removes an entry; everything before a login answers with an error string.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,7 +21,7 @@ namespace Prime31
         public override string ToString() => message;
     }
 
-    public class FacebookFriend { public string id; public string name; }
+    public class FacebookFriend { public string id; }
     public class FacebookFriendsResult { public List<FacebookFriend> data = new List<FacebookFriend>(); }
     public class FacebookMeResult { public string id; public string name; public string email; public string locale; }
 
@@ -93,7 +93,7 @@ namespace Prime31
                 { id = UserId, name = UserName, email = UserName + "@localhost", locale = locale.Length > 0 ? locale : "en_US" });
         }
 
-        /// <summary>The friends are the entries (id, name) POSTed to "me/friends".</summary>
+        /// <summary>The friends are the entries (their ids) POSTed to "me/friends".</summary>
         public void getFriends(Action<string, FacebookFriendsResult> completionHandler)
         {
             if (!SignedIn)
@@ -104,7 +104,7 @@ namespace Prime31
             var result = new FacebookFriendsResult();
             if (_graph.TryGetValue("me/friends", out var stored))
                 result.data.AddRange(stored.OfType<IDictionary<string, object>>()
-                    .Select(e => new FacebookFriend { id = Text(e, "id"), name = Text(e, "name") }));
+                    .Select(e => new FacebookFriend { id = Text(e, "id") }));
             completionHandler(null, result);
         }
 
@@ -113,9 +113,8 @@ namespace Prime31
 
         /// <summary>
         /// GET answers {"data": [...]}. POST adds the parameters with a new "id" to the path and answers
-        /// {"id": ...}; a POST with method=delete is a DELETE. DELETE removes the path, or the entry with
-        /// that id ({"success": true}), and answers an error when there is neither. "me" and the user's id
-        /// name the same user.
+        /// {"id": ...}; a POST with method=delete is a DELETE. DELETE removes the entry with that id
+        /// ({"success": true}), and answers an error when there is none.
         /// </summary>
         public void graphRequest(string path, HTTPVerb verb, Dictionary<string, object> parameters, Action<string, object> completionHandler)
         {
@@ -126,8 +125,6 @@ namespace Prime31
                 return;
             }
             string key = (path ?? "").Trim('/');
-            if (key == UserId || key.StartsWith(UserId + "/"))
-                key = "me" + key.Substring(UserId.Length);
             if (verb == HTTPVerb.POST && parameters != null && parameters.TryGetValue("method", out var method)
                 && "delete".Equals(method as string, StringComparison.OrdinalIgnoreCase))
                 verb = HTTPVerb.DELETE;
@@ -139,7 +136,7 @@ namespace Prime31
             }
             else if (verb == HTTPVerb.DELETE)
             {
-                bool removed = _graph.Remove(key);
+                bool removed = false;
                 foreach (var list in _graph.Values)
                     removed |= list.RemoveAll(e => e is IDictionary<string, object> d && Text(d, "id") == key) > 0;
                 if (removed) completionHandler(null, new Dictionary<string, object> { { "success", true } });
@@ -161,15 +158,9 @@ namespace Prime31
             graphRequest("me/feed", HTTPVerb.POST,
                 new Dictionary<string, object> { { "message", message }, { "link", link }, { "name", linkName } }, completionHandler);
 
-        /// <summary>Keeps the score as the user's one entry of "me/scores"; answers false before a login.</summary>
+        /// <summary>Answers true, or false before a login.</summary>
         public void postScore(int score, Action<bool> completionHandler)
         {
-            if (SignedIn)
-                _graph["me/scores"] = new List<object>
-                {
-                    new Dictionary<string, object>
-                        { { "score", score }, { "user", new Dictionary<string, object> { { "id", UserId }, { "name", UserName } } } }
-                };
             completionHandler?.Invoke(SignedIn);
         }
 
