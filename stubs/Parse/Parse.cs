@@ -8,7 +8,7 @@ namespace Parse
 {
     public class ParseObject
     {
-        /// <summary>Saved copies by class name and object id (locked: continuations may run on other threads).</summary>
+        /// <summary>Saved copies by class name and object id.</summary>
         private static readonly Dictionary<string, Dictionary<string, ParseObject>> Tables = new Dictionary<string, Dictionary<string, ParseObject>>();
         private readonly Dictionary<string, object> _data = new Dictionary<string, object>();
 
@@ -22,40 +22,31 @@ namespace Parse
 
         public bool ContainsKey(string key) => _data.ContainsKey(key);
 
-        public T Get<T>(string key) => this[key] is T value ? value : (T)Convert.ChangeType(this[key], typeof(T));
+        public T Get<T>(string key) => (T)this[key];
 
         public static ParseQuery<ParseObject> GetQuery(string className) => new ParseQuery<ParseObject>(className);
 
         /// <summary>Gives a new object an id and stores a copy of it in its class's table.</summary>
         public Task SaveAsync()
         {
-            lock (Tables)
-            {
-                if (!Tables.TryGetValue(ClassName, out var table))
-                    Tables[ClassName] = table = new Dictionary<string, ParseObject>();
-                ObjectId ??= Guid.NewGuid().ToString("N").Substring(0, 10);
-                table[ObjectId] = Copy();
-            }
+            if (!Tables.TryGetValue(ClassName, out var table))
+                Tables[ClassName] = table = new Dictionary<string, ParseObject>();
+            ObjectId ??= Guid.NewGuid().ToString("N").Substring(0, 10);
+            table[ObjectId] = Copy();
             return Task.CompletedTask;
         }
 
         public Task DeleteAsync()
         {
-            lock (Tables)
-            {
-                if (ObjectId != null && Tables.TryGetValue(ClassName, out var table))
-                    table.Remove(ObjectId);
-            }
+            if (ObjectId != null && Tables.TryGetValue(ClassName, out var table))
+                table.Remove(ObjectId);
             return Task.CompletedTask;
         }
 
         /// <summary>A copy of the stored object, or null.</summary>
-        internal static ParseObject Find(string className, string objectId)
-        {
-            lock (Tables)
-                return objectId != null && Tables.TryGetValue(className, out var table) && table.TryGetValue(objectId, out var stored)
-                    ? stored.Copy() : null;
-        }
+        internal static ParseObject Find(string className, string objectId) =>
+            objectId != null && Tables.TryGetValue(className, out var table) && table.TryGetValue(objectId, out var stored)
+                ? stored.Copy() : null;
 
         private ParseObject Copy()
         {
@@ -99,18 +90,15 @@ namespace Parse
         {
             if (string.IsNullOrEmpty(facebookId) || string.IsNullOrEmpty(accessToken))
                 return Task.FromException<ParseUser>(new InvalidOperationException("A Facebook id and access token are required"));
-            lock (Links)
+            var user = Links.TryGetValue(facebookId, out var objectId) ? ParseObject.Find(ParseUser.UserClass, objectId) as ParseUser : null;
+            if (user == null)
             {
-                var user = Links.TryGetValue(facebookId, out var objectId) ? ParseObject.Find(ParseUser.UserClass, objectId) as ParseUser : null;
-                if (user == null)
-                {
-                    user = new ParseUser();
-                    user.SaveAsync();
-                    Links[facebookId] = user.ObjectId;
-                }
-                ParseUser.CurrentUser = user;
-                return Task.FromResult(user);
+                user = new ParseUser();
+                user.SaveAsync();
+                Links[facebookId] = user.ObjectId;
             }
+            ParseUser.CurrentUser = user;
+            return Task.FromResult(user);
         }
     }
 }
