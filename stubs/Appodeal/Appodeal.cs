@@ -44,12 +44,8 @@ namespace AppodealAds.Unity.Api
         public static void setInterstitialCallbacks(IInterstitialAdListener listener) => _interstitialListener = listener;
         public static void setRewardedVideoCallbacks(IRewardedVideoAdListener listener) => _rewardedVideoListener = listener;
 
-        /// <summary>Both permissions answer granted (0).</summary>
-        public static void requestAndroidMPermissions(IPermissionGrantedListener listener)
-        {
-            listener?.writeExternalStorageResponse(0);
-            listener?.accessCoarseLocationResponse(0);
-        }
+        /// <summary>No permission to ask for: the listener hears nothing.</summary>
+        public static void requestAndroidMPermissions(IPermissionGrantedListener listener) { }
 
         public static bool show(int adTypes)
         {
