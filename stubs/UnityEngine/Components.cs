@@ -33,8 +33,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Transform transform => collider != null ? collider.transform : null;
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
     }
 
     public class Collision
@@ -58,7 +56,7 @@ namespace UnityEngine
                 if (c.bounds.IntersectRay(ray, out var d) && d <= maxDistance && d < best)
                 {
                     best = d;
-                    hitInfo = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) };
+                    hitInfo = new RaycastHit { collider = c };
                 }
             }
             return hitInfo.collider != null;
@@ -76,7 +74,6 @@ namespace UnityEngine
                 if (b.useGravity) b.velocity += gravity * dt;
                 b.velocity += b._force / b.mass * dt;
                 b._force = Vector3.zero;
-                if (b.drag > 0) b.velocity *= 1f / (1f + b.drag * dt);
                 b.transform.position += b.velocity * dt;
             }
             var all = Colliders();
@@ -104,12 +101,8 @@ namespace UnityEngine
         {
             if (to._destroyed) return;
             var c = new Collision { collider = other };
-            var targets = new List<GameObject> { to.gameObject };
-            var body = to.attachedRigidbody;
-            if (body != null && body.gameObject != to.gameObject) targets.Add(body.gameObject);
-            foreach (var g in targets)
-                foreach (var mb in g.GetComponents<MonoBehaviour>())
-                    if (!mb._destroyed) UnityHost.Call(mb, "OnCollisionEnter", c);
+            foreach (var mb in to.gameObject.GetComponents<MonoBehaviour>())
+                if (!mb._destroyed) UnityHost.Call(mb, "OnCollisionEnter", c);
         }
     }
 
@@ -149,7 +142,6 @@ namespace UnityEngine
         public bool isKinematic;
         public bool useGravity = true;
         public float mass = 1f;
-        public float drag;
         public float angularDrag = 0.05f;
         public Vector3 velocity;
         internal Vector3 _force;
@@ -169,8 +161,6 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal string _name;
-        public float normalizedTime { get; internal set; }
-        public float length { get; internal set; }
         public bool IsName(string name) => name == _name || name == "Base Layer." + _name;
     }
 
@@ -183,31 +173,24 @@ namespace UnityEngine
         private sealed class Transition { public string From, To; public float After; }
 
         public string defaultState = "Default";
-        public float speed = 1f;
         private string _state;
         private float _stateTime;
         private List<Transition> _transitions = new List<Transition>();
-        private Dictionary<string, float> _params = new Dictionary<string, float>();
 
         public void AddTransition(string from, string to, float afterSeconds) =>
             _transitions.Add(new Transition { From = from, To = to, After = afterSeconds });
 
-        public string currentState => _state ?? defaultState;
+        private string currentState => _state ?? defaultState;
         public void Play(string stateName) { _state = stateName; _stateTime = 0; }
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            var t = _transitions.FirstOrDefault(x => x.From == currentState);
-            var length = t != null && t.After > 0 ? t.After : 1f;
-            return new AnimatorStateInfo { _name = currentState, length = length, normalizedTime = _stateTime / length };
-        }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { _name = currentState };
 
-        public void SetBool(string name, bool value) => _params[name] = value ? 1 : 0;
+        public void SetBool(string name, bool value) { }
 
         internal void Advance(float dt)
         {
-            _stateTime += dt * speed;
-            for (int guard = 0; guard < 8; guard++)
+            _stateTime += dt;
+            while (true)
             {
                 var t = _transitions.FirstOrDefault(x => x.From == currentState && _stateTime >= x.After);
                 if (t == null) return;

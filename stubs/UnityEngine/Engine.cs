@@ -29,18 +29,13 @@ namespace UnityEngine
     public sealed class Time
     {
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
-        public static float timeScale { get; set; } = 1f;
 
         internal static void Advance(float dt)
         {
-            unscaledDeltaTime = dt;
-            deltaTime = dt * timeScale;
+            deltaTime = dt;
             time += deltaTime;
-            realtimeSinceStartup += dt;
             frameCount++;
         }
     }
@@ -55,10 +50,8 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        Mouse0 = 323, Mouse1, Mouse2
+        Escape = 27,
+        Mouse0 = 323
     }
 
     /// <summary>Driven by UnityHost: held keys and buttons persist, down/up flags and touches last one frame.</summary>
@@ -105,17 +98,12 @@ namespace UnityEngine
         {
             get
             {
-                var path = Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
-                if (s_data != null && path == s_path) return s_data;
-                s_path = path;
+                if (s_data != null) return s_data;
+                s_path = Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
                 s_data = new JObject();
-                try
-                {
-                    if (File.Exists(path))
-                        s_data = JsonConvert.DeserializeObject<JObject>(File.ReadAllText(path),
-                            new JsonSerializerSettings { DateParseHandling = DateParseHandling.None }) ?? new JObject();
-                }
-                catch (Exception e) { Debug.LogWarning("PlayerPrefs: can't read " + path + ": " + e.Message); }
+                if (File.Exists(s_path))
+                    s_data = JsonConvert.DeserializeObject<JObject>(File.ReadAllText(s_path),
+                        new JsonSerializerSettings { DateParseHandling = DateParseHandling.None }) ?? new JObject();
                 return s_data;
             }
         }
@@ -134,8 +122,7 @@ namespace UnityEngine
         public static void Save()
         {
             var data = Data;
-            try { File.WriteAllText(s_path, data.ToString(Formatting.Indented)); }
-            catch (Exception e) { Debug.LogWarning("PlayerPrefs: can't write " + s_path + ": " + e.Message); }
+            File.WriteAllText(s_path, data.ToString(Formatting.Indented));
         }
     }
 
@@ -155,8 +142,8 @@ namespace UnityEngine
 
     public sealed class Screen
     {
-        public static int width { get; set; } = 1280;
-        public static int height { get; set; } = 720;
+        public static int width { get; } = 1280;
+        public static int height { get; } = 720;
     }
 
     public sealed class SystemInfo
@@ -180,8 +167,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { _seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour _owner;
@@ -192,12 +177,9 @@ namespace UnityEngine
         internal bool _done;
     }
 
-    public abstract class CustomYieldInstruction
-    {
-        public abstract bool keepWaiting { get; }
-    }
+    public abstract class CustomYieldInstruction { }
 
-    /// <summary>Reads file:// URLs and plain paths from disk at once; there is no network here.</summary>
+    /// <summary>Reads file:// URLs from disk at once; there is no network here.</summary>
     public class WWW : CustomYieldInstruction
     {
         public WWW(string url)
@@ -208,11 +190,9 @@ namespace UnityEngine
                 error = "no network";
                 return;
             }
-            var path = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? Uri.UnescapeDataString(url.Substring(7)) : url;
             try
             {
-                bytes = File.ReadAllBytes(path);
-                using (var reader = new StreamReader(new MemoryStream(bytes), Encoding.UTF8, true)) text = reader.ReadToEnd();
+                bytes = File.ReadAllBytes(Uri.UnescapeDataString(url.Substring(7)));
                 texture = new Texture2D();
             }
             catch (Exception e) { error = e.Message; }
@@ -220,11 +200,9 @@ namespace UnityEngine
 
         public string url { get; }
         public byte[] bytes { get; }
-        public string text { get; }
         public string error { get; }
         public Texture2D texture { get; }
         public bool isDone => true;
-        public override bool keepWaiting => !isDone;
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

@@ -20,14 +20,14 @@ namespace UnityEngine
     /// <item>RegisterPrefab(name, build): Resources.Load(name) runs the builder once, outside the scene
     /// (no callbacks, not found by Find*), and caches the root; Instantiate copies it into the scene.</item>
     /// <item>Step(dt): one frame: BeforeFrame hooks, queued scenes, Start, Update, animators, physics,
-    /// coroutines, LateUpdate, end-of-frame coroutines, destroys, then one-frame input is cleared.</item>
+    /// coroutines, LateUpdate, destroys, then one-frame input is cleared.</item>
     /// <item>Input for the next frame: MousePosition, SetMouseButton, Touches (one frame), SetKey.</item>
     /// <item>Exceptions thrown by messages and coroutines are written to stderr and kept in Exceptions.</item>
     /// </list>
     /// </summary>
     public static class UnityHost
     {
-        private static string s_persistent, s_streaming;
+        private static string s_persistent;
 
         public static string PersistentDataPath
         {
@@ -39,12 +39,8 @@ namespace UnityEngine
             }
             set => s_persistent = value;
         }
-        public static string StreamingAssetsPath
-        {
-            get => s_streaming ?? Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-            set => s_streaming = value;
-        }
-        public static RuntimePlatform Platform { get; set; } = RuntimePlatform.LinuxPlayer;
+        public static string StreamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        public static RuntimePlatform Platform { get; } = RuntimePlatform.LinuxPlayer;
         public static bool QuitRequested { get; set; }
         public static List<Exception> Exceptions { get; } = new List<Exception>();
         /// <summary>Runs at the start of every frame (other stand-ins deliver queued callbacks here).</summary>
@@ -80,12 +76,10 @@ namespace UnityEngine
         public static void LoadScene(string name)
         {
             if (!s_scenes.TryGetValue(name, out var build)) { Debug.LogError("Scene '" + name + "' is not registered"); return; }
-            var outer = s_loadingNew;
             var made = s_loadingNew = new List<GameObject>();
             try { build(); }
             catch (Exception e) { Report(e, "scene " + name); }
-            finally { s_loadingNew = outer; }
-            if (outer != null) { outer.AddRange(made); return; }
+            finally { s_loadingNew = null; }
             foreach (var g in made) g._deferred = false;
             var set = new HashSet<GameObject>(made);
             foreach (var g in made)
@@ -148,9 +142,8 @@ namespace UnityEngine
             foreach (var mb in Behaviours()) if (mb._started && mb.isActiveAndEnabled) Call(mb, "Update");
             foreach (var a in s_components.OfType<Animator>().ToArray()) if (a.isActiveAndEnabled) a.Advance(Time.deltaTime);
             Physics.Step(Time.deltaTime);
-            RunCoroutines(false);
+            RunCoroutines();
             foreach (var mb in Behaviours()) if (mb._started && mb.isActiveAndEnabled) Call(mb, "LateUpdate");
-            RunCoroutines(true);
             ProcessDestroys();
             Input.EndFrame();
         }
@@ -214,7 +207,7 @@ namespace UnityEngine
                     b._onEnabled = false;
                     if (b is MonoBehaviour m) Call(m, "OnDisable");
                 }
-                if (c is MonoBehaviour mb) StopCoroutines(mb, null);
+                if (c is MonoBehaviour mb) StopCoroutines(mb);
             }
             foreach (var child in go._transform._children.ToArray())
             {
@@ -235,7 +228,7 @@ namespace UnityEngine
         {
             var (m, pt) = FindMethod(mb.GetType(), name);
             if (m == null) return false;
-            object[] args = pt == null ? null : new[] { arg ?? (pt.IsValueType ? Activator.CreateInstance(pt) : null) };
+            object[] args = pt == null ? null : new[] { arg };
             try { m.Invoke(mb, args); }
             catch (TargetInvocationException e) { Report(e.InnerException ?? e, mb.GetType().Name + "." + name); }
             catch (Exception e) { Report(e, mb.GetType().Name + "." + name); }
@@ -366,17 +359,17 @@ namespace UnityEngine
 
         private static readonly MainThread s_mainThread = new MainThread();
 
-        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, bool nested = false)
+        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
         {
             Coroutine started = null;
-            s_mainThread.Run(() => started = Start(mb, routine, nested));
+            s_mainThread.Run(() => started = Start(mb, routine));
             return started;
         }
 
-        private static Coroutine Start(MonoBehaviour mb, IEnumerator routine, bool nested)
+        private static Coroutine Start(MonoBehaviour mb, IEnumerator routine)
         {
             if (routine == null) return null;
-            if (!nested && (mb._destroyed || !mb._go.activeInHierarchy))
+            if (mb._destroyed || !mb._go.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + mb.name + "' is inactive!");
                 return null;
@@ -401,26 +394,22 @@ namespace UnityEngine
                 return;
             }
             var cur = co._routine.Current;
-            if (cur is IEnumerator ie) cur = StartCoroutine(co._owner, ie, true);
             co._wait = cur;
             if (cur is WaitForSeconds w) co._resumeAt = Time.time + w._seconds;
         }
 
-        private static bool Ready(Coroutine co, bool endOfFrame)
+        private static bool Ready(Coroutine co)
         {
-            if (co._wait is WaitForEndOfFrame) return endOfFrame;
-            if (endOfFrame || co._lastFrame >= Time.frameCount) return false;
+            if (co._lastFrame >= Time.frameCount) return false;
             switch (co._wait)
             {
                 case WaitForSeconds _: return Time.time >= co._resumeAt;
-                case Coroutine c: return c._done;
                 case WWW www: return www.isDone;
-                case CustomYieldInstruction y: return !y.keepWaiting;
                 default: return true;
             }
         }
 
-        private static void RunCoroutines(bool endOfFrame)
+        private static void RunCoroutines()
         {
             var stepped = new HashSet<Coroutine>();
             for (bool progress = true; progress;)
@@ -430,7 +419,7 @@ namespace UnityEngine
                 {
                     if (co._done || stepped.Contains(co)) continue;
                     if (co._owner._destroyed || !co._owner._go.activeInHierarchy) { co._done = true; continue; }
-                    if (!Ready(co, endOfFrame)) continue;
+                    if (!Ready(co)) continue;
                     stepped.Add(co);
                     Advance(co);
                     progress = true;
@@ -439,9 +428,9 @@ namespace UnityEngine
             s_coroutines.RemoveAll(c => c._done);
         }
 
-        internal static void StopCoroutines(MonoBehaviour mb, IEnumerator routine)
+        internal static void StopCoroutines(MonoBehaviour mb)
         {
-            foreach (var co in s_coroutines) if (co._owner == (object)mb && (routine == null || co._routine == routine)) co._done = true;
+            foreach (var co in s_coroutines) if (co._owner == (object)mb) co._done = true;
         }
 
         // ---- Instantiate ----
@@ -451,13 +440,6 @@ namespace UnityEngine
             if (original is null || original._destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             var src = original as GameObject ?? (original as Component)?.gameObject;
-            if (src == null)
-            {
-                var asset = (Object)Activator.CreateInstance(original.GetType(), true);
-                CopyFields(original, asset, map);
-                asset.name = original.name + "(Clone)";
-                return asset;
-            }
             var root = CloneTree(src, null, map);
             foreach (var pair in map.ToArray())
             {

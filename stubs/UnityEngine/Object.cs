@@ -194,11 +194,11 @@ namespace UnityEngine
             get => _parent == null ? _lr : (_parent.rotation * _lr).Normalized();
             set => _lr = (_parent == null ? value : Quaternion.Inverse(_parent.rotation) * value).Normalized();
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 eulerAngles => rotation.eulerAngles;
         public Vector3 lossyScale => _parent == null ? _ls : Vector3.Scale(_parent.lossyScale, _ls);
 
         public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
-        public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
+        public Vector3 up => rotation * Vector3.up;
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
 
         public Vector3 TransformPoint(Vector3 p)
@@ -219,7 +219,6 @@ namespace UnityEngine
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == _parent) return;
-            for (var t = p; t != null; t = t._parent) if (t == this) return;
             Vector3 pos = position, scale = lossyScale;
             var rot = rotation;
             var was = _go.activeInHierarchy;
