@@ -276,6 +276,5 @@ namespace UnityEngine
         public Ray(Vector3 origin, Vector3 direction) { _origin = origin; _direction = direction.normalized; }
         public Vector3 origin => _origin;
         public Vector3 direction => _direction;
-        public Vector3 GetPoint(float distance) => _origin + _direction * distance;
     }
 }
