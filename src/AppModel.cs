@@ -33,7 +33,7 @@ public class AppModel
     /// <summary>
     /// Set by ControllersManager.Awake.
     /// </summary>
-    public ControllersManager ControllersManager { get; internal set; }
+    public ControllersManager ControllersManager { get; set; }
 
     /// <summary>
     /// Both are replaced each time a "Multiplayer" object is spawned.

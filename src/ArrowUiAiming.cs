@@ -24,32 +24,23 @@ public class ArrowUiAiming : MonoBehaviour
     {
         Show(true);
 
-        if (_pointer != null)
-        {
-            var camera = AppModel.Instance.ControllersManager.CameraController.GetComponent<Camera>();
-            var start = camera.ScreenToWorldPoint(startPosition);
-            _pointer.position = new Vector3(start.x, start.y, _pointer.position.z);
+        var camera = AppModel.Instance.ControllersManager.CameraController.GetComponent<Camera>();
+        var start = camera.ScreenToWorldPoint(startPosition);
+        _pointer.position = new Vector3(start.x, start.y, _pointer.position.z);
 
-            // The bow aims along start - current (see ArrowsAttackController.Aiming).
-            var direction = new Vector3(startPosition.x - currentPosition.x, startPosition.y - currentPosition.y, 0);
-            if (direction.x != 0 || direction.y != 0)
-            {
-                _pointer.right = direction.normalized;
-            }
-            _pointer.localScale = new Vector3(power / GameConstants.MaxPower, 1, 1);
-        }
-
-        if (_powerLabel != null)
+        // The bow aims along start - current (see ArrowsAttackController.Aiming).
+        var direction = new Vector3(startPosition.x - currentPosition.x, startPosition.y - currentPosition.y, 0);
+        if (direction.x != 0 || direction.y != 0)
         {
-            _powerLabel.text = ((int)power).ToString();
+            _pointer.right = direction.normalized;
         }
+        _pointer.localScale = new Vector3(power / GameConstants.MaxPower, 1, 1);
+
+        _powerLabel.text = ((int)power).ToString();
     }
 
     public void Show(bool show)
     {
-        if (_visual != null)
-        {
-            _visual.SetActive(show);
-        }
+        _visual.SetActive(show);
     }
 }

@@ -24,15 +24,8 @@ public class ArrowUiCooldownController : MonoBehaviour
     {
         var isLocked = cooldown > 0;
 
-        if (_cooldownLabel != null)
-        {
-            _cooldownLabel.text = cooldown.ToString();
-            _cooldownLabel.gameObject.SetActive(isLocked);
-        }
-
-        if (_lock != null)
-        {
-            _lock.SetActive(isLocked);
-        }
+        _cooldownLabel.text = cooldown.ToString();
+        _cooldownLabel.gameObject.SetActive(isLocked);
+        _lock.SetActive(isLocked);
     }
 }

@@ -208,11 +208,6 @@ public class CameraController : MonoBehaviour
 
     private void MoveClouds(Transform[] clouds, float speed)
     {
-        if (clouds == null)
-        {
-            return;
-        }
-
         var halfWidth = _cloudsAreaWidth / 2;
         foreach (var cloud in clouds)
         {
@@ -232,11 +227,6 @@ public class CameraController : MonoBehaviour
 
     private static void SetActive(Transform[] clouds, bool active)
     {
-        if (clouds == null)
-        {
-            return;
-        }
-
         foreach (var cloud in clouds)
         {
             cloud.gameObject.SetActive(active);

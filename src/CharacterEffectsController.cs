@@ -4,9 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Visual feedback on one character: the damage or healing number, blood and the ragdoll push on
 /// a hit, arrows stuck in the body, and the power-up effects. Effects are instances of the
-/// optional prefabs below, kept by name; all but the shield go after GameConstants.EffectsLifeTime.
-/// Every serialized reference may be left empty, and is then skipped. The isPlayer flags tell on
-/// which side the character stands; the effects look the same on both.
+/// prefabs below, kept by name; all but the shield go after GameConstants.EffectsLifeTime. The
+/// isPlayer flags tell on which side the character stands; the effects look the same on both.
 /// </summary>
 public class CharacterEffectsController : MonoBehaviour
 {
@@ -69,17 +68,14 @@ public class CharacterEffectsController : MonoBehaviour
         // A shield leaves 0 damage: the number shows, the blood does not.
         ShowLabel(damage > 0 ? "-" + damage : "0", Color.red);
 
-        if (_bloodEffect != null && damage > 0)
+        if (damage > 0)
         {
             _bloodEffect.Simulate();
         }
 
         if (isDead)
         {
-            if (_ragdoll != null)
-            {
-                _ragdoll.Smash(bodyPart, arrowController.ArrowInfo.ArrowType, arrowController.transform.position);
-            }
+            _ragdoll.Smash(bodyPart, arrowController.ArrowInfo.ArrowType, arrowController.transform.position);
 
             // Only the man with the apple has a death animation (Character plays it in that mode only).
             var character = GetComponent<Character>();
@@ -123,7 +119,7 @@ public class CharacterEffectsController : MonoBehaviour
         AddEffect(LightningEffectName, _lightningEffectPrefab, false);
         ShowLabel("-" + damage, Color.red);
 
-        if (isDead && _ragdoll != null)
+        if (isDead)
         {
             _ragdoll.LightningHit();
         }
@@ -142,16 +138,11 @@ public class CharacterEffectsController : MonoBehaviour
     }
 
     /// <summary>
-    /// An effect of the same name is replaced. Without a prefab nothing is shown.
+    /// An effect of the same name is replaced.
     /// </summary>
     private void AddEffect(string effectName, GameObject prefab, bool isPersistent)
     {
         RemoveFromEffectsDictionary(effectName);
-
-        if (prefab == null)
-        {
-            return;
-        }
 
         var effect = (GameObject)Instantiate(prefab, transform.position, Quaternion.identity);
         effect.transform.parent = transform;
@@ -165,11 +156,6 @@ public class CharacterEffectsController : MonoBehaviour
 
     private void ShowLabel(string text, Color color)
     {
-        if (_damageLabel == null)
-        {
-            return;
-        }
-
         _damageLabel.text = text;
         _damageLabel.color = color;
         _damageLabel.gameObject.SetActive(true);
@@ -205,7 +191,7 @@ public class CharacterEffectsController : MonoBehaviour
         }
 
         // The label starts hidden and hides again EffectsLifeTime after it was last shown.
-        if (_damageLabel != null && _damageLabel.gameObject.activeSelf && Time.time >= _damageLabelEndTime)
+        if (_damageLabel.gameObject.activeSelf && Time.time >= _damageLabelEndTime)
         {
             _damageLabel.gameObject.SetActive(false);
         }

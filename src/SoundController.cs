@@ -52,7 +52,7 @@ public class SoundController : MonoBehaviour
 
         Debug.Log(description);
 
-        if (clips == null || index >= clips.Length || clips[index] == null)
+        if (index >= clips.Length || clips[index] == null)
         {
             return;
         }
