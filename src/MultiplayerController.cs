@@ -204,7 +204,10 @@ public class MultiplayerController : Photon.MonoBehaviour
 		else
 		{
             if(_isShowResultMenu)
+            {
+                _opponetWantPlayAgain = false;
                 return;
+            }
 
 			_playersInfoController.ResetOpponent();
 
@@ -253,6 +256,21 @@ public class MultiplayerController : Photon.MonoBehaviour
         _playerWantPlayAgain = true;
         _resultMenuController.ShowReadyLabel(true, true, true);
         ScenePhotonView.RPC("OnOpponentClickPlayAgain", PhotonTargets.Others);
+        CheckPlayAgain();
+    }
+
+    private void CheckPlayAgain()
+    {
+        if (!_playerWantPlayAgain || !_opponetWantPlayAgain)
+            return;
+
+        _playerWantPlayAgain = false;
+        _opponetWantPlayAgain = false;
+        PlayerStatistic.Clear();
+        OpponentStatistic.Clear();
+        ShowResultMenu(false);
+        SetGameIsStarted();
+        AppModel.Instance.GameController.RematchLvl();
     }
 
     public void SendCharacterInfo()
@@ -373,6 +391,7 @@ public class MultiplayerController : Photon.MonoBehaviour
     {
         _opponetWantPlayAgain = true;
         _resultMenuController.ShowReadyLabel(true, false, true);
+        CheckPlayAgain();
     }
 
     [RPC]

@@ -95,15 +95,43 @@ namespace Game.Tests
             Assert.Empty(run.Exceptions);
         }
 
+        // The player's shot, then Bob's killing hit: the online result menu with the prize of a loss.
+        private static string ShootAndLose(GameRun run, dynamic bob)
+        {
+            bob.RPC("OpponentTimeUp");
+            run.Do("wait 1", "tap ArrowsTypeController.OnClickArrow SimpleArrow", "wait 1", "aim -150 -40", "wait 4");
+            bob.RPC("RPCSendOpponentDamage", "100", "Head");
+            return run.Do("wait 1", "wait 4");
+        }
+
         [Fact]
-        public void ResultReadyLabelsAndCloseCreditsAndSearches()
+        public void RematchInEitherOrderThenCloseCreditsAndSearches()
         {
             var (run, bob) = DuelWithBob();
-            bob.RPC("RPCSendOpponentDamage", "100", "Head");
-            Assert.Contains("OnlineResult/_prizeText: Collect / 20", run.Do("wait 1", "wait 4"));
+            dynamic online = run.Model.MultiplayerController, game = run.Model.GameController;
+            Assert.Contains("OnlineResult/_prizeText: Collect / 20", ShootAndLose(run, bob));
+            Assert.Contains("_playerReadyLabel: Ready!", run.Do("tap ResultMenuController.OnClickRematch"));
+            bob.RPC("OnOpponentClickPlayAgain");
+            var screen = run.Do("wait 1");
+            Assert.Contains("menus: Game", screen);
+            Assert.Contains("PlayerInfo/_hpController: 100%", screen);
+            Assert.Contains("OpponentInfo/_hpController: 100%", screen);
+            Assert.Contains("Opponent turn", screen);
+            Assert.False((bool)game.IsLevelCompleted);
+
+            Assert.Contains("OnlineResult/_prizeText: Collect / 20", ShootAndLose(run, bob));
+            Assert.Equal(1, (int)online.PlayerStatistic.Shots); // counted anew in each match
+            Assert.Equal(2, (int)online.OpponentWin);
             bob.RPC("OnOpponentClickPlayAgain");
             Assert.Contains("_opponentReadyLabel: Ready!", run.Do("wait 1"));
-            Assert.Contains("_playerReadyLabel: Ready!", run.Do("tap ResultMenuController.OnClickRematch"));
+            Assert.Contains("menus: Game", run.Do("tap ResultMenuController.OnClickRematch"));
+
+            // Bob is ready again and then leaves: the player's tap starts no duel.
+            bob.RPC("RPCSendOpponentDamage", "100", "Head");
+            run.Do("wait 1", "wait 4");
+            bob.RPC("OnOpponentClickPlayAgain");
+            bob.Leave();
+            Assert.Contains("menus: OnlineResult", run.Do("wait 1", "tap ResultMenuController.OnClickRematch", "wait 1"));
 
             run.Do("tap ResultMenuController.OnClickClose");
             Assert.Equal(70, (int)run.Model.PlayerInfo.Gold); // 100 - 50 buy-in + 20 for a loss
