@@ -593,8 +593,8 @@ public class CharacterInfo
             var totaltRating = PlayerPrefs.GetInt("totalRaiting");
             var iconUrl = PlayerPrefs.GetString("urlIcon");
             var accessToken = PlayerPrefs.GetString("accessToken");
-            // The trailing ';' from Save makes Split yield a final empty id.
-            var inventory = PlayerPrefs.GetString("inventory").Split(';').ToList();
+            // The trailing ';' from Save would make Split yield a final empty id, so empty ids are dropped.
+            var inventory = PlayerPrefs.GetString("inventory").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToList();
 
             characterInfo = new CharacterInfo(characterName, chacrterHp, characterExp, characterLvl, bowName, armourName, totaltRating, iconUrl, accessToken);
             characterInfo.InventoryItemsIds = inventory;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 using System.IO;
@@ -137,8 +138,8 @@ public class ItemsXmlParser
                         reader["icon"],
                         reader["name"],
                         powerUpType,
-                        float.Parse(reader["priceGold"]),
-                        float.Parse(reader["priceGem"]),
+                        float.Parse(reader["priceGold"], CultureInfo.InvariantCulture),
+                        float.Parse(reader["priceGem"], CultureInfo.InvariantCulture),
                         int.Parse(reader["lvl"])));
                     break;
                 case ItemType.Arrow:
@@ -149,8 +150,8 @@ public class ItemsXmlParser
                         reader["icon"],
                         reader["name"],
                         arrowType,
-                        float.Parse(reader["priceGold"]),
-                        float.Parse(reader["priceGem"]),
+                        float.Parse(reader["priceGold"], CultureInfo.InvariantCulture),
+                        float.Parse(reader["priceGem"], CultureInfo.InvariantCulture),
                         int.Parse(reader["lvl"])));
                     break;
                 default:
@@ -199,11 +200,11 @@ public class ItemsXmlParser
                         reader["id"],
                         reader["name"],
                         reader["icon"],
-                        float.Parse(reader["priceGold"]),
-                        float.Parse(reader["priceGem"]),
+                        float.Parse(reader["priceGold"], CultureInfo.InvariantCulture),
+                        float.Parse(reader["priceGem"], CultureInfo.InvariantCulture),
                         int.Parse(reader["minDamage"]),
                         int.Parse(reader["maxDamage"]),
-                        float.Parse(reader["criticalChance"]),
+                        float.Parse(reader["criticalChance"], CultureInfo.InvariantCulture),
                         int.Parse(reader["lvl"])));
                     break;
                 default:
@@ -227,8 +228,8 @@ public class ItemsXmlParser
                         reader["id"],
                         reader["name"],
                         reader["icon"],
-                        float.Parse(reader["priceGold"]),
-                        float.Parse(reader["priceGem"]),
+                        float.Parse(reader["priceGold"], CultureInfo.InvariantCulture),
+                        float.Parse(reader["priceGem"], CultureInfo.InvariantCulture),
                         int.Parse(reader["headDefence"]),
                         int.Parse(reader["bodyDefence"]),
                         int.Parse(reader["legsDefence"]),

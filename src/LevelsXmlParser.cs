@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 using UnityEngine;
@@ -63,9 +64,9 @@ public class LevelsXmlParser
                 // name must spell a GameObjType member exactly, or Enum.Parse throws. An absent
                 // coordinate becomes 0.
                 GameObjType type = (GameObjType)Enum.Parse(typeof(GameObjType), subTreeRead["name"]);
-                float x = subTreeRead["x"] != null ? float.Parse(subTreeRead["x"]) : 0;
-                float y = subTreeRead["y"] != null ? float.Parse(subTreeRead["y"]) : 0;
-                float z = subTreeRead["z"] != null ? float.Parse(subTreeRead["z"]) : 0;
+                float x = subTreeRead["x"] != null ? float.Parse(subTreeRead["x"], CultureInfo.InvariantCulture) : 0;
+                float y = subTreeRead["y"] != null ? float.Parse(subTreeRead["y"], CultureInfo.InvariantCulture) : 0;
+                float z = subTreeRead["z"] != null ? float.Parse(subTreeRead["z"], CultureInfo.InvariantCulture) : 0;
 
                 lvlObjects.Add(new GameObjInfo(type, new Vector3(x, y, z)));
                 break;

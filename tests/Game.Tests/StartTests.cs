@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 using Xunit;
 
 namespace Game.Tests
@@ -25,6 +28,17 @@ namespace Game.Tests
             Assert.Contains("PlayerStats/_gold: 70", again.Screen);
             Assert.Equal(name, (string)again.Model.PlayerInfo.Name);
             Assert.Equal("Toy bow", (string)again.Model.PlayerInfo.Bow.Name);
+
+            // A saved profile loaded and saved again keeps its items and gains no blank id.
+            again.Model.PlayerInfo.AddToInventory("101");
+            again.Call("CharacterInfo", "Load").Save();
+            Assert.Equal(new[] { "101" }, ((List<string>)again.Call("CharacterInfo", "Load").InventoryItemsIds).ToArray());
+
+            // Level coordinates read under a comma-decimal locale keep their decimals.
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try { Assert.Equal(0.6f, (float)again.Call("LevelsXmlParser", "GetLevelsInfos", new object[] { null })[0].LevelObjects[0].Position.y); }
+            finally { CultureInfo.CurrentCulture = culture; }
             Assert.Empty(again.Exceptions);
         }
     }
