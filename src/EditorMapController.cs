@@ -26,7 +26,10 @@ public class EditorMapController : MonoBehaviour
 
     private void OnClickZoomPlus()
     {
-        _mapCamera.orthographicSize--;
+        if (_mapCamera.orthographicSize > 1)
+        {
+            _mapCamera.orthographicSize--;
+        }
     }
 
     private void OnClickZoomMinus()
@@ -55,6 +58,8 @@ public class EditorMapController : MonoBehaviour
     {
         if (Input.GetMouseButtonDown(0))
         {
+            // A release outside the viewport is not seen, so a press starts from no target.
+            _gameObjToMove = null;
             Ray ray = _mapCamera.ScreenPointToRay(Input.mousePosition);
             RaycastHit hit = new RaycastHit();
             // Uses 3D physics, so only objects with 3D colliders can be picked.

@@ -30,6 +30,14 @@ namespace Game.Tests
             run.Do("drag 1 -50 -50 -150 -50", "drag 0 -50 -50 -10 -10");
             Assert.Equal(cameraX, (float)camera.transform.position.x);
             Assert.Same(fighter, editor.SelectedObject);
+
+            // A drag released outside the view, then a click on empty space: nothing moves, nothing is selected.
+            point = camera.WorldToScreenPoint(fighter.transform.position);
+            run.Do($"drag 0 {point.x} {point.y} {point.x} -20");
+            float fighterX = fighter.transform.position.x;
+            run.Do("drag 0 640 700 700 700");
+            Assert.Equal(fighterX, (float)fighter.transform.position.x);
+            Assert.Null((object)editor.SelectedObject);
             Assert.Empty(run.Exceptions);
         }
     }
