@@ -45,7 +45,7 @@ public class ItemsXmlParser
             pathToFile = Path.Combine(Application.streamingAssetsPath, "items2.xml");
         }
 
-        XmlReader reader = XmlReader.Create(pathToFile);
+        using XmlReader reader = XmlReader.Create(pathToFile);
         List<IItemInfo> items = new List<IItemInfo>();
 
         // Only start elements named "category" are used; anything else at this level is skipped.
@@ -118,10 +118,8 @@ public class ItemsXmlParser
         List<IItemInfo> items = new List<IItemInfo>();
         while (reader.Read())
         {
-            // Unlike the money, bow and armour parsers, the current element is not checked to be a
-            // start element, so an item that is not empty also fires on its end tag, with no
-            // attributes.
-            if (reader.Name != "item")
+            // Only start elements count, so an item with its own end tag is read once.
+            if (reader.Name != "item" || !reader.IsStartElement())
             {
                 continue;
             }
@@ -168,6 +166,11 @@ public class ItemsXmlParser
 
         while (reader.Read())
         {
+            if (!reader.IsStartElement())
+            {
+                continue;
+            }
+
             switch (reader.Name)
             {
                 case "item":
@@ -193,6 +196,11 @@ public class ItemsXmlParser
 
         while (reader.Read())
         {
+            if (!reader.IsStartElement())
+            {
+                continue;
+            }
+
             switch (reader.Name)
             {
                 case "item":
@@ -221,6 +229,11 @@ public class ItemsXmlParser
 
         while (reader.Read())
         {
+            if (!reader.IsStartElement())
+            {
+                continue;
+            }
+
             switch (reader.Name)
             {
                 case "item":

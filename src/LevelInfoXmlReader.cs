@@ -24,8 +24,7 @@ public class LevelInfoXmlReader {
 		}		
 		else path = Path.Combine (Application.streamingAssetsPath, "progress.xml");
 		
-		// The reader is never disposed, so the file handle stays open.
-		XmlReader reader1 = XmlReader.Create(path);
+		using XmlReader reader1 = XmlReader.Create(path);
 		Dictionary<string, ArenaInfo> levels = new Dictionary<string, ArenaInfo>();
 
 		while(reader1.Read())
@@ -63,8 +62,11 @@ public class LevelInfoXmlReader {
 
 		while(reader.Read())
 		{
-			// This matches on name only, so both start and end "range" nodes would reach the Add
-			// call. In practice these are self-closing elements. A repeated id throws.
+			// Only start elements count, so a range with its own end tag is read once. A repeated
+			// id throws.
+			if(!reader.IsStartElement())
+				continue;
+
 			switch(reader.Name)
 			{
 				case "range":

@@ -35,7 +35,7 @@ public class LevelsXmlParser
     }
 
 
-    XmlReader reader = XmlReader.Create(source);
+    using XmlReader reader = XmlReader.Create(source);
     List<LevelInfo> levelsInfos = new List<LevelInfo>();
     // Only start elements are handled. Each "level" reads its own subtree, so obj entries belong
     // to the level that contains them.
@@ -57,6 +57,12 @@ public class LevelsXmlParser
 
           while (subTreeRead.Read())
           {
+            // An obj written with its own end tag must not be read a second time at that end tag.
+            if (!subTreeRead.IsStartElement())
+            {
+              continue;
+            }
+
             switch (subTreeRead.Name)
             {
                 // obj
