@@ -41,8 +41,8 @@ public class EquipmentController : MonoBehaviour
         SwitchLevelFront(15, -6.75f);
         OffActiveButtonsMenu();
         AppModel.Instance.GameController.MenuManager.TutorTextController.ShowText(1);
-        // Subscribed on every enable and never removed here, so reopening the screen adds another
-        // handler.
+        // Removed first, so reopening the screen keeps a single handler.
+        _inventoryController.onTutorEquiped -= OnTutorEquiped;
         _inventoryController.onTutorEquiped += OnTutorEquiped;
     }
 

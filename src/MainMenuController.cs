@@ -176,9 +176,9 @@ public class MainMenuController : MonoBehaviour {
 			AppModel.Instance.GameController.ClearGameType();
 			
 			AppModel.Instance.GameController.MenuManager.BlackBackground.SetActive(false);
-			Vector3 pos = _contents[2].transform.position;
+			Vector3 pos = _contents[2].transform.localPosition;
 			pos.z = 0;
-			_contents[2].transform.position = pos;
+			_contents[2].transform.localPosition = pos;
 
 			// The level-up reveal is consumed once, at the current level. During the tutorial the
 			// flag stays set until a later non-tutorial show.
