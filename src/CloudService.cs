@@ -31,18 +31,21 @@ public class CloudService
                 if (t.IsFaulted || t.IsCanceled)
                 {
                     Debug.Log("No Login");
+                    return t;
                 }
                 else
                 {
                     Debug.Log("Login was successful");
-                    SaveUserData(t.Result, AppModel.Instance.PlayerInfo);
+                    return SaveUserData(t.Result, AppModel.Instance.PlayerInfo);
                 }
-            });
+            }).Unwrap();
 
         // Polls once per frame. The continuation finishes before pUser completes, so loadId from
-        // SaveUserData is set before RemoveOldUser reads it.
+        // SaveUserData is set before RemoveOldUser reads it. A failed login or save stops here.
         while (!pUser.IsCompleted)
             yield return null;
+        if (pUser.IsFaulted || pUser.IsCanceled)
+            yield break;
         RemoveOldUser();
         if (onComplete != null)
             onComplete();
@@ -50,12 +53,12 @@ public class CloudService
     }
 
     /// <summary>
-    /// Deletes the superseded PlayerInfo record after the account was relinked. Does nothing for a
-    /// first-time player.
+    /// Deletes the superseded PlayerInfo record after the account was relinked to another one. Does
+    /// nothing for a first-time player, or when there is no other current save.
     /// </summary>
     private void RemoveOldUser()
     {
-        if (string.IsNullOrEmpty(loadId))
+        if (string.IsNullOrEmpty(loadId) || string.IsNullOrEmpty(ParseController.Instance.ID) || loadId == ParseController.Instance.ID)
             return;
         var query = ParseObject.GetQuery("PlayerInfo");
         query.GetAsync(loadId).ContinueWith((t) =>
@@ -82,7 +85,7 @@ public class CloudService
             if (!string.IsNullOrEmpty(ParseController.Instance.ID))
             {
                 user["gameObjId"] = ParseController.Instance.ID;
-                savedGameId = ParseController.Instance.ID;
+                savedGameId = string.IsNullOrEmpty(ParseController.Instance.ID) ? loadId : ParseController.Instance.ID;
             }
             else
             {
@@ -106,7 +109,7 @@ public class CloudService
                     return;
                 }
                 var obj = x.Result;
-                savedGameId = loadId;
+                savedGameId = string.IsNullOrEmpty(ParseController.Instance.ID) ? loadId : ParseController.Instance.ID;
                 // Ratings may be absent and default to 0. The other fields must exist, and the
                 // parsed ones must hold integers.
                 var totalRaiting = obj.ContainsKey("totalRaiting") ? obj.Get<int>("totalRaiting") : 0;
@@ -118,9 +121,10 @@ public class CloudService
                     int.Parse(obj["countGames"].ToString()));
                 PlayerPrefs.SetString("ScoreId", obj["scoreId"].ToString());
             });
-            // Set before the restore finishes. The account now points at the current save, and
-            // loadId marks the old one for deletion.
-            user["gameObjId"] = ParseController.Instance.ID;
+            // Set before the restore finishes. With a current save, the account now points at it,
+            // and loadId marks the old one for deletion; without one it keeps the old link.
+            if (!string.IsNullOrEmpty(ParseController.Instance.ID))
+                user["gameObjId"] = ParseController.Instance.ID;
         }
         return user.SaveAsync();
     }

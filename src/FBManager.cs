@@ -120,13 +120,12 @@ public class FBManager
 	{
 		// Unsubscribes first so that repeated logins leave only one subscription to the session
 		// opened event.
-		if (_onReauthorization != null)
-			FacebookManager.sessionOpenedEvent -= Reauthorization;
+		FacebookManager.sessionOpenedEvent -= Reauthorization;
 		
 		_onReauthorization = onReauthorization;
 		FacebookManager.sessionOpenedEvent += Reauthorization;
 		
-		FacebookAndroid.loginWithPublishPermissions(_defaultPermissionsPublic);
+		FacebookAndroid.loginWithPublishPermissions(permissions ?? _defaultPermissionsPublic);
 	}
 	
 	private void SimpleRequest(P31Error er)

@@ -25,8 +25,13 @@ public class LoginPopupController : MonoBehaviour
         _enterNamePopup.SetActive(false);
         // NameField is still null until GenerateName runs.
         _txtInputName.emptyDisplayText = NameField;
-        // Subscribed on each enable and never removed, so re-enabling adds duplicate handlers.
+        // Subscribed on each enable and removed on disable, so only a shown popup handles it.
         FacebookManager.loginFailedEvent += HandleloginFailedEvent;
+    }
+
+    private void OnDisable()
+    {
+        FacebookManager.loginFailedEvent -= HandleloginFailedEvent;
     }
 
     private void GenerateName()
@@ -59,6 +64,8 @@ public class LoginPopupController : MonoBehaviour
 
     private void OnClickOk()
     {
+        if (!string.IsNullOrEmpty(_txtInputName.Text))
+            NameField = _txtInputName.Text;
         DefaulLoginToPlayfab(NameField);
     }
 

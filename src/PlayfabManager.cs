@@ -132,6 +132,7 @@ public class PlayfabManager
 			{
 				Debug.Log("Got error setting user data Ancestor to Arthur");
 				Debug.Log(error.ErrorDetails);
+				OnCathException(error.ErrorMessage);
 			});
 	}
 
@@ -172,16 +173,15 @@ public class PlayfabManager
 					Debug.LogWarning("DataInfo isn't found");
 				}
 			}
+
+			// Runs once the reply is in, so UserData already holds what it brought.
+			if (onCompleteReadData != null)
+				onCompleteReadData.Invoke();
 		}, (error) =>
 		{
 			Debug.Log("Got error retrieving user data:");
-			Debug.Log(error.ErrorMessage);
+			OnCathException(error.ErrorMessage);
 		});
-
-		// This runs right after the request is sent, not inside the result callback, so UserData
-		// may still be unset or hold old data when the callback fires.
-		if (onCompleteReadData != null)
-			onCompleteReadData.Invoke();
 	}
 
 	private void OnCathException(string error)
@@ -211,9 +211,9 @@ public class PlayfabManager
 			if (result.Data == null || result.Data.Count == 0)
 			{
 				Debug.Log("No user data available");
-				// An empty set here also raises onEmptyUserData, the same event the player's own
-				// load uses.
-				OnEmptyUserData();
+				// Only the player's own empty set raises onEmptyUserData, the event of its own load.
+				if (pfId == PlayFabId)
+					OnEmptyUserData();
 			}
 			else
 			{

@@ -57,6 +57,8 @@ public class tk2dUITextInput : MonoBehaviour
 {
     public tk2dTextMesh emptyDisplayLabel;
     public string emptyDisplayText = "";
+    /// <summary>What the player typed; empty until then.</summary>
+    public string Text { get; set; } = "";
 }
 
 public class tk2dUIToggleButton : MonoBehaviour

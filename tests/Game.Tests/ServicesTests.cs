@@ -70,6 +70,9 @@ namespace Game.Tests
             fb.GetAllFriends(complete);
             Assert.Empty(Friends());
             Assert.Equal((6, 3), (done, valid));
+            fb.Login(null, null);
+            fb.Login(null, complete); // one session handler, however often Login ran
+            Assert.Equal(7, done);
         }
 
         private static void Until(GameRun run, Func<bool> done)
@@ -109,6 +112,21 @@ namespace Game.Tests
             Until(run, () => (string)run.Call("PlayerPrefs", "GetString", "ScoreId") == "sLegolas");
             Assert.Equal("Legolas", (string)run.Model.PlayerInfo.Name);
             Assert.Equal(second, (string)run.Static("ParseUser", "CurrentUser")["gameObjId"]);
+            Assert.Equal(second, (string)run.Static("CloudService", "Instance").savedGameId);
+
+            game.StartCoroutine(run.Static("CloudService", "Instance").Login(done)); // the account already holds the live save
+            Until(run, () => logins == 3);
+            Assert.False(run.Call("ParseObject", "GetQuery", "PlayerInfo").GetAsync(second).IsFaulted);
+        }
+
+        [Fact]
+        public void FailedUserDataReadIsReported()
+        {
+            dynamic playfab = new GameRun().Static("PlayfabManager", "I"); // not signed in: requests fail
+            var errors = new List<string>();
+            playfab.onCathException = (Action<string>)errors.Add;
+            playfab.GetUserData();
+            Assert.Single(errors);
         }
 
         [Fact]

@@ -26,6 +26,12 @@ namespace Game.Tests
             Assert.Equal(name, (string)again.Model.PlayerInfo.Name);
             Assert.Equal("Toy bow", (string)again.Model.PlayerInfo.Bow.Name);
             Assert.Empty(again.Exceptions);
+
+            var typed = new GameRun();
+            typed.Do("tap LoginPopupController.OnClickGuestLogin");
+            typed.Call("Object", "FindObjectOfType", typed.Type("tk2dUITextInput")).Text = "Robin";
+            Assert.Contains("_playerName/_text: Robin", typed.Do("tap LoginPopupController.OnClickOk"));
+            Assert.Equal("Robin", (string)typed.Model.PlayerInfo.Name);
         }
     }
 }
