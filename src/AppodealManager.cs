@@ -15,14 +15,19 @@ public class AppodealManager : MonoBehaviour, IInterstitialAdListener, IPermissi
     {
         get
         {
-            // Falls back to a lazily created instance when accessed before Awake has run.
-            return _instance ?? (_instance = new AppodealManager());
+            // Falls back to an instance on a new GameObject when accessed before Awake has run.
+            return _instance ?? (_instance = new GameObject("AppodealManager").AddComponent<AppodealManager>());
         }
     }
 
     void Awake()
     {
-        // Awake replaces any instance the accessor created earlier.
+        // An instance the accessor created earlier stays, with its callbacks; this one goes.
+        if (_instance != null && _instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
         _instance = this;
         Appodeal.requestAndroidMPermissions(this);
         // Listeners are set here, before Init runs in Start, so early load callbacks reach this
@@ -61,8 +66,7 @@ public class AppodealManager : MonoBehaviour, IInterstitialAdListener, IPermissi
 
     public void ShowInterstition(Action callback)
     {
-        // Replaces any earlier callback; it stays set and runs again on every later interstitial
-        // close.
+        // Replaces any earlier callback; it runs once, on the next interstitial close.
         onInterstitionComplete = callback;
         ShowInterstition();
     }
@@ -75,8 +79,10 @@ public class AppodealManager : MonoBehaviour, IInterstitialAdListener, IPermissi
 
     private void OnInterstitionComplete()
     {
-        if (onInterstitionComplete != null)
-            onInterstitionComplete.Invoke();
+        var callback = onInterstitionComplete;
+        onInterstitionComplete = null;
+        if (callback != null)
+            callback.Invoke();
     }
 
     public void onRewardedVideoLoaded()

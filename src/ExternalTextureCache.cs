@@ -28,14 +28,15 @@ public class ExternalTextureCache
                 {
                     Debug.Log("Texture loaded: " + www.url);
                     _texture = www.texture;
-
-                    foreach (OnTextureLoaded callback in _callbacks)
-                    {
-                        callback(_texture);
-                    }
-                    // Emptied once delivered so the callbacks are not held or run again.
-                    _callbacks.Clear();
                 }
+
+                // A failed download delivers no texture (null), as later callers get it too.
+                foreach (OnTextureLoaded callback in _callbacks)
+                {
+                    callback(_texture);
+                }
+                // Emptied once delivered so the callbacks are not held or run again.
+                _callbacks.Clear();
                 _isDone = true;
             });
         }

@@ -36,6 +36,9 @@ public class LeaderboardPopup : MonoBehaviour
     private void CallbackPublicData(string pfId,string name, string lvl, string iconUrl)
     {
         LeaderboadrItem item = _leaderboadr.Find(x => x.PlayFabId == pfId);
+        // A reply for an entry of an earlier list has no item here.
+        if (item == null)
+            return;
         item.UserName = name;
         item.Lvl = lvl;
         item.IconUrl = iconUrl;

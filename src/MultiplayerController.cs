@@ -344,7 +344,7 @@ public class MultiplayerController : Photon.MonoBehaviour
 
     public void SyncPlayersAfterDisconnect(int opponentHp, int playerHp, bool opponentTurn)
     {
-        ScenePhotonView.RPC("SyncAfterDisconnect", PhotonTargets.Others, playerHp, opponentHp, opponentTurn);
+        ScenePhotonView.RPC("SyncAfterDisconnect", PhotonTargets.Others, opponentHp, playerHp, opponentTurn);
     }
 
 	public void OnCreatedRoom()

@@ -49,12 +49,14 @@ public class PlayersMultiplayerInfoController : MonoBehaviour
         if (!string.IsNullOrEmpty(FBManager.Instance.UserIconUrl))
         {
             _defaultIcon.gameObject.SetActive(false);
+            _portraitFB.gameObject.SetActive(true);
             ExternalTextureCache.Instance.GetTexture(FBManager.Instance.UserIconUrl, AddTextureForPlayer);
         }
         else
             _portraitFB.gameObject.SetActive(false);
 
 
+        _isStopTimer = false;
         _timerReseach = 20f;
     }
 
@@ -87,6 +89,7 @@ public class PlayersMultiplayerInfoController : MonoBehaviour
         _opponentNameShadow.text = AppModel.Instance.GetOpponentByIndex(0).Name;
 
         _portraitFBOp.gameObject.SetActive(false);
+        _defaultIconOp.gameObject.SetActive(true);
 
         if (!string.IsNullOrEmpty(AppModel.Instance.GetOpponentByIndex(0).IconUrl))
             ExternalTextureCache.Instance.GetTexture(AppModel.Instance.GetOpponentByIndex(0).IconUrl, AddTextureForOpp);

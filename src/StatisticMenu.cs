@@ -130,14 +130,15 @@ public class StatisticMenu : MonoBehaviour
     }
 
 	/// <summary>
-	/// Shows opponent 0. Without an icon URL its portrait stays hidden and the default icon stays
-	/// visible.
+	/// Shows opponent 0. Without an icon URL its portrait stays hidden and the default icon is
+	/// shown.
 	/// </summary>
 	public void SetOpponent()
 	{
 		_opponentLvl.text = AppModel.Instance.GetOpponentByIndex(0).Lvl.ToString();
 		_opponentName.SetText(AppModel.Instance.GetOpponentByIndex(0).Name);
 		_portraitFBOp.gameObject.SetActive(false);
+		_defaultIconOp.gameObject.SetActive(true);
 		if (!string.IsNullOrEmpty(AppModel.Instance.GetOpponentByIndex(0).IconUrl))
 		{
 			ExternalTextureCache.Instance.GetTexture(AppModel.Instance.GetOpponentByIndex(0).IconUrl, AddTextureForOpp);
@@ -167,6 +168,7 @@ public class StatisticMenu : MonoBehaviour
 		if (!string.IsNullOrEmpty(FBManager.Instance.UserIconUrl))
 		{
             _defaultIcon.gameObject.SetActive(false);
+			_portraitFB.gameObject.SetActive(true);
 			ExternalTextureCache.Instance.GetTexture(FBManager.Instance.UserIconUrl, AddTextureForPlayer);
 		}
 		else

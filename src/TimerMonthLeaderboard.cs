@@ -16,8 +16,9 @@ public class TimerMonthLeaderboard : MonoBehaviour
     }
     private void Update()
     {
-        // The difference is not clamped, so it can go negative if the object stays enabled past
-        // the month's end.
+        // Past the month's end, the countdown goes on to the end of the next month.
+        if (System.DateTime.Now >= _endDate)
+            _endDate = _endDate.AddMonths(1);
         var dif = _endDate - System.DateTime.Now;
         string result = string.Format("Tourney will close in: {0} days {1:d2}:{2:d2}:{3:d2}", dif.Days, dif.Hours, dif.Minutes, dif.Seconds);
         _timer.text = result;

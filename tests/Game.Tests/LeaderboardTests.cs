@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Xunit;
 
@@ -36,6 +37,21 @@ namespace Game.Tests
             dynamic row1 = run.Call("GameObject", "Find", "Row1").transform, row2 = run.Call("GameObject", "Find", "Row2").transform;
             Assert.True(row1.Find("_iconDefaul").gameObject.activeSelf && !row1.Find("_portraitFB").gameObject.activeSelf);
             Assert.True(row2.Find("_portraitFB").gameObject.activeSelf && !row2.Find("_iconDefaul").gameObject.activeSelf);
+
+            // A player with no public data reaches the list; the player's own empty-save event stays quiet.
+            playfab.LoginWithFacebook("TITLE", "token9", null);
+            playfab.UpdateStatistics("PeriodRate", 990);
+            playfab.Login("TITLE", "", null);
+            int empty = 0;
+            playfab.onEmptyUserData = (Action)(() => empty++);
+            Assert.Contains("Row1/_txtValue: 990", run.Do("tap LeaderboardPopup.ClickClose", "tap MainMenuController.OnClickShowLeaderboard", "wait 0.5"));
+            Assert.Equal(0, empty);
+
+            int loaded = 0; // a portrait that fails to download still answers its caller
+            Action<object> count = texture => loaded++;
+            run.Static("ExternalTextureCache", "Instance").GetTexture("file://" + icon + ".missing", (dynamic)Delegate.CreateDelegate(run.Type("OnTextureLoaded"), count.Target, count.Method));
+            run.Do("wait 0.5");
+            Assert.Equal(1, loaded);
             Assert.Empty(run.Exceptions);
         }
 

@@ -137,6 +137,7 @@ namespace Game.Tests
             Assert.Equal(70, (int)run.Model.PlayerInfo.Gold); // 100 - 50 buy-in + 20 for a loss
             Assert.DoesNotContain("_opponentName", run.Do("wait 1"));
             Assert.Contains("menus: Waiting", run.Screen);
+            Assert.Contains("menus: PreBattle", run.Do("wait 21")); // nobody came: the bot again
             Assert.Empty(run.Exceptions);
         }
         [Fact]
@@ -167,6 +168,8 @@ namespace Game.Tests
             bob.RPC("SyncAfterDisconnect", 50, 50, false);
             run.Do("wait 2");
             Assert.True((bool)game.OpponentTurn);
+            run.Model.MultiplayerController.SyncPlayersAfterDisconnect(30, 70, true);
+            Assert.Contains("SyncAfterDisconnect 30,70,True;", Sent(bob)); // Bob's player is our opponent
             Assert.Empty(run.Exceptions);
         }
     }
