@@ -85,7 +85,7 @@ public class CloudService
             if (!string.IsNullOrEmpty(ParseController.Instance.ID))
             {
                 user["gameObjId"] = ParseController.Instance.ID;
-                savedGameId = string.IsNullOrEmpty(ParseController.Instance.ID) ? loadId : ParseController.Instance.ID;
+                savedGameId = ParseController.Instance.ID;
             }
             else
             {
