@@ -40,6 +40,12 @@ namespace Game.Tests
             try { Assert.Equal(0.6f, (float)again.Call("LevelsXmlParser", "GetLevelsInfos", new object[] { null })[0].LevelObjects[0].Position.y); }
             finally { CultureInfo.CurrentCulture = culture; }
             Assert.Empty(again.Exceptions);
+
+            var typed = new GameRun();
+            typed.Do("tap LoginPopupController.OnClickGuestLogin");
+            typed.Call("Object", "FindObjectOfType", typed.Type("tk2dUITextInput")).Text = "Robin";
+            Assert.Contains("_playerName/_text: Robin", typed.Do("tap LoginPopupController.OnClickOk"));
+            Assert.Equal("Robin", (string)typed.Model.PlayerInfo.Name);
         }
     }
 }
