@@ -39,8 +39,8 @@ public class GameController : MonoBehaviour
     /// </summary>
     private int _currentLevel = 1;
     /// <summary>
-    /// Experience earned by the last battle. It is only credited, and then zeroed, when the player
-    /// leaves the result screen, so a rematch does not add it.
+    /// Experience earned by the battles since the player last left the result screen. It is only
+    /// credited, and then zeroed, when the player leaves it, so rematches add up until then.
     /// </summary>
     private int _expFromBattles;
 
@@ -328,7 +328,7 @@ public class GameController : MonoBehaviour
 
         var arenaInfo = ArenasManager.Instanse.Arenas[id].ArenaExpInfo[level];
 
-        _expFromBattles = isWin ? arenaInfo.WinExp : arenaInfo.LoseExp;
+        _expFromBattles += isWin ? arenaInfo.WinExp : arenaInfo.LoseExp;
 
 
         AppModel.Instance.ControllersManager.CameraController.Reset();
@@ -646,8 +646,8 @@ public class GameController : MonoBehaviour
     }
 
     /// <summary>
-    /// Hit-the-Apple needs an Opponent, and the duel modes need both characters. If both die in one
-    /// check, BattleResult runs twice, first as a win and then as a loss.
+    /// Hit-the-Apple needs an Opponent, and the duel modes need both characters. A battle ends once:
+    /// if both die in one check it is a win, and later HP updates change no result.
     /// </summary>
     private void CheckLevelResult()
     {
@@ -661,7 +661,7 @@ public class GameController : MonoBehaviour
                 break;
             case LevelType.Multiplayer:
             case LevelType.AiOpponent:
-                if (Opponent.IsDead)
+                if (Opponent.IsDead && !IsLevelCompleted)
                 { 
                     BattleResult(true);
 
@@ -672,7 +672,7 @@ public class GameController : MonoBehaviour
                     }
                 }
 
-                if (Player.IsDead)
+                if (Player.IsDead && !IsLevelCompleted)
                 {
                     BattleResult(false);
 

@@ -110,6 +110,9 @@ namespace Game.Tests
             var (run, bob) = DuelWithBob();
             dynamic online = run.Model.MultiplayerController, game = run.Model.GameController;
             Assert.Contains("OnlineResult/_prizeText: Collect / 20", ShootAndLose(run, bob));
+            bob.RPC("RPCSendOpponentDamage", "10", "Legs"); // a late hit after the end is no second loss
+            run.Do("wait 1");
+            Assert.Equal(1, (int)online.OpponentWin);
             Assert.Contains("_playerReadyLabel: Ready!", run.Do("tap ResultMenuController.OnClickRematch"));
             bob.RPC("OnOpponentClickPlayAgain");
             var screen = run.Do("wait 1");
@@ -135,6 +138,7 @@ namespace Game.Tests
 
             run.Do("tap ResultMenuController.OnClickClose");
             Assert.Equal(70, (int)run.Model.PlayerInfo.Gold); // 100 - 50 buy-in + 20 for a loss
+            Assert.Equal(75, (int)run.Model.PlayerInfo.Experience); // 25 for each of the three losses
             Assert.DoesNotContain("_opponentName", run.Do("wait 1"));
             Assert.Contains("menus: Waiting", run.Screen);
             Assert.Empty(run.Exceptions);
