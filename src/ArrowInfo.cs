@@ -1,5 +1,6 @@
 using MiniJSON;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -37,19 +38,19 @@ public class ArrowInfo
 
     public override string ToString()
     {
-        // Floats and the start position are stored as strings, so FromJson must read them back
-        // with float.Parse and MathUtils.GetVector3.
+        // Floats and the start position are stored as invariant round-trip strings, so FromJson must
+        // read them back with invariant float.Parse and MathUtils.GetVector3.
         var dictionary = new Dictionary<string, object>
         {
-            {"wind", Wind.ToString()},
-            {"angle", Angle.ToString()},
-            {"power", Power.ToString()},
+            {"wind", Wind.ToString("R", CultureInfo.InvariantCulture)},
+            {"angle", Angle.ToString("R", CultureInfo.InvariantCulture)},
+            {"power", Power.ToString("R", CultureInfo.InvariantCulture)},
             {"arrowType", ArrowType},
             {"baseDamage", BaseDamage},
             {"additionalDamage", AdditionalDamage},
             {"isCritical", IsCritical},
-            {"startPosition", StartPosition.ToString()},
-            {"damageAmplifier", DamageAmplifier.ToString()}
+            {"startPosition", string.Format(CultureInfo.InvariantCulture, "({0:R}, {1:R}, {2:R})", StartPosition.x, StartPosition.y, StartPosition.z)},
+            {"damageAmplifier", DamageAmplifier.ToString("R", CultureInfo.InvariantCulture)}
         };
 
         return Json.Serialize(dictionary);
@@ -58,11 +59,9 @@ public class ArrowInfo
     public static ArrowInfo FromJson(string json)
     {
         var dictionary = Json.Deserialize(json) as IDictionary<string, object>;
-        // float.Parse uses the current culture, so text written with a comma decimal separator may
-        // not parse on a machine that expects a dot.
-        var wind = float.Parse((string) dictionary["wind"]);
-        var angle = float.Parse((string) dictionary["angle"]);
-        var power = float.Parse((string) dictionary["power"]);
+        var wind = float.Parse((string) dictionary["wind"], CultureInfo.InvariantCulture);
+        var angle = float.Parse((string) dictionary["angle"], CultureInfo.InvariantCulture);
+        var power = float.Parse((string) dictionary["power"], CultureInfo.InvariantCulture);
         // ArrowType is parsed from a string key, so the JSON must carry it as text, not a number.
         var arrowType = (ArrowType) (int) System.Enum.Parse(typeof(ArrowType), (string) dictionary["arrowType"]);
         // MiniJSON yields integers as long, so unboxing straight to int would throw.
@@ -70,7 +69,7 @@ public class ArrowInfo
         var additionalDamage = (int) (long) dictionary["additionalDamage"];
         var isCritical = (bool) dictionary["isCritical"];
         var startPosition = MathUtils.GetVector3((string) dictionary["startPosition"]);
-        var damageAmplifier = float.Parse((string) dictionary["damageAmplifier"]);
+        var damageAmplifier = float.Parse((string) dictionary["damageAmplifier"], CultureInfo.InvariantCulture);
         // A received shot is never the local player's arrow.
         return new ArrowInfo(false, angle, power, arrowType, baseDamage, additionalDamage, isCritical, wind,
             startPosition, damageAmplifier);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Xunit;
 
 namespace Game.Tests
@@ -165,7 +166,12 @@ namespace Game.Tests
             // Bob's shot flies from his side; when it lands the turn comes back to the player.
             var start = Activator.CreateInstance(run.Type("Vector3"), 0f, 2f, 0f);
             var shot = Activator.CreateInstance(run.Type("ArrowInfo"), false, 0.6f, 9f, run.Enum("ArrowType", "SimpleArrow"), 10, 0, false, 0f, start, 1f);
-            bob.RPC("OpponentAction", shot.ToString());
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // Bob's phone writes decimal commas
+            string text = shot.ToString();
+            CultureInfo.CurrentCulture = culture;
+            Assert.Equal(0.6f, (float)run.Call("ArrowInfo", "FromJson", text).Angle);
+            bob.RPC("OpponentAction", text);
             Assert.Contains("Your turn!", run.Do("wait 6"));
 
             bob.RPC("SyncAfterDisconnect", 50, 50, false);
