@@ -201,7 +201,7 @@ public class LevelGeneratorController : MonoBehaviour
 
       GameObject levelObject = obj.GetComponentInChildren<Obstacle>().gameObject;
       float objMinY = position.y - levelObject.GetComponent<Renderer>().bounds.size.y / 2f;
-      float objMaxY = position.y - levelObject.GetComponent<Renderer>().bounds.size.y / 2f;
+      float objMaxY = position.y + levelObject.GetComponent<Renderer>().bounds.size.y / 2f;
 
 
       if (position.x > MaxX)

@@ -18,6 +18,7 @@ namespace Game.Tests
             Assert.Contains("Your turn!", screen);
             Assert.Contains("Turn/Timer: 15", screen);
             Assert.Equal(9, (int)run.Static("PlayerEnergyManager", "EnergyCount"));
+            Assert.True((float)run.Model.ControllersManager.LevelGeneratorController.MaxY >= 0.5f); // the ground tiles' tops
 
             // A shot, then the computer's turn: its arrow hurts the player.
             run.Do("wait 3", "tap ArrowsTypeController.OnClickArrow SimpleArrow", "wait 1", "aim -150 -40");
