@@ -78,16 +78,17 @@ public class ArrowsTypeController : MonoBehaviour
 
     private void OnClickArrow(tk2dUIItem clickedItem)
     {
-        ArrowType = clickedItem.GetComponent<ArrowUiCooldownController>().ArrowType;
+        var arrowType = clickedItem.GetComponent<ArrowUiCooldownController>().ArrowType;
 
         // Rejected on cooldown, and for non-simple types when none are in inventory. Simple arrows
-        // ignore the count.
-        if (GetArrowsCooldownValue(ArrowType) > 0 || 
-            (ArrowType != ArrowType.SimpleArrow && AppModel.Instance.PlayerInfo.GetInventoryItemsCount(ArrowType) == 0))
+        // ignore the count. A rejected pick keeps the type chosen before.
+        if (GetArrowsCooldownValue(arrowType) > 0 || 
+            (arrowType != ArrowType.SimpleArrow && AppModel.Instance.PlayerInfo.GetInventoryItemsCount(arrowType) == 0))
         {
             return;
         }
 
+        ArrowType = arrowType;
         // The item is spent when picked, not when fired.
         AppModel.Instance.PlayerInfo.RemoveItemFromInventory(ArrowType);
         IsArrowChoosed = true;

@@ -8,6 +8,7 @@ namespace Game.Tests
         public void DuelAgainstComputerEatsMeatEndsWithRatingGoldAndLevelUp()
         {
             var run = GameRun.SavedPlayer();
+            run.Model.PlayerInfo.SwitchArrow(1, (dynamic)run.Enum("ArrowType", "FireArrow")); // equipped, none in the inventory
             var screen = run.Do("tap MainMenuController.OnStartAiGame");
             Assert.Contains("menus: PreBattle", screen);
             Assert.Contains("_opponentName/_text: Comp", screen);
@@ -21,7 +22,9 @@ namespace Game.Tests
             Assert.True((float)run.Model.ControllersManager.LevelGeneratorController.MaxY >= 0.5f); // the ground tiles' tops
 
             // A shot, then the computer's turn: its arrow hurts the player.
-            run.Do("wait 3", "tap ArrowsTypeController.OnClickArrow SimpleArrow", "wait 1", "aim -150 -40");
+            run.Do("wait 3", "tap ArrowsTypeController.OnClickArrow SimpleArrow", "tap ArrowsTypeController.OnClickArrow FireArrow");
+            Assert.Equal("SimpleArrow", GameRun.Field(run.Model.ControllersManager.AttackController, "_arrowsTypeController").ArrowType.ToString());
+            run.Do("wait 1", "aim -150 -40");
             Assert.Contains("Opponent turn", run.Do("wait 5"));
             Assert.Contains("Your turn!", run.Do("wait 5"));
             Assert.True(run.Model.GameController.Player.HitPoints < 100);
