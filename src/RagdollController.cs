@@ -17,12 +17,12 @@ public class RagdollController : MonoBehaviour
     private Rigidbody _legs;
 
     /// <summary>
-    /// forceFactor is not passed on, so Smash always uses a factor of 1.
+    /// forceFactor scales the push that the hit body part gets.
     /// </summary>
     public void Smash(BodyPart bodyPart, ArrowType arrowType, Vector3 arrowEndPosition, float forceFactor = 1)
     {
         var rigidbody = GetBodyPartRigidbody(bodyPart);
-        AddForceByArrow(rigidbody, arrowType, arrowEndPosition, 1);
+        AddForceByArrow(rigidbody, arrowType, arrowEndPosition, forceFactor);
     }
 
     public void LightningHit()
