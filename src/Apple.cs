@@ -45,7 +45,7 @@ public class Apple : MonoBehaviour
 
     private void Update()
     {
-        if (_character.IsDead)
+        if (_character.IsDead && _rigidbody != null)
         {
             _rigidbody.isKinematic = false;
             _rigidbody.useGravity = true;
