@@ -35,8 +35,7 @@ public class TimerController : MonoBehaviour
 
         _levelType = AppModel.Instance.GameController.GameType;
 
-        // _timerLabel is used here without a null check, unlike the other label writes.
-        if (_levelType == LevelType.HitTheApple)
+        if (_levelType == LevelType.HitTheApple && _timerLabel != null)
         {
             _timerLabel.scale = 0.75f * Vector3.one;
         }
