@@ -92,7 +92,7 @@ public class ArrowTrail : MonoBehaviour
 
     private void DrawPointByTime(float time, float xCurrent)
     {
-        if (time >= _lastUpdateTime ||
+        if (time >= _lastUpdateTime &&
             time <= _currentUpdateTime)
         {
             var y = GetYByTime(time);
