@@ -457,14 +457,12 @@ public class Character : MonoBehaviour
 			HitByArrow(arrowController, BodyPart.Head);
 			AppModel.Instance.ControllersManager.SoundController.PlaySound(Sound.HeadShot, ArrowType.SimpleArrow);
 		}
-
-		if (IntersectsBodyPart(BodyPart.Corpus, arrowController.ArrowCollider))
+		else if (IntersectsBodyPart(BodyPart.Corpus, arrowController.ArrowCollider))
 		{
 			HitByArrow(arrowController, BodyPart.Corpus);
 			AppModel.Instance.ControllersManager.SoundController.PlaySound(Sound.BodyShot, ArrowType.SimpleArrow);
 		}
-
-		if (IntersectsBodyPart(BodyPart.Legs, arrowController.ArrowCollider))
+		else if (IntersectsBodyPart(BodyPart.Legs, arrowController.ArrowCollider))
 		{
 			HitByArrow(arrowController, BodyPart.Legs);
 			AppModel.Instance.ControllersManager.SoundController.PlaySound(Sound.LegsShot, ArrowType.SimpleArrow);
