@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Xunit;
 
 namespace Game.Tests
@@ -110,6 +111,9 @@ namespace Game.Tests
             var (run, bob) = DuelWithBob();
             dynamic online = run.Model.MultiplayerController, game = run.Model.GameController;
             Assert.Contains("OnlineResult/_prizeText: Collect / 20", ShootAndLose(run, bob));
+            bob.RPC("RPCSendOpponentDamage", "10", "Legs"); // a late hit after the end is no second loss
+            run.Do("wait 1");
+            Assert.Equal(1, (int)online.OpponentWin);
             Assert.Contains("_playerReadyLabel: Ready!", run.Do("tap ResultMenuController.OnClickRematch"));
             bob.RPC("OnOpponentClickPlayAgain");
             var screen = run.Do("wait 1");
@@ -135,6 +139,7 @@ namespace Game.Tests
 
             run.Do("tap ResultMenuController.OnClickClose");
             Assert.Equal(70, (int)run.Model.PlayerInfo.Gold); // 100 - 50 buy-in + 20 for a loss
+            Assert.Equal(75, (int)run.Model.PlayerInfo.Experience); // 25 for each of the three losses
             Assert.DoesNotContain("_opponentName", run.Do("wait 1"));
             Assert.Contains("menus: Waiting", run.Screen);
             Assert.Contains("menus: PreBattle", run.Do("wait 21")); // nobody came: the bot again
@@ -162,7 +167,12 @@ namespace Game.Tests
             // Bob's shot flies from his side; when it lands the turn comes back to the player.
             var start = Activator.CreateInstance(run.Type("Vector3"), 0f, 2f, 0f);
             var shot = Activator.CreateInstance(run.Type("ArrowInfo"), false, 0.6f, 9f, run.Enum("ArrowType", "SimpleArrow"), 10, 0, false, 0f, start, 1f);
-            bob.RPC("OpponentAction", shot.ToString());
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // Bob's phone writes decimal commas
+            string text = shot.ToString();
+            CultureInfo.CurrentCulture = culture;
+            Assert.Equal(0.6f, (float)run.Call("ArrowInfo", "FromJson", text).Angle);
+            bob.RPC("OpponentAction", text);
             Assert.Contains("Your turn!", run.Do("wait 6"));
 
             bob.RPC("SyncAfterDisconnect", 50, 50, false);
