@@ -33,10 +33,10 @@ public class AiController: MonoBehaviour
         }
 
         // Range(0, 5) yields 0..4, so the heal fires when the roll is 4, a 1 in 5 chance.
-        int isUsed = UnityEngine.Random.Range(0, 5);
+        int healRoll = UnityEngine.Random.Range(0, 5);
         runItem = true;
         
-        if (isUsed > 3)
+        if (healRoll > 3)
         {                 
             AppModel.Instance.GameController.Opponent.Healing(40);
             isUsedItem = true;
@@ -84,13 +84,13 @@ public class AiController: MonoBehaviour
         }
 
         float angle = CalculateAngle(start, end, force * GameConstants.SpeedFactor) + error;
-        int direction = 1;
+        int damageAmplifier = 1;
 
-        var arrowShot = UnityEngine.Random.Range(0, 5);
-        ArrowType currentArrowType = (arrowShot > 3 && !AppModel.Instance.GameController.IsTutor) ? ArrowType.TripleArrow : ArrowType.SimpleArrow;
+        var tripleRoll = UnityEngine.Random.Range(0, 5);
+        ArrowType currentArrowType = (tripleRoll > 3 && !AppModel.Instance.GameController.IsTutor) ? ArrowType.TripleArrow : ArrowType.SimpleArrow;
         int damage = GetBaseArrowDamage(currentArrowType);
 
-        ArrowInfo arrowInfo = new ArrowInfo(false,angle, force * GameConstants.SpeedFactor, currentArrowType, damage, 0, IsCtritical(), wind, arrow.transform.position, direction);
+        ArrowInfo arrowInfo = new ArrowInfo(false,angle, force * GameConstants.SpeedFactor, currentArrowType, damage, 0, IsCritical(), wind, arrow.transform.position, damageAmplifier);
         isFirstAiTutorShot = false;
         return arrowInfo;
     }
@@ -102,20 +102,19 @@ public class AiController: MonoBehaviour
     private static float CalculateAngle(float begin, float end, float power)
     {
         float distance = Math.Abs(begin - end);
-        float angle = (float) Math.Asin(distance * GameConstants.GRAVITATION / (power * power)) / 2;
-        return angle;
+        return (float) Math.Asin(distance * GameConstants.GRAVITATION / (power * power)) / 2;
     }
 
     private static int GetBaseArrowDamage(ArrowType currentArrowType)
     {
         // Triple arrows deal 75% damage each; for example, a roll of 10 gives (int)7.5 = 7.
-        float coeff = (currentArrowType == ArrowType.TripleArrow) ? 0.75f : 1;
+        float coeff = (currentArrowType == ArrowType.TripleArrow) ? GameConstants.TripleArrowFactor : 1;
         // Damage and crit chance are read from the player's bow, and the upper bound gets +1 so
         // that MaxDamage can be rolled.
         return (int)(UnityEngine.Random.Range(AppModel.Instance.PlayerInfo.Bow.MinDamage, AppModel.Instance.PlayerInfo.Bow.MaxDamage + 1) * coeff);
     }
 
-    private static bool IsCtritical()
+    private static bool IsCritical()
     {
         return (UnityEngine.Random.Range(0, 100) < AppModel.Instance.PlayerInfo.Bow.CriticalDamageChance);
     }

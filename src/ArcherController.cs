@@ -42,13 +42,13 @@ public class ArcherController : CharacterAnimationController
 
 		// Mirrors the arrow offset and its z depth for the opponent, e.g. the player's arrow sits
 		// 1.3 left of the bow holder at z 0.1, the opponent's 1.3 right at z -0.1.
-		var deltaPosition = isPlayer ? 1 : -1;
+		var direction = isPlayer ? 1 : -1;
 
 		_arrow = arrow;
 		_arrow.transform.position = new Vector3(
-			_bowHolder.position.x + DeltaArrowPosX * deltaPosition,
+			_bowHolder.position.x + DeltaArrowPosX * direction,
 			_bowHolder.position.y + DeltaArrowPosY,
-			DeltaArrowZ * deltaPosition
+			DeltaArrowZ * direction
 		);
 		_arrow.transform.parent = _bowHolder;
 		_arrow.transform.rotation = _baseArrow.transform.rotation;

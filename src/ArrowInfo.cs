@@ -63,7 +63,7 @@ public class ArrowInfo
         var angle = float.Parse((string) dictionary["angle"], CultureInfo.InvariantCulture);
         var power = float.Parse((string) dictionary["power"], CultureInfo.InvariantCulture);
         // ArrowType is parsed from a string key, so the JSON must carry it as text, not a number.
-        var arrowType = (ArrowType) (int) System.Enum.Parse(typeof(ArrowType), (string) dictionary["arrowType"]);
+        var arrowType = (ArrowType) System.Enum.Parse(typeof(ArrowType), (string) dictionary["arrowType"]);
         // MiniJSON yields integers as long, so unboxing straight to int would throw.
         var baseDamage = (int) (long) dictionary["baseDamage"];
         var additionalDamage = (int) (long) dictionary["additionalDamage"];

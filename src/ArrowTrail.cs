@@ -30,8 +30,8 @@ public class ArrowTrail : MonoBehaviour
         // Elapsed flight time since Initialize; points are added only for the x range covered
         // since the previous call.
         _currentUpdateTime = Time.time - _initializeTime;
-        var minXTime = 0f;
-        var maxXTime = 0f;
+        var minX = 0f;
+        var maxX = 0f;
         _lastUpdateX = GetXByTime(_lastUpdateTime);
         _currentUpdateX = GetXByTime(_currentUpdateTime);
         // _maxXTime is 1000 seconds, so the restriction branch runs only on the frame that crosses
@@ -39,8 +39,8 @@ public class ArrowTrail : MonoBehaviour
         if (_maxXTime < _lastUpdateTime || _maxXTime > _currentUpdateTime)
         {
             //default case
-            minXTime = Mathf.Min(_lastUpdateX, _currentUpdateX);
-            maxXTime = Mathf.Max(_lastUpdateX, _currentUpdateX);
+            minX = Mathf.Min(_lastUpdateX, _currentUpdateX);
+            maxX = Mathf.Max(_lastUpdateX, _currentUpdateX);
         }
         else if (_lastUpdateTime <= _maxXTime && _maxXTime <= _currentUpdateTime)
         {
@@ -49,26 +49,26 @@ public class ArrowTrail : MonoBehaviour
             //подсчитанного по иксу.
             //следевательно max высчитывается до максимального, после этого
             //case перестает выполняться.
-            minXTime = Mathf.Min(_lastUpdateX, _currentUpdateX);
-            maxXTime = _xMax;
+            minX = Mathf.Min(_lastUpdateX, _currentUpdateX);
+            maxX = _xMax;
         }
         //ситуация - стрелка ещё не долетела до стартового отступа, обновлять
         //ничего не надо
-        if (maxXTime < _startPosition.x + StartXInterval)
+        if (maxX < _startPosition.x + StartXInterval)
             return;
         //стартовый x - айдет если стартовый x геймплейно вычислованого х м
         //меньше минимального или ровно проходит через.
         float startX;
         // Snap the first point onto the grid StartXInterval + n*XInterval from the start x, e.g.
         // start 0, minX 5.2 gives 1.0 + 1.5*2 = 4.0.
-        if (minXTime <= _startPosition.x + StartXInterval 
-            && _startPosition.x + StartXInterval <= maxXTime)
+        if (minX <= _startPosition.x + StartXInterval 
+            && _startPosition.x + StartXInterval <= maxX)
             startX = _startPosition.x + StartXInterval;
         else
             startX = _startPosition.x + StartXInterval 
-                + XInterval * (int) ((minXTime - (_startPosition.x + StartXInterval)) / XInterval);
+                + XInterval * (int) ((minX - (_startPosition.x + StartXInterval)) / XInterval);
         //добавим интервал, чтобы не вычислять все по 10 раз.
-        for (var i = startX + XInterval; i <= maxXTime; i += XInterval)
+        for (var i = startX + XInterval; i <= maxX; i += XInterval)
         {
             // Solves x(t) = x0 + vx*t + wind*t^2/2 for the time at which the arrow reaches x = i.
             var d = _startSpeedProjection.x*_startSpeedProjection.x - 2*_wind*(_startPosition.x - i);
@@ -97,7 +97,7 @@ public class ArrowTrail : MonoBehaviour
         {
             var y = GetYByTime(time);
             //высчитываем и спавним новую точку.
-            var newObj = (GameObject) Instantiate(_trailPoint,
+            var newObj = Instantiate(_trailPoint,
                 new Vector3(xCurrent, y, _zPosition), Quaternion.identity);
             //устанавливаем в качестве родителя класс.
             newObj.transform.parent = _trailObj.transform;

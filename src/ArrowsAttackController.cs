@@ -169,7 +169,7 @@ public class ArrowsAttackController : MonoBehaviour
 		// Apple mode starts its timer on the first aim instead, in Aiming.
 		if (!_timer.IsStarted&&gameType != LevelType.HitTheApple)
         {
-            _timer.SetTimer(15, TimeUp);
+            _timer.SetTimer(GameConstants.TIME_FOR_TURN, TimeUp);
         }
 
         // Tutorial: no time limit, only arrow slot 0 is usable and the potion stays blocked until
@@ -244,11 +244,11 @@ public class ArrowsAttackController : MonoBehaviour
         if (playerTurn == false)
         {
             // The opponent's turn gets a visible countdown with no timeout callback here.
-            _timer.SetTimer(15, null);
+            _timer.SetTimer(GameConstants.TIME_FOR_TURN, null);
         }
         else if (AppModel.Instance.GameController.IsTutor == false)
         {
-            _timer.SetTimer(15, TimeUp);
+            _timer.SetTimer(GameConstants.TIME_FOR_TURN, TimeUp);
         }
     }
 
@@ -286,10 +286,10 @@ public class ArrowsAttackController : MonoBehaviour
         AppModel.Instance.ControllersManager.CameraController.SetCloudsSpeed(-0.001f * _currentWind);
     }
 
-    private void SetWindRound(float rWind)
+    private void SetWindRound(float wind)
     {
-        ShowWindLabel(rWind);
-        AppModel.Instance.ControllersManager.CameraController.SetCloudsSpeed(-0.001f * rWind);
+        ShowWindLabel(wind);
+        AppModel.Instance.ControllersManager.CameraController.SetCloudsSpeed(-0.001f * wind);
     }
 
     private void ShowWindLabel(float valueWind)
@@ -386,10 +386,10 @@ public class ArrowsAttackController : MonoBehaviour
     {
         // Triple arrows deal 75% base damage each. Int Random.Range excludes the max, hence +1.
         // E.g. 10..20 gives 7..15 for a triple.
-        float amplifikatorB = _currentArrowType == ArrowType.TripleArrow ? 0.75f : 1f;
-        return (int)(UnityEngine.Random.Range(AppModel.Instance.PlayerInfo.Bow.MinDamage, AppModel.Instance.PlayerInfo.Bow.MaxDamage + 1) * amplifikatorB);
+        float damageFactor = _currentArrowType == ArrowType.TripleArrow ? GameConstants.TripleArrowFactor : 1f;
+        return (int)(UnityEngine.Random.Range(AppModel.Instance.PlayerInfo.Bow.MinDamage, AppModel.Instance.PlayerInfo.Bow.MaxDamage + 1) * damageFactor);
     }
-    private bool IsCtritical()
+    private bool IsCritical()
     {
         // CriticalDamageChance is read as a percentage: roll 0..99 and compare.
         return UnityEngine.Random.Range(0, 100) < AppModel.Instance.PlayerInfo.Bow.CriticalDamageChance;
@@ -407,11 +407,11 @@ public class ArrowsAttackController : MonoBehaviour
 
         // Euler x is converted to a launch angle in radians; e.g. x = 330 gives 30° ≈ 0.524 rad.
         float angleRad = (360f - AppModel.Instance.GameController.Player.AimingHolder.eulerAngles.x) * Mathf.PI / 180.0f;
-        float amplifikatorProc = AppModel.Instance.GameController.Player.ArrowGetAmplifierDamage ? 1.5f : 1f;
+        float damageAmplifier = AppModel.Instance.GameController.Player.ArrowGetAmplifierDamage ? GameConstants.ArrowAmplifierDamageValue : 1f;
 
         // Damage, crit and wind are fixed at release, so later wind changes do not affect this
         // arrow.
-        ArrowInfo arrowInfo = new ArrowInfo(true, angleRad, _power * GameConstants.SpeedFactor, _currentArrowType, GetBaseArrowDamage(), 0, IsCtritical(), _currentWind, _arrowController.transform.position, amplifikatorProc);
+        ArrowInfo arrowInfo = new ArrowInfo(true, angleRad, _power * GameConstants.SpeedFactor, _currentArrowType, GetBaseArrowDamage(), 0, IsCritical(), _currentWind, _arrowController.transform.position, damageAmplifier);
 
         AppModel.Instance.GameController.Player.ShotArrow(() =>
         {
@@ -619,10 +619,10 @@ public class ArrowsAttackController : MonoBehaviour
 
         if (OpponentTurn && _opponentArrow != null)
         {
-            var oppArrowC = _opponentArrow.GetComponent<ArrowController>();
+            var opponentArrowController = _opponentArrow.GetComponent<ArrowController>();
             // ArrowInfo is null until the opponent has shot; checking it stops an unfired arrow
             // from counting as landed.
-            if (oppArrowC.ArrowInfo != null && oppArrowC.IsArrowFly == false)
+            if (opponentArrowController.ArrowInfo != null && opponentArrowController.IsArrowFly == false)
             {
                 AppModel.Instance.ControllersManager.CameraController.MoveToLeftPosition();
                 _fallenArrows.Add(_opponentArrow);

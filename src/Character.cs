@@ -260,20 +260,16 @@ public class Character : MonoBehaviour
 	public void Healing(int valueHealing)
 	{
 		// Healing stops at MaxHitPoints, so 40 healing at 90 of 100 leaves 100.
-		var fHealth = valueHealing;
+		HitPoints = Mathf.Min(MaxHitPoints, HitPoints + valueHealing);
 
-		HitPoints = Mathf.Min(MaxHitPoints, HitPoints + fHealth);
-
-		_characterEffectsController.SetHealingEffect(fHealth, Position == AppModel.Instance.GameController.PlayerPosition);
+		_characterEffectsController.SetHealingEffect(valueHealing, Position == AppModel.Instance.GameController.PlayerPosition);
 	}
 
 	public void LightningDamage(int valueLightning)
 	{
-		var fHealth = valueLightning;
+		HitPoints = Mathf.Max(0, HitPoints - valueLightning);
 
-		HitPoints = Mathf.Max(0, HitPoints - fHealth);
-
-		_characterEffectsController.SetShockDamage(fHealth, Position == AppModel.Instance.GameController.PlayerPosition, IsDead);
+		_characterEffectsController.SetShockDamage(valueLightning, Position == AppModel.Instance.GameController.PlayerPosition, IsDead);
 	}
 
 	private void CheckPosition()

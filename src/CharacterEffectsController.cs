@@ -144,7 +144,7 @@ public class CharacterEffectsController : MonoBehaviour
     {
         RemoveFromEffectsDictionary(effectName);
 
-        var effect = (GameObject)Instantiate(prefab, transform.position, Quaternion.identity);
+        var effect = Instantiate(prefab, transform.position, Quaternion.identity);
         effect.transform.parent = transform;
         _effects.Add(effectName, effect);
 

@@ -8,7 +8,7 @@ public class EndBattleFingerEffect : MonoBehaviour {
 	/// <summary>
 	/// Either 1 or -1, the timer's direction.
 	/// </summary>
-	private int _loop = 1;
+	private int _direction = 1;
 
 	private void Start(){
 		gameObject.SetActive(false);
@@ -28,12 +28,12 @@ public class EndBattleFingerEffect : MonoBehaviour {
 			// Lerp clamps the timer to 0..1, so overshooting either end holds the finger there for
 			// that frame.
 			transform.localPosition = Vector3.Lerp( _startPosition, _finishPosition, _timer );
-			_timer += Time.deltaTime * _loop;
+			_timer += Time.deltaTime * _direction;
 			if( 1f < _timer ){
-				_loop = -1;
+				_direction = -1;
 			}
 			else if( _timer < 0f ){
-				_loop = 1;
+				_direction = 1;
 			}
 		}
 	}

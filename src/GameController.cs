@@ -204,7 +204,7 @@ public class GameController : MonoBehaviour
                 _totalScoreHitApple = 0;
                 _roundScoreHitApple = 0;
                 GenerateHitTheAppleLvl();
-                AppModel.Instance.ControllersManager.CameraController.SetCloudsSpeed(-0.001f);
+                AppModel.Instance.ControllersManager.CameraController.SetCloudsSpeed(GameConstants.HitTheAppleCloudsSpeed);
                 break;
             case LevelType.Multiplayer:
                 GenerateMultiplayerLvl();

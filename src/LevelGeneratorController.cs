@@ -137,9 +137,9 @@ public class LevelGeneratorController : MonoBehaviour
     
     int playerHp = AppModel.Instance.PlayerInfo.HitPoints;
     // The first opponent entry supplies the opponent's hit points.
-    int opponetHp = AppModel.Instance.GetOpponentByIndex(0).HitPoints;
+    int opponentHp = AppModel.Instance.GetOpponentByIndex(0).HitPoints;
     
-    AddMultiplayerObjects(playerHp, opponetHp, playerPosition, mapIndex);
+    AddMultiplayerObjects(playerHp, opponentHp, playerPosition, mapIndex);
 
     LvlIsDone = true;
   }
@@ -234,7 +234,7 @@ public class LevelGeneratorController : MonoBehaviour
         if (treeRockIndex > _treesPrefabs.Count - 1)
         {
           int rock = treeRockIndex - _treesPrefabs.Count;
-          GameObject objRock = (GameObject) Instantiate(_rocksPrefabs[rock],
+          GameObject objRock = Instantiate(_rocksPrefabs[rock],
             position,
             Quaternion.identity);
 
@@ -242,7 +242,7 @@ public class LevelGeneratorController : MonoBehaviour
         }
         else
         {
-          GameObject objTree = (GameObject) Instantiate(_treesPrefabs[treeRockIndex],
+          GameObject objTree = Instantiate(_treesPrefabs[treeRockIndex],
             position,
             Quaternion.identity);
 
@@ -314,23 +314,23 @@ public class LevelGeneratorController : MonoBehaviour
     GameObject manWithApple = (GameObject) Instantiate(Resources.Load(GameObjType.ManWithApple.ToString()));
     GameObject wall = (GameObject) Instantiate(Resources.Load(GameObjType.Wall.ToString()));
     GameObject roundSignboard = (GameObject) Instantiate(Resources.Load(GameObjType.RoundSignboard.ToString()));
-    RoundSignboardController roundSigboardController = roundSignboard.GetComponent<RoundSignboardController>();
+    RoundSignboardController roundSignboardController = roundSignboard.GetComponent<RoundSignboardController>();
     
-    roundSigboardController.SetRound(currentRoundNumber);
+    roundSignboardController.SetRound(currentRoundNumber);
 
     Character opponent = manWithApple.GetComponentInChildren<Character>();
-    opponent.Initialize(100, GameSide.Right);
+    opponent.Initialize(GameConstants.ManHpForHitTheApple, GameSide.Right);
 
     manWithApple.transform.position = new Vector3(_ground[_ground.Count - 2].transform.position.x + 1f, 0.6f, 0f);
     // The wall rests on the top of the second-to-last tile, 30% of a tile width right of its
     // centre.
-    wall.transform.position = GetObjOnGroudPosition(_ground.Count - 2, wall.GetComponentInChildren<Obstacle>().gameObject, new Vector3(size.x * WallPositionRatio, 0f, 0f));
+    wall.transform.position = GetObjOnGroundPosition(_ground.Count - 2, wall.GetComponentInChildren<Obstacle>().gameObject, new Vector3(size.x * WallPositionRatio, 0f, 0f));
     // offsets.x is added to the x of tile 0, which is 0, so the signboard sits 5 units left of the
     // man with the apple. offsets.z replaces z, so the signboard sits half a tile deep.
-    roundSignboard.transform.position = GetObjOnGroudPosition(
+    roundSignboard.transform.position = GetObjOnGroundPosition(
                                           RoundSignboardPositionIndex, 
                                           null, 
-                                          new Vector3(manWithApple.transform.position.x - 5, roundSigboardController.PostHandler.position.y, size.z / 2f));
+                                          new Vector3(manWithApple.transform.position.x - 5, roundSignboardController.PostHandler.position.y, size.z / 2f));
     
     manWithApple.transform.parent = _lvlObjects.transform;
     wall.transform.parent = _lvlObjects.transform;
@@ -344,15 +344,15 @@ public class LevelGeneratorController : MonoBehaviour
   /// high centred at -0.5 with an object 1 high gives 1.0. Without obj only the tile top counts. z
   /// comes from offsets, not the tile.
   /// </summary>
-  private Vector3 GetObjOnGroudPosition(int groundPartIndex, GameObject obj = null, Vector3 offsets = new Vector3())
+  private Vector3 GetObjOnGroundPosition(int groundPartIndex, GameObject obj = null, Vector3 offsets = new Vector3())
   {
     GameObject groundBlock = _ground[groundPartIndex].GetComponentInChildren<Obstacle>().gameObject;
-    float groundHight = groundBlock.GetComponent<Renderer>().bounds.size.y / 2;
-    float objHight = obj == null ? 0 : obj.GetComponent<Renderer>().bounds.size.y / 2f;
+    float groundHeight = groundBlock.GetComponent<Renderer>().bounds.size.y / 2;
+    float objHeight = obj == null ? 0 : obj.GetComponent<Renderer>().bounds.size.y / 2f;
     
     return new Vector3(
         _ground[groundPartIndex].transform.position.x + offsets.x, 
-                       _ground[groundPartIndex].transform.position.y + groundHight + objHight + offsets.y,
+                       _ground[groundPartIndex].transform.position.y + groundHeight + objHeight + offsets.y,
                        offsets.z);
   }
 
@@ -392,7 +392,7 @@ public class LevelGeneratorController : MonoBehaviour
         
         // This needs at least one tree prefab. Each tile gets a tree 5 units below it at the same
         // x, stored at the tile's index.
-        GameObject tree = Instantiate(_treesPrefabs[0]) as GameObject;
+        GameObject tree = Instantiate(_treesPrefabs[0]);
         tree.transform.position = new Vector3(ground.transform.position.x , -5, 0);
         tree.transform.parent = _lvlGround.transform;
         _trees.Add(tree);

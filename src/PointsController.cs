@@ -32,7 +32,7 @@ public class PointsController : MonoBehaviour
         _callback = callback;
         _fadeSpeedFactor = fadeSpeedFactor;
 
-        var pointsStr = points > 0 ? "+" : string.Empty;
+        var pointsSign = points > 0 ? "+" : string.Empty;
         var pointsValue = points.ToString();
 
         if (AppModel.Instance.GameController != null)
@@ -49,7 +49,7 @@ public class PointsController : MonoBehaviour
 
         // Zero counts as non-negative, so it shows green with no "+" sign.
         _points.color = changeColor ? (points < 0 ? Color.red : Color.green) : Color.white;
-        _points.text = pointsStr + pointsValue;
+        _points.text = pointsSign + pointsValue;
 
         _animation.Play();
         _initialized = true;

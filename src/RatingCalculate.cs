@@ -28,8 +28,7 @@ public class RatingCalculate : MonoBehaviour
 
         int expectedValue = GetExpectedValue(player.TotalRating, opponent.TotalRating);
 
-        int value = isWin ? (int)(basicValue * modificatorLvl * modificatorNewPlayer * expectedValue / 10.0f) : (int)(-basicValue * (2 - modificatorLvl) * (100 - expectedValue) / 10.0f);
-        return value;
+        return isWin ? (int)(basicValue * modificatorLvl * modificatorNewPlayer * expectedValue / 10.0f) : (int)(-basicValue * (2 - modificatorLvl) * (100 - expectedValue) / 10.0f);
     }
 
     private static float GetModificatorLvl(int playerLvl, int opponentLvl)
@@ -37,8 +36,7 @@ public class RatingCalculate : MonoBehaviour
         // The level gap uses integer division after a +40 shift. Equal levels give 4, so the
         // modifier is 1.4 - 0.4 = 1.0, and a player 10 levels above gets 0.9.
         int levelDelta = (playerLvl - opponentLvl +40) / 10;
-        float result = 1.4f - levelDelta/10.0f;
-        return result;
+        return 1.4f - levelDelta/10.0f;
     }
     private static float GetModificatorNewPlayer(int countGame)
     {

@@ -24,7 +24,7 @@ public class ResultUIController : MonoBehaviour
 
         if (show)
         {
-            TrigerLabelForHitApple(levelType == LevelType.HitTheApple);
+            ShowLabelForHitApple(levelType == LevelType.HitTheApple);
             if (playerWin)
             {
                 ShowResultLabel(true, levelType == LevelType.HitTheApple ? AppleWin : WinText);
@@ -42,7 +42,7 @@ public class ResultUIController : MonoBehaviour
         }
         else
         {
-            TrigerLabelForHitApple(false);            
+            ShowLabelForHitApple(false);            
             ShowResultLabel(false);
         }
 
@@ -73,14 +73,14 @@ public class ResultUIController : MonoBehaviour
         _totalScore.SetText(sTotal.ToString());
         _roundScore.SetText(sRound.ToString());
         _bestScore.SetText(sBest.ToString());        
-        TrigerLabelForHitApple(true);
+        ShowLabelForHitApple(true);
     }
 
-    private void TrigerLabelForHitApple(bool triger)
+    private void ShowLabelForHitApple(bool show)
     {
-        _totalScore.gameObject.SetActive(triger);
-        _roundScore.gameObject.SetActive(triger);
-        _bestScore.gameObject.SetActive(triger);
+        _totalScore.gameObject.SetActive(show);
+        _roundScore.gameObject.SetActive(show);
+        _bestScore.gameObject.SetActive(show);
     }
 
     public void ShowResultMenu(bool show)

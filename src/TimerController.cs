@@ -12,10 +12,10 @@ public class TimerController : MonoBehaviour
 
     private float _currentTime;
     private Action _callback;
-    private bool _isStrated;
+    private bool _isStarted;
     private LevelType _levelType;
 
-    public bool IsStarted { get { return _isStrated; } }
+    public bool IsStarted { get { return _isStarted; } }
 
     public int GetRoundTime()
     {
@@ -31,7 +31,7 @@ public class TimerController : MonoBehaviour
         {
             _timerLabel.text = ((int)_currentTime).ToString();
         }
-        _isStrated = true;
+        _isStarted = true;
 
         _levelType = AppModel.Instance.GameController.GameType;
 
@@ -43,7 +43,7 @@ public class TimerController : MonoBehaviour
 
     public void Stop()
     {
-        _isStrated = false;
+        _isStarted = false;
     }
 
     private void OnDisable()
@@ -53,7 +53,7 @@ public class TimerController : MonoBehaviour
 
     private void Update()
     {
-        if (!_isStrated)
+        if (!_isStarted)
         {
             return;
         }
@@ -78,21 +78,20 @@ public class TimerController : MonoBehaviour
             {
                 _callback();
             }
-            _isStrated = false;
+            _isStarted = false;
         }
     }
 
     /// <summary>
     /// Fraction shown as hundredths without padding. For example, 3.07 shows as "3:7".
     /// </summary>
-    private string GetFormatDecimalTimer(float num)
+    private string GetFormatDecimalTimer(float time)
     {
-        int integerPart = (int)num;
-        float decimalPart = num - (integerPart);
-        int result = (int)(decimalPart * 100);
-        var strRes = String.Format("{0}:{1}", integerPart, result);
+        int integerPart = (int)time;
+        float decimalPart = time - (integerPart);
+        int hundredths = (int)(decimalPart * 100);
         
-        return strRes;
+        return String.Format("{0}:{1}", integerPart, hundredths);
     }
     /// <summary>
     /// Remaining time in hundredths of a second. For example, 4.56 seconds gives 456.
