@@ -39,7 +39,7 @@ public class CharacterInfo
     /// collections are taken as given, not copied.
     /// </summary>
     public CharacterInfo(string characterName, int hp, int exp, int lvl, string bowName, string armourName, int tRating, string iconUrl, string accessToken, int gold, int gems,
-        Dictionary<ArrowType, int> arrows, Dictionary<PowerUp, int> powerUps, List<string> inventary)
+        Dictionary<ArrowType, int> arrows, Dictionary<PowerUp, int> powerUps, List<string> inventory)
     {
         Name = characterName;
         HitPoints = hp;
@@ -56,7 +56,7 @@ public class CharacterInfo
         Gems = gems;
         Arrows = arrows;
         PowerUps = powerUps;
-        InventoryItemsIds = inventary;
+        InventoryItemsIds = inventory;
     }
 
     /// <summary>
@@ -370,7 +370,7 @@ public class CharacterInfo
     /// </summary>
     public void AddExperience(int value)
     {
-        if (Lvl == 40)
+        if (Lvl == GameConstants.MaxLvl)
         {
             return;
         }
@@ -422,7 +422,7 @@ public class CharacterInfo
     /// </summary>
     public static CharacterInfo CreateBotInfo()
     {
-        var name = AppModel.Instance.GameController.CurrentBattleType == BattleType.AI ? "Comp" : NameGenerator.GetBotName();
+        var name = AppModel.Instance.GameController.CurrentBattleType == BattleType.AI ? GameConstants.AI_NAME : NameGenerator.GetBotName();
         var hp = AppModel.Instance.PlayerInfo.HitPoints;
         var lvl = AppModel.Instance.PlayerInfo.Lvl;
         // The upper bound is exclusive for ints: at player level 10 the bot level is 5 to 14; the
@@ -437,8 +437,7 @@ public class CharacterInfo
 
         // Ids 100 plus index select bows and 200 plus index select armour, matching
         // GetMaxItemIndexForCurrentLevel's modulo 100.
-        var botInfo = new CharacterInfo(name, hp, 0, botLvl, 100 + bowIndex, 200 + armourIndex, raiting, string.Empty, string.Empty);
-        return botInfo;
+        return new CharacterInfo(name, hp, 0, botLvl, 100 + bowIndex, 200 + armourIndex, raiting, string.Empty, string.Empty);
     }
 
     /// <summary>
@@ -549,8 +548,7 @@ public class CharacterInfo
     public void LoadPowerUpsFromSaves()
     {
         _powerUps.Clear();
-        var tmp = Enum.GetNames(typeof(PowerUp));
-        foreach (var item in tmp)
+        foreach (var item in Enum.GetNames(typeof(PowerUp)))
         {
             if (item == global::PowerUp.None.ToString())
                 continue;
@@ -565,8 +563,7 @@ public class CharacterInfo
     public void LoadArrowsFromSaves()
     {
         _arrows.Clear();
-        var tmp = Enum.GetNames(typeof(ArrowType));
-        foreach (var item in tmp)
+        foreach (var item in Enum.GetNames(typeof(ArrowType)))
         {
             if (item == ArrowType.SimpleArrow.ToString())
                 continue;
@@ -581,22 +578,22 @@ public class CharacterInfo
     /// </summary>
     public static CharacterInfo Load()
     {
-        var characterInfo = new CharacterInfo("Guest", 100, 0, 1, "Toy bow", "Peasant suit", 0, string.Empty, string.Empty);
+        var characterInfo = new CharacterInfo(GameConstants.DefaultPlayerName, GameConstants.BaseHp, 0, 1, GameConstants.DefaultBow, GameConstants.DefaultArmour, 0, string.Empty, string.Empty);
         if (PlayerPrefs.HasKey("playerName"))
         {
             var characterName = PlayerPrefs.GetString("playerName");
-            var chacrterHp = PlayerPrefs.GetInt("playerHp");
+            var characterHp = PlayerPrefs.GetInt("playerHp");
             var characterExp = PlayerPrefs.GetInt("playerExp");
             var characterLvl = PlayerPrefs.GetInt("playerLvl");
             var bowName = PlayerPrefs.GetString("bow");
             var armourName = PlayerPrefs.GetString("armour");
-            var totaltRating = PlayerPrefs.GetInt("totalRaiting");
+            var totalRating = PlayerPrefs.GetInt("totalRaiting");
             var iconUrl = PlayerPrefs.GetString("urlIcon");
             var accessToken = PlayerPrefs.GetString("accessToken");
             // The trailing ';' from Save would make Split yield a final empty id, so empty ids are dropped.
             var inventory = PlayerPrefs.GetString("inventory").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToList();
 
-            characterInfo = new CharacterInfo(characterName, chacrterHp, characterExp, characterLvl, bowName, armourName, totaltRating, iconUrl, accessToken);
+            characterInfo = new CharacterInfo(characterName, characterHp, characterExp, characterLvl, bowName, armourName, totalRating, iconUrl, accessToken);
             characterInfo.InventoryItemsIds = inventory;
             characterInfo.Gold = PlayerPrefs.GetInt("gold");
             characterInfo.Gems = PlayerPrefs.GetInt("gems");
@@ -609,7 +606,7 @@ public class CharacterInfo
 
     public override string ToString()
     {
-        var result = Json.Serialize(new Dictionary<string, object>()
+        return Json.Serialize(new Dictionary<string, object>()
         {
             {"playerName", Name},
             {"playerHp", HitPoints},
@@ -626,7 +623,6 @@ public class CharacterInfo
             {"PowerUps", PowerUps},
             { "InentaryItems", InventoryItemsIds }
         });
-        return result;
     }
 
     /// <summary>
@@ -637,16 +633,15 @@ public class CharacterInfo
     {
         var dict = Json.Deserialize(json) as IDictionary<string, object>;
         var characterName = (string)dict["playerName"];
-        var chacrterHp = (int)(long)dict["playerHp"];
+        var characterHp = (int)(long)dict["playerHp"];
         var characterExp = (int)(long)dict["playerExp"];
         var characterLvl = (int)(long)dict["playerLvl"];
         var bowName = (string)dict["bow"];
         var armourName = (string)dict["armour"];
-        var totaltRating = (int)(long)dict["totalRaiting"];
+        var totalRating = (int)(long)dict["totalRaiting"];
         var iconUrl = (string)dict["iconUrl"];
 
-        var playerInfo = new CharacterInfo(characterName, chacrterHp, characterExp, characterLvl, bowName, armourName, totaltRating, iconUrl, string.Empty);
-        return playerInfo;
+        return new CharacterInfo(characterName, characterHp, characterExp, characterLvl, bowName, armourName, totalRating, iconUrl, string.Empty);
     }
 
 

@@ -7,7 +7,7 @@ public class FoodUiController : MonoBehaviour
     [SerializeField] private ShadowTextController _time;
 
     private DateTime _lastTimeChangeMeat;
-    private TimeSpan _timer = new TimeSpan(0, 5, 0);
+    private TimeSpan _timer = new TimeSpan(0, GameConstants.TIME_ADD_ENERGY, 0);
 
     void OnEnable()
     {
@@ -92,8 +92,7 @@ public class FoodUiController : MonoBehaviour
     private int GetCountAddMeat()
     {
         int timeDiff = (int)(DateTime.Now - _lastTimeChangeMeat).TotalSeconds;
-        int count = timeDiff / (int)_timer.TotalSeconds;
-        return count;
+        return timeDiff / (int)_timer.TotalSeconds;
     }
 
     private void GetViewTime()

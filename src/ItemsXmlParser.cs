@@ -97,7 +97,7 @@ public class ItemsXmlParser
                         case ItemType.Potion:
                             // Arrow packs and potions share the same attribute layout, so one
                             // parser handles both, switching on the category type.
-                            var consumableInfos = SetConsumableItemsInfos(reader.ReadSubtree(), categoryType);
+                            var consumableInfos = GetConsumableItemsInfos(reader.ReadSubtree(), categoryType);
                             items.AddRange(consumableInfos);
 
                             break;
@@ -113,7 +113,7 @@ public class ItemsXmlParser
         return items;
     }
 
-    private static List<IItemInfo> SetConsumableItemsInfos(XmlReader reader, ItemType type)
+    private static List<IItemInfo> GetConsumableItemsInfos(XmlReader reader, ItemType type)
     {
         List<IItemInfo> items = new List<IItemInfo>();
         while (reader.Read())

@@ -24,31 +24,31 @@ public class LevelInfoXmlReader {
 		}		
 		else path = Path.Combine (Application.streamingAssetsPath, "progress.xml");
 		
-		using XmlReader reader1 = XmlReader.Create(path);
+		using XmlReader xmlReader = XmlReader.Create(path);
 		Dictionary<string, ArenaInfo> levels = new Dictionary<string, ArenaInfo>();
 
-		while(reader1.Read())
+		while(xmlReader.Read())
 		{
-			if(!reader1.IsStartElement())
+			if(!xmlReader.IsStartElement())
 				continue;
 
-			switch(reader1.Name)
+			switch(xmlReader.Name)
 			{
 				// Each location needs type, buyin, wingold, losegold and name attributes. A
 				// missing attribute throws, and a repeated type throws in Dictionary.Add.
 				case "location":
-					string type = reader1["type"].ToString();
-					int bi = int.Parse(reader1["buyin"]);
-					int wg = int.Parse(reader1["wingold"]);
-					int lg = int.Parse(reader1["losegold"]);
-					var name = reader1["name"].ToString();
+					string type = xmlReader["type"].ToString();
+					int buyIn = int.Parse(xmlReader["buyin"]);
+					int winGold = int.Parse(xmlReader["wingold"]);
+					int loseGold = int.Parse(xmlReader["losegold"]);
+					var name = xmlReader["name"].ToString();
 
 
 					// ReadSubtree limits reading to this location's children, so its range
 					// elements are collected only for this arena.
-					Dictionary<int, ArenaExpInfo> arenaExpInfo = GetArenaExpInfo(reader1.ReadSubtree());
+					Dictionary<int, ArenaExpInfo> arenaExpInfo = GetArenaExpInfo(xmlReader.ReadSubtree());
 
-					ArenaInfo locationInfo = new ArenaInfo(name, bi, wg, lg, arenaExpInfo);
+					ArenaInfo locationInfo = new ArenaInfo(name, buyIn, winGold, loseGold, arenaExpInfo);
 					levels.Add(type, locationInfo);
 					break;
 			}

@@ -23,11 +23,11 @@ public class LevelsXmlParser
       {
       }
 
-      string dataPath2 = Application.persistentDataPath + "/levels.xml";
-      File.WriteAllBytes(dataPath2, www.bytes);
+      string localCopyPath = Application.persistentDataPath + "/levels.xml";
+      File.WriteAllBytes(localCopyPath, www.bytes);
       
-      Debug.Log(dataPath2);
-      source = dataPath2;
+      Debug.Log(localCopyPath);
+      source = localCopyPath;
     }
     else
     {

@@ -15,9 +15,9 @@ public class MusicController : MonoBehaviour
 
     private void Awake()
     {
-        var isMusicEnabled = PlayerPrefs.GetString("Music");
+        var savedMusicSetting = PlayerPrefs.GetString("Music");
 
-        IsMusicEnabled = string.IsNullOrEmpty(isMusicEnabled) ? true : Convert.ToBoolean(isMusicEnabled);
+        IsMusicEnabled = string.IsNullOrEmpty(savedMusicSetting) ? true : Convert.ToBoolean(savedMusicSetting);
 
         _audioSource = GetComponent<AudioSource>();
         _audioSource.volume = IsMusicEnabled ? _audioSource.volume : 0.0f;

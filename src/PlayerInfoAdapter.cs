@@ -63,8 +63,7 @@ public class PlayerInfoAdapter
     public CharacterInfo ToCharacterInfo() 
     {
         // IsTutorComplete, WeekRating, ScoreId and CountGames are not carried back.
-        var playerInfo = new CharacterInfo(Name, HitPoints, Experience, Lvl, Bow, Armour, TotalRating, IconUrl, AccessToken, Gold, Gems, Arrows, PowerUps, InventoryItemsIds);
-        return playerInfo;
+        return new CharacterInfo(Name, HitPoints, Experience, Lvl, Bow, Armour, TotalRating, IconUrl, AccessToken, Gold, Gems, Arrows, PowerUps, InventoryItemsIds);
     }
 
 }

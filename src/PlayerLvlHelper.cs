@@ -17,7 +17,7 @@ public static class PlayerLvlHelper
     /// </summary>
     public static int GetPlayerCategory(int playerLvl)
     {
-        return Mathf.Min(((int)playerLvl / 10), 4);
+        return Mathf.Min((playerLvl / 10), 4);
     }
 
     public static int GetExpToNextLvl(int lvl)

@@ -18,9 +18,9 @@ public class SoundController : MonoBehaviour
 
     private void Awake()
     {
-        var isSoundEnabled = PlayerPrefs.GetString("Sound");
+        var savedSoundSetting = PlayerPrefs.GetString("Sound");
 
-        IsSoundEnabled = string.IsNullOrEmpty(isSoundEnabled) ? true : Convert.ToBoolean(isSoundEnabled);
+        IsSoundEnabled = string.IsNullOrEmpty(savedSoundSetting) ? true : Convert.ToBoolean(savedSoundSetting);
 
         _audioSource = GetComponent<AudioSource>();
     }
