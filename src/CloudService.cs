@@ -25,7 +25,7 @@ public class CloudService
 
     public IEnumerator Login(Action onComplete = null)
     {
-        Task pUser = ParseFacebookUtils.LogInAsync(FBManager.Instance.UserId, FacebookAndroid.getAccessToken(),
+        Task loginTask = ParseFacebookUtils.LogInAsync(FBManager.Instance.UserId, FacebookAndroid.getAccessToken(),
             DateTime.Now).ContinueWith((t) =>
             {
                 if (t.IsFaulted || t.IsCanceled)
@@ -40,11 +40,11 @@ public class CloudService
                 }
             }).Unwrap();
 
-        // Polls once per frame. The continuation finishes before pUser completes, so loadId from
+        // Polls once per frame. The continuation finishes before loginTask completes, so loadId from
         // SaveUserData is set before RemoveOldUser reads it. A failed login or save stops here.
-        while (!pUser.IsCompleted)
+        while (!loginTask.IsCompleted)
             yield return null;
-        if (pUser.IsFaulted || pUser.IsCanceled)
+        if (loginTask.IsFaulted || loginTask.IsCanceled)
             yield break;
         RemoveOldUser();
         if (onComplete != null)

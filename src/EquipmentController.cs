@@ -190,26 +190,26 @@ public class EquipmentController : MonoBehaviour
         
     }
 
-    private void SwitchLevelFront(int numbLayer, float posZ)
+    private void SwitchLevelFront(int sortingOrder, float posZ)
     {
-        var respite = AppModel.Instance.GameController.MenuManager.BlackBackground;
-        var pos = respite.transform.localPosition;
+        var blackBackground = AppModel.Instance.GameController.MenuManager.BlackBackground;
+        var pos = blackBackground.transform.localPosition;
         pos.z = posZ;
-        respite.transform.localPosition = pos;
+        blackBackground.transform.localPosition = pos;
         
-        var tite = respite.GetComponent<tk2dTiledSprite>();
-        tite.SortingOrder = numbLayer;
+        var tiledSprite = blackBackground.GetComponent<tk2dTiledSprite>();
+        tiledSprite.SortingOrder = sortingOrder;
     }
 
     private void OffActiveButtonsMenu()
     {
         // Tab 1 stays enabled because it is the tab the tutorial points to.
-        foreach (var i in _buttonsGroup.ToggleBtns)
+        foreach (var toggleBtn in _buttonsGroup.ToggleBtns)
         {
-            var j = i.GetComponent<BoxCollider>();
-            if ((j != null) && (i != _buttonsGroup.ToggleBtns[1]))
+            var boxCollider = toggleBtn.GetComponent<BoxCollider>();
+            if ((boxCollider != null) && (toggleBtn != _buttonsGroup.ToggleBtns[1]))
             {
-                j.enabled = false;
+                boxCollider.enabled = false;
             }
 
         }
@@ -217,12 +217,12 @@ public class EquipmentController : MonoBehaviour
 
     public void OnActiveButttonsMenu()
     {
-        foreach (var i in _buttonsGroup.ToggleBtns)
+        foreach (var toggleBtn in _buttonsGroup.ToggleBtns)
         {
-            var j = i.GetComponent<BoxCollider>();
+            var boxCollider = toggleBtn.GetComponent<BoxCollider>();
             // Unlike the disable loop, there is no null check, so every tab must have a
             // BoxCollider.
-            j.enabled = true;
+            boxCollider.enabled = true;
         }
     }
 

@@ -38,7 +38,7 @@ public class FBManager
 
 
 	private string _linkGraphRequest;
-	private string _massageOnWall;
+	private string _messageOnWall;
 	private HTTPVerb _httpVerb;
 	
 	private bool _isNeedShowDialog;
@@ -146,7 +146,7 @@ public class FBManager
 		if (_isNeedPostMessage)
 		{
 			_isNeedPostMessage = false;
-			PostMessage(_massageOnWall, _onGraphRequestComplete, _onPostSessionValid, _onPostSessionNotValid);
+			PostMessage(_messageOnWall, _onGraphRequestComplete, _onPostSessionValid, _onPostSessionNotValid);
 		}
 		
 		if (_isNeedGraphRequest)
@@ -278,14 +278,14 @@ public class FBManager
 		Action onSessionValid = null, Action onSessionNotValid = null)
 	{
 		// The message is kept so Reauthorization can post it again.
-		_massageOnWall = message;
+		_messageOnWall = message;
 		_onGraphRequestComplete = onGraphRequestComplete;
 		
 		_onPostSessionValid = onSessionValid;
 		_onPostSessionNotValid = onSessionNotValid;
 		
 		Facebook.instance.postMessageWithLink(message, "http://bit.ly/", "YOUR_FACEBOOK_APP_ID", 
-				DefaultCompleteAndGraphRequestComplette);					
+				DefaultCompleteAndGraphRequestComplete);					
         
         // Runs as soon as the post is issued, before the result arrives.
         if (_onPostSessionValid != null)
@@ -305,7 +305,7 @@ public class FBManager
 	/// <summary>
 	/// The completion callback runs only on success; errors are only logged.
 	/// </summary>
-	private void DefaultCompleteAndGraphRequestComplette(string error, object result)
+	private void DefaultCompleteAndGraphRequestComplete(string error, object result)
 	{
 		if (error != null)
 			Debug.LogError(error);

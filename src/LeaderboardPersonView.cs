@@ -32,7 +32,7 @@ public class LeaderboardPersonView :MonoBehaviour
         }
     }
 
-    private void AddTexture(Texture texturePorteait)
+    private void AddTexture(Texture texturePortrait)
     {
         tk2dSpriteCollectionSize size = new tk2dSpriteCollectionSize();
         // The downloaded portrait is built as a sprite at 200 pixels per meter and drawn above the
@@ -40,13 +40,13 @@ public class LeaderboardPersonView :MonoBehaviour
         size.pixelsPerMeter = 200.0f;
         _portraitFB.Create(
         size,
-        texturePorteait,
+        texturePortrait,
         tk2dBaseSprite.Anchor.MiddleCenter
         );
-        var t = _portraitFB.gameObject.GetComponent(typeof(tk2dSprite)) as tk2dSprite;
-        if (t != null)
+        var sprite = _portraitFB.gameObject.GetComponent(typeof(tk2dSprite)) as tk2dSprite;
+        if (sprite != null)
         {
-            t.SortingOrder = 1;
+            sprite.SortingOrder = 1;
         }
        
     }

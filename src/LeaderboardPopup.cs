@@ -8,11 +8,11 @@ public class LeaderboardPopup : MonoBehaviour
 
     
     [SerializeField] private List<LeaderboardPersonView> _userPositions;
-    private List<LeaderboadrItem> _leaderboadr = new List<LeaderboadrItem>();
+    private List<LeaderboadrItem> _leaderboard = new List<LeaderboadrItem>();
 
     public void ShowPopup(List<LeaderboadrItem> leaderboard)
     {
-        _leaderboadr = leaderboard;
+        _leaderboard = leaderboard;
         // Public data is requested only for as many entries as there are view slots.
         for(int i = 0, max= Mathf.Min(_userPositions.Count, leaderboard.Count);i<max;i++)
         {
@@ -35,7 +35,7 @@ public class LeaderboardPopup : MonoBehaviour
     /// </summary>
     private void CallbackPublicData(string pfId,string name, string lvl, string iconUrl)
     {
-        LeaderboadrItem item = _leaderboadr.Find(x => x.PlayFabId == pfId);
+        LeaderboadrItem item = _leaderboard.Find(x => x.PlayFabId == pfId);
         // A reply for an entry of an earlier list has no item here.
         if (item == null)
             return;

@@ -48,15 +48,15 @@ public class LoginPopupController : MonoBehaviour
     {
         if (string.IsNullOrEmpty(FBManager.Instance.UserAccessToken))
         {
-            DefaulLoginToPlayfab(NameField);
+            DefaultLoginToPlayfab(NameField);
             return;
         }
         FacebookLoginToPlayfab();
     }
 
-    void HandleloginFailedEvent(P31Error obj)
+    void HandleloginFailedEvent(P31Error error)
     {
-        Utils.logObject(obj);
+        Utils.logObject(error);
         _choiseLoginPopup.SetActive(true);
 
 
@@ -66,14 +66,14 @@ public class LoginPopupController : MonoBehaviour
     {
         if (!string.IsNullOrEmpty(_txtInputName.Text))
             NameField = _txtInputName.Text;
-        DefaulLoginToPlayfab(NameField);
+        DefaultLoginToPlayfab(NameField);
     }
 
     /// <summary>
     /// The handlers are hooked before Login so that either reply, stored data or empty data, is
     /// caught; each removes itself when it runs.
     /// </summary>
-    private void DefaulLoginToPlayfab(string name)
+    private void DefaultLoginToPlayfab(string name)
     {
         PlayfabManager.I.onEmptyUserData += DataEmpty;
         DataReader.Instance.ReadComplete += ReadDataComplete;
@@ -137,14 +137,14 @@ public class LoginPopupController : MonoBehaviour
 
     private void FbLoginCallback()
     {
-        FBManager.Instance.GetUserData(FbUserDataColback);
+        FBManager.Instance.GetUserData(FbUserDataCallback);
     }
 
     /// <summary>
     /// The icon URL asks for a 96-pixel picture; the Facebook id and name are stored locally before
     /// the PlayFab login.
     /// </summary>
-    private void FbUserDataColback()
+    private void FbUserDataCallback()
     {
         string url = FBManager.Instance.GetUserPicUrl(FBManager.Instance.UserId, 96);
         string id = FBManager.Instance.UserId;

@@ -115,10 +115,10 @@ public class MainMenuController : MonoBehaviour {
 	}
 
 	private void FbLoginCallback(){
-		FBManager.Instance.GetUserData (FbUserDataColback);
+		FBManager.Instance.GetUserData (FbUserDataCallback);
 	}
 
-	private void FbUserDataColback(){
+	private void FbUserDataCallback(){
 		var url = FBManager.Instance.GetUserPicUrl (FBManager.Instance.UserId, 96);
 		var userId = FBManager.Instance.UserId;
 		var userName = FBManager.Instance.UserName;

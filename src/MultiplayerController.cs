@@ -24,7 +24,7 @@ public class MultiplayerController : Photon.MonoBehaviour
 
     private float _lastCallingTime;
     private bool _playerWantPlayAgain;
-    private bool _opponetWantPlayAgain;
+    private bool _opponentWantPlayAgain;
     private bool _isCharacterInfoSend;
     private bool _initialized;
     private Action _playersReadyCallback;
@@ -205,7 +205,7 @@ public class MultiplayerController : Photon.MonoBehaviour
 		{
             if(_isShowResultMenu)
             {
-                _opponetWantPlayAgain = false;
+                _opponentWantPlayAgain = false;
                 return;
             }
 
@@ -261,11 +261,11 @@ public class MultiplayerController : Photon.MonoBehaviour
 
     private void CheckPlayAgain()
     {
-        if (!_playerWantPlayAgain || !_opponetWantPlayAgain)
+        if (!_playerWantPlayAgain || !_opponentWantPlayAgain)
             return;
 
         _playerWantPlayAgain = false;
-        _opponetWantPlayAgain = false;
+        _opponentWantPlayAgain = false;
         PlayerStatistic.Clear();
         OpponentStatistic.Clear();
         ShowResultMenu(false);
@@ -389,7 +389,7 @@ public class MultiplayerController : Photon.MonoBehaviour
     [RPC]
     public void OnOpponentClickPlayAgain()
     {
-        _opponetWantPlayAgain = true;
+        _opponentWantPlayAgain = true;
         _resultMenuController.ShowReadyLabel(true, false, true);
         CheckPlayAgain();
     }

@@ -43,16 +43,16 @@ public class OpenInventaryController : MonoBehaviour
         for (int i = 0; i < _infos.Count; i++)
         {
             var item = Instantiate(_item);
-            var lItem = new tk2dUILayoutItem { fixedSize = true };
+            var layoutItem = new tk2dUILayoutItem { fixedSize = true };
 
-            _autoScrollableArea.ContentLayoutContainer.AddLayoutAtIndex(item, lItem, _autoScrollableArea.ContentLayoutContainer.ItemCount);
+            _autoScrollableArea.ContentLayoutContainer.AddLayoutAtIndex(item, layoutItem, _autoScrollableArea.ContentLayoutContainer.ItemCount);
             item.transform.position = new Vector3(item.transform.position.x, _autoScrollableArea.ContentLayoutContainer.transform.position.y, 0);
 
             var controller = item.GetComponent<ShopItemInfoController>();
             
-            var vector3 = controller.transform.localPosition;
-            vector3.z = 0;
-            controller.transform.localPosition = vector3;
+            var localPosition = controller.transform.localPosition;
+            localPosition.z = 0;
+            controller.transform.localPosition = localPosition;
                
             buttons[i] = controller.EquipButton; 
 

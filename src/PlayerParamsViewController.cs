@@ -43,9 +43,9 @@ public class PlayerParamsViewController : MonoBehaviour
 
     private void RotateCharacterProcess()
     {
-        var touch = Input.touches;
+        var touches = Input.touches;
 
-        foreach (var t in touch)
+        foreach (var t in touches)
         {
             if (t.phase == TouchPhase.Moved)
             {

@@ -37,7 +37,7 @@ public class PlayerStatsController : MonoBehaviour {
 	public void RefreshExp()
 	{
 		_experience.Value = 
-			(float) AppModel.Instance.PlayerInfo.Experience / (float) AppModel.Instance.PlayerInfo.ExpToNextLvl;
+			(float) AppModel.Instance.PlayerInfo.Experience / AppModel.Instance.PlayerInfo.ExpToNextLvl;
 	}
 
 	public void UpdateMoney()
@@ -75,11 +75,11 @@ public class PlayerStatsController : MonoBehaviour {
 		}
 	}
 
-    private void AddTexture(Texture texturePorteait)
+    private void AddTexture(Texture texturePortrait)
     {
         tk2dSpriteCollectionSize size = new tk2dSpriteCollectionSize();
         size.pixelsPerMeter = 100.0f;
-        _portraitFB.Create(size, texturePorteait, tk2dBaseSprite.Anchor.MiddleCenter);
+        _portraitFB.Create(size, texturePortrait, tk2dBaseSprite.Anchor.MiddleCenter);
 
         tk2dSprite sprite = _portraitFB.gameObject.GetComponent(typeof(tk2dSprite)) as tk2dSprite;
 

@@ -27,7 +27,7 @@ public class PlayersMultiplayerInfoController : MonoBehaviour
     public bool IsMultiplayerMenuActive { get { return gameObject.activeSelf; } }
 
     private bool _isStopTimer = false;
-    private float _timerReseach = 20f;
+    private float _searchTimeLeft = 20f;
     private string _nameArena = "1";
 
     public void Initialize()
@@ -57,7 +57,7 @@ public class PlayersMultiplayerInfoController : MonoBehaviour
 
 
         _isStopTimer = false;
-        _timerReseach = 20f;
+        _searchTimeLeft = 20f;
     }
 
     private void SwapOpponentAi()
@@ -144,11 +144,11 @@ public class PlayersMultiplayerInfoController : MonoBehaviour
         AppModel.Instance.GameController.MenuManager.StaticMenu.gameObject.SetActive(true);
     }
 
-    private void AddTextureForPlayer(Texture texturePorteait)
+    private void AddTextureForPlayer(Texture texturePortrait)
     {
         var collectionSize = new tk2dSpriteCollectionSize { pixelsPerMeter = 70f };
 
-        _portraitFB.Create(collectionSize, texturePorteait, tk2dBaseSprite.Anchor.MiddleCenter);
+        _portraitFB.Create(collectionSize, texturePortrait, tk2dBaseSprite.Anchor.MiddleCenter);
 
         var sprite = _portraitFB.gameObject.GetComponent(typeof(tk2dSprite)) as tk2dSprite;
 
@@ -156,10 +156,10 @@ public class PlayersMultiplayerInfoController : MonoBehaviour
             sprite.SortingOrder = 1;
     }
 
-    private void AddTextureForOpp(Texture texturePorteait)
+    private void AddTextureForOpp(Texture texturePortrait)
     {
         var collectionSize = new tk2dSpriteCollectionSize { pixelsPerMeter = 70f };
-        _portraitFBOp.Create(collectionSize, texturePorteait, tk2dBaseSprite.Anchor.MiddleCenter);
+        _portraitFBOp.Create(collectionSize, texturePortrait, tk2dBaseSprite.Anchor.MiddleCenter);
         var sprite = _portraitFBOp.gameObject.GetComponent(typeof(tk2dSprite)) as tk2dSprite;
         if (sprite != null)
             sprite.SortingOrder = 1;
@@ -172,9 +172,9 @@ public class PlayersMultiplayerInfoController : MonoBehaviour
         if (_isStopTimer)
             return;
 
-        if (_timerReseach > 0)
+        if (_searchTimeLeft > 0)
         {
-            _timerReseach -= Time.deltaTime;
+            _searchTimeLeft -= Time.deltaTime;
             return;
         }
         if (AppModel.Instance.GameController.CurrentCategory > ArenaCategory.Second)

@@ -31,8 +31,7 @@ public class PlayfabManager
 
 			if ((playfabManager = _instance) == null)
 			{
-				PlayfabManager playfabManager1 = new PlayfabManager();
-				playfabManager = playfabManager1;
+				playfabManager = new PlayfabManager();
 			}
 			_instance = playfabManager;
 			return _instance;
@@ -74,7 +73,7 @@ public class PlayfabManager
 				}
 				GetUserData();
 			},
-			error => { OnCathException(string.Format("Error logging in player with custom ID:{0}", error.ErrorMessage)); }
+			error => { OnCatchException(string.Format("Error logging in player with custom ID:{0}", error.ErrorMessage)); }
 		);
 	}
 
@@ -109,7 +108,7 @@ public class PlayfabManager
 				}
 				GetUserData();
 			},
-			error => { OnCathException(string.Format("Error logging in player with custom ID:{0}", error.ErrorMessage)); }
+			error => { OnCatchException(string.Format("Error logging in player with custom ID:{0}", error.ErrorMessage)); }
 		);
 	}
 
@@ -132,7 +131,7 @@ public class PlayfabManager
 			{
 				Debug.Log("Got error setting user data Ancestor to Arthur");
 				Debug.Log(error.ErrorDetails);
-				OnCathException(error.ErrorMessage);
+				OnCatchException(error.ErrorMessage);
 			});
 	}
 
@@ -180,11 +179,11 @@ public class PlayfabManager
 		}, (error) =>
 		{
 			Debug.Log("Got error retrieving user data:");
-			OnCathException(error.ErrorMessage);
+			OnCatchException(error.ErrorMessage);
 		});
 	}
 
-	private void OnCathException(string error)
+	private void OnCatchException(string error)
 	{
 		Debug.Log(error);
 		if (onCathException != null)
@@ -407,7 +406,7 @@ public class PlayfabManager
 			ErrorCallback);
 	}
 
-	public void GetLeaderboard(string statisticName, Action<List<PlayerLeaderboardEntry>> callbackLeaderbordComplete)
+	public void GetLeaderboard(string statisticName, Action<List<PlayerLeaderboardEntry>> callbackLeaderboardComplete)
 	{
 		GetLeaderboardRequest request = new GetLeaderboardRequest { StatisticName = statisticName};
 
@@ -415,8 +414,8 @@ public class PlayfabManager
 			request,
 			result =>
 			{
-				if (callbackLeaderbordComplete != null)
-					callbackLeaderbordComplete.Invoke(result.Leaderboard);
+				if (callbackLeaderboardComplete != null)
+					callbackLeaderboardComplete.Invoke(result.Leaderboard);
 			},
 			ErrorCallback
 			);

@@ -321,9 +321,9 @@ public class ShopItemInfoController : MonoBehaviour
             EquipmentController equipmentController = AppModel.Instance.GameController.MenuManager.Shop;
             equipmentController.OnActiveButttonsMenu();
             equipmentController.ReturnColor();
-            Vector3 z = transform.localPosition;
-            z.z = 0;
-            transform.localPosition = z;
+            Vector3 position = transform.localPosition;
+            position.z = 0;
+            transform.localPosition = position;
             PlayFingerExit();
         }
     }

@@ -9,7 +9,6 @@ public class ShowTitleMonthView : MonoBehaviour
     private void OnEnable()
     {
         // The month name comes from the current culture's formatting.
-        string buff = string.Format("{0:MMMM} Leaferboard",DateTime.Now);
-        _title.text = buff;
+        _title.text = string.Format("{0:MMMM} Leaferboard",DateTime.Now);
     }
 }

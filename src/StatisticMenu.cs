@@ -92,11 +92,11 @@ public class StatisticMenu : MonoBehaviour
 	/// Turns a downloaded portrait into a sprite at 70 pixels per meter, drawn above the default
 	/// icon at sorting order 1.
 	/// </summary>
-	private void AddTextureForPlayer(Texture texturePorteait)
+	private void AddTextureForPlayer(Texture texturePortrait)
 	{
 		var spriteCollectionSize = new tk2dSpriteCollectionSize();
 		spriteCollectionSize.pixelsPerMeter = 70;
-		_portraitFB.Create(spriteCollectionSize, texturePorteait, tk2dBaseSprite.Anchor.MiddleCenter);
+		_portraitFB.Create(spriteCollectionSize, texturePortrait, tk2dBaseSprite.Anchor.MiddleCenter);
 		var spriteFBIcon = _portraitFB.gameObject.GetComponent(typeof (tk2dSprite)) as tk2dSprite;
 		if (spriteFBIcon != null)
 		{
@@ -104,11 +104,11 @@ public class StatisticMenu : MonoBehaviour
 		}
 	}
 
-	private void AddTextureForOpp(Texture texturePorteait)
+	private void AddTextureForOpp(Texture texturePortrait)
 	{
 		var spriteCollectionSize = new tk2dSpriteCollectionSize();
 		spriteCollectionSize.pixelsPerMeter = 70;
-		_portraitFBOp.Create(spriteCollectionSize, texturePorteait, tk2dBaseSprite.Anchor.MiddleCenter);
+		_portraitFBOp.Create(spriteCollectionSize, texturePortrait, tk2dBaseSprite.Anchor.MiddleCenter);
 		var spriteFBIcon = _portraitFBOp.gameObject.GetComponent(typeof (tk2dSprite)) as tk2dSprite;
 		if (spriteFBIcon != null)
 		{
@@ -161,8 +161,7 @@ public class StatisticMenu : MonoBehaviour
 	/// </summary>
 	public void Initialize(string nameArena)
 	{
-		string arenaName = nameArena;
-		_prizeLabel.text = ArenasManager.Instanse.Arenas[arenaName].WinGold.ToString();
+		_prizeLabel.text = ArenasManager.Instanse.Arenas[nameArena].WinGold.ToString();
 		_playerLvl.text = AppModel.Instance.PlayerInfo.Lvl.ToString();
 		_playerName.SetText(AppModel.Instance.PlayerInfo.Name);
 		if (!string.IsNullOrEmpty(FBManager.Instance.UserIconUrl))
@@ -186,8 +185,7 @@ public class StatisticMenu : MonoBehaviour
 
 	private void StartGame()
 	{
-	    GameController gameController = AppModel.Instance.GameController;
-        gameController.StartGame(global::LevelType.AiOpponent);
+        AppModel.Instance.GameController.StartGame(global::LevelType.AiOpponent);
 		gameObject.SetActive(false);
 	}
 	#endregion

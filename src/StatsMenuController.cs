@@ -72,7 +72,7 @@ public class StatsMenuController : MonoBehaviour
 	{
 		if (_playerPopup == null)
 		{
-			_playerPopup = Instantiate(_playerParamsPopup) as GameObject;
+			_playerPopup = Instantiate(_playerParamsPopup);
 			_playerPopup.SetActive(_isPlayerPopupOpened);
 		}
 		else
@@ -88,10 +88,10 @@ public class StatsMenuController : MonoBehaviour
     }
     private void ShowTutorScene3()
     {
-        var backgound = AppModel.Instance.GameController.MenuManager.BlackBackground;
-        var pos = backgound.transform.localPosition;
+        var background = AppModel.Instance.GameController.MenuManager.BlackBackground;
+        var pos = background.transform.localPosition;
         pos.z = -6.75f;
-        backgound.transform.localPosition = pos;        
+        background.transform.localPosition = pos;        
     }
 
     public void FrontShopButtonForTutorial()

@@ -20,7 +20,6 @@ public class TimerMonthLeaderboard : MonoBehaviour
         if (System.DateTime.Now >= _endDate)
             _endDate = _endDate.AddMonths(1);
         var dif = _endDate - System.DateTime.Now;
-        string result = string.Format("Tourney will close in: {0} days {1:d2}:{2:d2}:{3:d2}", dif.Days, dif.Hours, dif.Minutes, dif.Seconds);
-        _timer.text = result;
+        _timer.text = string.Format("Tourney will close in: {0} days {1:d2}:{2:d2}:{3:d2}", dif.Days, dif.Hours, dif.Minutes, dif.Seconds);
     }
 }
