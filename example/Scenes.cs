@@ -231,8 +231,8 @@ namespace Example
 
         private static readonly string[] TutorTexts =
         {
-            GameConstants.TutotTextMenu1, GameConstants.TutotTextMenu2, GameConstants.TutotTextMenu3,
-            GameConstants.TutotTextBattle1, GameConstants.TutotTextBattle2, GameConstants.TutotTextBattle3,
+            GameConstants.TutorTextMenu1, GameConstants.TutorTextMenu2, GameConstants.TutorTextMenu3,
+            GameConstants.TutorTextBattle1, GameConstants.TutorTextBattle2, GameConstants.TutorTextBattle3,
             "Close the shop", "Get free gems here"
         };
 

@@ -30,7 +30,7 @@ public class Apple : MonoBehaviour
 		set;
 	}
 
-    public bool IsArrowCollison
+    public bool IsArrowCollision
     {
         get;
         set;
@@ -56,7 +56,7 @@ public class Apple : MonoBehaviour
 
     private void LateUpdate()
     {
-        if (IsArrowCollison)
+        if (IsArrowCollision)
         {
             transform.localRotation = SavedLocalRotation;
         }
@@ -75,7 +75,7 @@ public class Apple : MonoBehaviour
 
         if (collision.gameObject.layer == 13)
         {
-            IsArrowCollison = true;
+            IsArrowCollision = true;
         }
     }
 }

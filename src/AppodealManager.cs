@@ -59,16 +59,16 @@ public class AppodealManager : MonoBehaviour, IInterstitialAdListener, IPermissi
     /// <summary>
     /// Api для отображения interstition
     /// </summary>
-    public void ShowInterstition()
+    public void ShowInterstitial()
     {
         Appodeal.show(Appodeal.INTERSTITIAL);
     }
 
-    public void ShowInterstition(Action callback)
+    public void ShowInterstitial(Action callback)
     {
         // Replaces any earlier callback; it runs once, on the next interstitial close.
         onInterstitionComplete = callback;
-        ShowInterstition();
+        ShowInterstitial();
     }
 
     private void OnRewardComplete()

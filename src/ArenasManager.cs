@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Arena settings are read from the XML the first time Instanse is accessed, and are then cached
+/// Arena settings are read from the XML the first time Instance is accessed, and are then cached
 /// for the rest of the session.
 /// </summary>
 public class ArenasManager
@@ -13,7 +13,7 @@ public class ArenasManager
 		Arenas = LevelInfoXmlReader.GetLocationInfo ();
 	}
 
-	public static ArenasManager Instanse {
+	public static ArenasManager Instance {
 		get {
 			// Lazy creation with no locking.
 			return _instance ?? (_instance = new ArenasManager());

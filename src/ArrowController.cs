@@ -236,7 +236,7 @@ public class ArrowController : MonoBehaviour
         IsArrowFly = false;
         _apple.SavedLocalPos = _apple.transform.localPosition;
         _apple.SavedLocalRotation = _apple.transform.localRotation;
-        _apple.IsArrowCollison = true;
+        _apple.IsArrowCollision = true;
         transform.parent = _apple.transform;
 
         if (!AppModel.Instance.GameController.IsLevelCompleted)
@@ -316,6 +316,6 @@ public class ArrowController : MonoBehaviour
             ArrowInfo.Wind, ArrowInfo.StartPosition, ArrowInfo.DamageAmplifier);
 
         arrow.GetComponent<ArrowController>().Initialize(arrowInfo, _side, true);
-        AppModel.Instance.ControllersManager.AttackController.AddAditionalArrowToFallen(arrow);
+        AppModel.Instance.ControllersManager.AttackController.AddAdditionalArrowToFallen(arrow);
     }
 }

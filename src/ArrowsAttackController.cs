@@ -361,7 +361,7 @@ public class ArrowsAttackController : MonoBehaviour
         _opponentTurn = !playerTurn;
     }
 
-    public void AddAditionalArrowToFallen(GameObject arrow)
+    public void AddAdditionalArrowToFallen(GameObject arrow)
     {
         _fallenArrows.Add(arrow);
     }

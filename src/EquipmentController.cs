@@ -215,7 +215,7 @@ public class EquipmentController : MonoBehaviour
         }
     }
 
-    public void OnActiveButttonsMenu()
+    public void OnActiveButtonsMenu()
     {
         foreach (var toggleBtn in _buttonsGroup.ToggleBtns)
         {

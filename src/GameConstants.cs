@@ -12,7 +12,7 @@ public static class GameConstants
     public static float CorpusShotFactor = 1f;
     public static float LegsShotFactor = 0.5f;
 	public const float EffectsLifeTime = 5f;
-	public const float BloodFontainTime = 1f;
+	public const float BloodFountainTime = 1f;
 	
 	public const int HitTheAppleHeadDamage = 100;
 	public const int HitTheAppleCorpusDamage = 65;
@@ -75,13 +75,13 @@ public static class GameConstants
 
     public const string IAP_GOOGLE_KEY = "YOUR_GOOGLE_PLAY_LICENSE_KEY";
 
-    public const string TutotTextBattle1 = "First select Simple Arrow";
-    public const string TutotTextBattle2 = "Slide here to shoot";
-    public const string TutotTextBattle3 = "Use heal potion";
+    public const string TutorTextBattle1 = "First select Simple Arrow";
+    public const string TutorTextBattle2 = "Slide here to shoot";
+    public const string TutorTextBattle3 = "Use heal potion";
 
-    public const string TutotTextMenu1 = "Go to shop";
-    public const string TutotTextMenu2 = "Select bows at menu";
-    public const string TutotTextMenu3 = "Equip your first bow";
+    public const string TutorTextMenu1 = "Go to shop";
+    public const string TutorTextMenu2 = "Select bows at menu";
+    public const string TutorTextMenu3 = "Equip your first bow";
 
     public const string ADMOB_BANNER_ID_ANDROID = "YOUR_ADMOB_BANNER_ID_ANDROID";
 	public const string ADMOB_INTERSTITIAL_ID_IOS = "YOUR_ADMOB_INTERSTITIAL_ID_IOS";

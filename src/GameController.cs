@@ -326,7 +326,7 @@ public class GameController : MonoBehaviour
         var id = CurrentCategory.ToString();
         var level = AppModel.Instance.PlayerInfo.Lvl;
 
-        var arenaInfo = ArenasManager.Instanse.Arenas[id].ArenaExpInfo[level];
+        var arenaInfo = ArenasManager.Instance.Arenas[id].ArenaExpInfo[level];
 
         _expFromBattles += isWin ? arenaInfo.WinExp : arenaInfo.LoseExp;
 

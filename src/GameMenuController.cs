@@ -37,6 +37,6 @@ public class GameMenuController : MonoBehaviour
     {
         _menu.SetActive(false);
         AppModel.Instance.GameController.OnClickBackToMenu();
-        AppodealManager.I.ShowInterstition();
+        AppodealManager.I.ShowInterstitial();
     }
 }

@@ -38,7 +38,7 @@ public class GameStartPreloaderController : MonoBehaviour
         FBManager.Instance.FBInit();
 
         var levelManager = LevelManager.Instance;
-        var arenaManager = ArenasManager.Instanse;
+        var arenaManager = ArenasManager.Instance;
 
 	    var itemManager = ItemManager.Instance;
     }

@@ -13,12 +13,12 @@ public class LeaderboadrItem : MonoBehaviour
     string _dateCreate;
     string _scoreId;
     int _score = 0;
-    int _rang = 0;
+    int _rank = 0;
 
         
-    public LeaderboadrItem(int rang, string uName, int score, string lvl, string iconUrl =null)
+    public LeaderboadrItem(int rank, string uName, int score, string lvl, string iconUrl =null)
     {
-        _rang = rang;
+        _rank = rank;
         UserName = uName;
         _score = score;
         Lvl = lvl;
@@ -27,9 +27,9 @@ public class LeaderboadrItem : MonoBehaviour
 
     public LeaderboadrItem(PlayerLeaderboardEntry playerLeaderboardEntry)
     {
-        // PlayFab positions start at 0. Rang starts at 1 and is also used as the view slot index
+        // PlayFab positions start at 0. Rank starts at 1 and is also used as the view slot index
         // plus 1.
-        _rang = playerLeaderboardEntry.Position + 1;
+        _rank = playerLeaderboardEntry.Position + 1;
         UserName = playerLeaderboardEntry.DisplayName;
         _score = playerLeaderboardEntry.StatValue;
         PlayFabId = playerLeaderboardEntry.PlayFabId;
@@ -52,9 +52,9 @@ public class LeaderboadrItem : MonoBehaviour
         get { return _score; }
     }
 
-    public int Rang
+    public int Rank
     {
-        get { return _rang; }
+        get { return _rank; }
     }
 
     public string Lvl { get; set; }

@@ -11,8 +11,8 @@ public class LeaderboardPersonView :MonoBehaviour
     
     public void ShowUserPosition(LeaderboadrItem item)
     {
-        Debug.Log(string.Format("{0}:{1} -- {2} ", item.Rang, item.UserName, item.Score));
-         _txtRange.text = item.Rang.ToString();
+        Debug.Log(string.Format("{0}:{1} -- {2} ", item.Rank, item.UserName, item.Score));
+         _txtRange.text = item.Rank.ToString();
         // Lvl must be set, since entries made from PlayFab data have no level until public data
         // arrives.
         _txtLvl.text = item.Lvl.ToString();

@@ -30,7 +30,7 @@ public class LeaderboardPopup : MonoBehaviour
 
     
     /// <summary>
-    /// The entry is looked up by PlayFab id. Rang picks the slot, so a rank above the slot count
+    /// The entry is looked up by PlayFab id. Rank picks the slot, so a rank above the slot count
     /// would index out of range.
     /// </summary>
     private void CallbackPublicData(string pfId,string name, string lvl, string iconUrl)
@@ -42,7 +42,7 @@ public class LeaderboardPopup : MonoBehaviour
         item.UserName = name;
         item.Lvl = lvl;
         item.IconUrl = iconUrl;
-        _userPositions[item.Rang - 1].ShowUserPosition(item);
+        _userPositions[item.Rank - 1].ShowUserPosition(item);
     }
 
     

@@ -398,7 +398,7 @@ public class MultiplayerController : Photon.MonoBehaviour
     public void SetOpponentInfo(string opponentInfo)
     {
         var category = AppModel.Instance.GameController.CurrentCategory;
-        var cost = ArenasManager.Instanse.Arenas[category.ToString()].BuyIn;
+        var cost = ArenasManager.Instance.Arenas[category.ToString()].BuyIn;
 
         AppModel.Instance.PlayerInfo.RemoveMoney(MoneyType.Gold, cost);
 

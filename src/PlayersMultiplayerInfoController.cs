@@ -38,7 +38,7 @@ public class PlayersMultiplayerInfoController : MonoBehaviour
         _nameArena = AppModel.Instance.GameController.CurrentCategory.ToString();
         Debug.Log("NameArena:" + _nameArena);
 
-        _prizeLabel.text = ArenasManager.Instanse.Arenas[_nameArena].WinGold.ToString();
+        _prizeLabel.text = ArenasManager.Instance.Arenas[_nameArena].WinGold.ToString();
 
         _playerLvl.text = AppModel.Instance.PlayerInfo.Lvl.ToString();
         _playerNameShadow.text = AppModel.Instance.PlayerInfo.Name;
@@ -138,7 +138,7 @@ public class PlayersMultiplayerInfoController : MonoBehaviour
         if (AppModel.Instance.ConnectionController.onLeaveRoomCallback != null)
             AppModel.Instance.ConnectionController.onLeaveRoomCallback -= LeaveRoomComplete;
 
-        AppodealManager.I.ShowInterstition();
+        AppodealManager.I.ShowInterstitial();
 
         _multiplayerMenuController.gameObject.SetActive(true);
         AppModel.Instance.GameController.MenuManager.StaticMenu.gameObject.SetActive(true);

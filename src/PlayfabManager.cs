@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// Holds sign-in state and wraps PlayFab client calls; every request reports through callbacks, and
-/// failures go to onCathException.
+/// failures go to onCatchException.
 /// </summary>
 public class PlayfabManager
 {
@@ -14,7 +14,7 @@ public class PlayfabManager
 
 	public string UserData = null;
 
-	public Action<string> onCathException = null;
+	public Action<string> onCatchException = null;
 
 	public Action onCompleteReadData = null;
 
@@ -186,9 +186,9 @@ public class PlayfabManager
 	private void OnCatchException(string error)
 	{
 		Debug.Log(error);
-		if (onCathException != null)
+		if (onCatchException != null)
 		{
-			onCathException.Invoke(error);
+			onCatchException.Invoke(error);
 		}
 	}
 
@@ -422,14 +422,14 @@ public class PlayfabManager
 	}
 
 	/// <summary>
-	/// Sends the error code's name, not the message, to onCathException.
+	/// Sends the error code's name, not the message, to onCatchException.
 	/// </summary>
 	private void ErrorCallback(PlayFabError playFabError)
 	{
 		Debug.Log(playFabError.Error);
-		if (onCathException != null)
+		if (onCatchException != null)
 		{
-			onCathException.Invoke(playFabError.Error.ToString());
+			onCatchException.Invoke(playFabError.Error.ToString());
 		}
 	}
 

@@ -15,7 +15,7 @@ public class ResultAiBattleMenu : MonoBehaviour
     {
         AppModel.Instance.GameController.MenuManager.StatisticMenu.gameObject.SetActive(show);
         // The waiting panel is always hidden here, whether showing or hiding.
-        AppModel.Instance.GameController.MenuManager.StatisticMenu.WaitnigMenu.SetActive(false);
+        AppModel.Instance.GameController.MenuManager.StatisticMenu.WaitingMenu.SetActive(false);
         _commonMenu.SetActive(show);
         gameObject.SetActive(show);
     }
@@ -25,7 +25,7 @@ public class ResultAiBattleMenu : MonoBehaviour
         _commonMenu.SetActive(true);
         string nameArena = "1";
 
-        ArenaInfo currentArena = ArenasManager.Instanse.Arenas[nameArena];
+        ArenaInfo currentArena = ArenasManager.Instance.Arenas[nameArena];
         bool isWin = AppModel.Instance.GameController.BattleAiStatistic.IsWin;
 
         string textWin = string.Format("Collect Win\n{0}", currentArena.WinGold);
@@ -37,14 +37,14 @@ public class ResultAiBattleMenu : MonoBehaviour
     {
         string nameArena = "1";
 
-        ArenaInfo currentArena = ArenasManager.Instanse.Arenas[nameArena];
+        ArenaInfo currentArena = ArenasManager.Instance.Arenas[nameArena];
         bool isWin = AppModel.Instance.GameController.BattleAiStatistic.IsWin;
         // Gold is credited before the interstitial ad, so closing the ad cannot skip the payout.
         AppModel.Instance.PlayerInfo.AddMoney(MoneyType.Gold, isWin ? currentArena.WinGold : currentArena.LoseGold);
 
 
         // The room refreshes only from the ad callback.
-        AppodealManager.I.ShowInterstition(RefreshRoom);
+        AppodealManager.I.ShowInterstitial(RefreshRoom);
     }
 
     private void RefreshRoom()

@@ -54,7 +54,7 @@ public class ResultMenuController : MonoBehaviour
 
 		string typeArena = AppModel.Instance.GameController.CurrentCategory.ToString();
 		
-		ArenaInfo currentArena = ArenasManager.Instanse.Arenas[typeArena];
+		ArenaInfo currentArena = ArenasManager.Instance.Arenas[typeArena];
 		
 		bool isWin = AppModel.Instance.MultiplayerController.IsWin;
 		
@@ -67,11 +67,11 @@ public class ResultMenuController : MonoBehaviour
     private void OnClickClose()
     {
 		string typeArena = AppModel.Instance.GameController.CurrentCategory.ToString();
-		ArenaInfo currentArena = ArenasManager.Instanse.Arenas[typeArena];
+		ArenaInfo currentArena = ArenasManager.Instance.Arenas[typeArena];
 		bool isWin = AppModel.Instance.MultiplayerController.IsWin;
 		int award = isWin ? currentArena.WinGold : currentArena.LoseGold;
 		AppModel.Instance.PlayerInfo.AddMoney (MoneyType.Gold, award);
-		AppodealManager.I.ShowInterstition (RefreshRoom);
+		AppodealManager.I.ShowInterstitial (RefreshRoom);
     }
 
     private void RefreshRoom()

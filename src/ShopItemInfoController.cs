@@ -319,7 +319,7 @@ public class ShopItemInfoController : MonoBehaviour
             AppModel.Instance.PlayerInfo.RemoveItemFromInventory(ArrowType.TripleArrow);
             AppModel.Instance.PlayerInfo.RemoveItemFromInventory(PowerUp.Heal_40);
             EquipmentController equipmentController = AppModel.Instance.GameController.MenuManager.Shop;
-            equipmentController.OnActiveButttonsMenu();
+            equipmentController.OnActiveButtonsMenu();
             equipmentController.ReturnColor();
             Vector3 position = transform.localPosition;
             position.z = 0;

@@ -62,7 +62,7 @@ public class StatisticMenu : MonoBehaviour
 
 	#region Public fields
 
-	public GameObject WaitnigMenu
+	public GameObject WaitingMenu
 	{
 		get { return _waitnigMenu; }
 	}
@@ -161,7 +161,7 @@ public class StatisticMenu : MonoBehaviour
 	/// </summary>
 	public void Initialize(string nameArena)
 	{
-		_prizeLabel.text = ArenasManager.Instanse.Arenas[nameArena].WinGold.ToString();
+		_prizeLabel.text = ArenasManager.Instance.Arenas[nameArena].WinGold.ToString();
 		_playerLvl.text = AppModel.Instance.PlayerInfo.Lvl.ToString();
 		_playerName.SetText(AppModel.Instance.PlayerInfo.Name);
 		if (!string.IsNullOrEmpty(FBManager.Instance.UserIconUrl))
@@ -175,7 +175,7 @@ public class StatisticMenu : MonoBehaviour
 			_portraitFB.gameObject.SetActive(false);
 		}
 		gameObject.SetActive(true);
-		WaitnigMenu.SetActive(true);
+		WaitingMenu.SetActive(true);
 		_commonMenu.SetActive(true);
 		_fightButtonBlock.SetActive(false);
 		// Must run last: it activates the fight button and starts the countdown once the screen is

@@ -124,7 +124,7 @@ namespace Game.Tests
         {
             dynamic playfab = new GameRun().Static("PlayfabManager", "I"); // not signed in: requests fail
             var errors = new List<string>();
-            playfab.onCathException = (Action<string>)errors.Add;
+            playfab.onCatchException = (Action<string>)errors.Add;
             playfab.GetUserData();
             Assert.Single(errors);
         }
@@ -135,7 +135,7 @@ namespace Game.Tests
             var run = Start(Guest, Ok);
             Assert.Contains("PlayerStats/_gems: 0", run.Do("tap PlayerStatsController.OnClickAddMoney", "wait 0.5"));
             int closed = 0;
-            run.Static("AppodealManager", "I").ShowInterstition((Action)(() => closed++));
+            run.Static("AppodealManager", "I").ShowInterstitial((Action)(() => closed++));
             Assert.Equal(1, closed);
         }
 
