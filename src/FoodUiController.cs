@@ -34,7 +34,7 @@ public class FoodUiController : MonoBehaviour
             _time.SetText("Full");            
             return;
         }
-        GetViewTime();                
+        UpdateViewTime();                
     }
 
     public void UpdateMeat()
@@ -95,7 +95,7 @@ public class FoodUiController : MonoBehaviour
         return timeDiff / (int)_timer.TotalSeconds;
     }
 
-    private void GetViewTime()
+    private void UpdateViewTime()
     {
         TimeSpan timer = _timer - (DateTime.Now - _lastTimeChangeMeat);
         if (timer.TotalSeconds < 1)

@@ -321,12 +321,12 @@ public class MultiplayerController : Photon.MonoBehaviour
         ScenePhotonView.RPC("OpponentTimeUp", PhotonTargets.Others);
     }
 
-    public void SendWind(int numScen)
+    public void SendWind(int scenarioIndex)
     {
         if (PhotonNetwork.isMasterClient)
         {
-            Debug.Log("Sendwin:" + numScen);
-            ScenePhotonView.RPC("ChangeWind", PhotonTargets.All, numScen.ToString());
+            Debug.Log("Sendwin:" + scenarioIndex);
+            ScenePhotonView.RPC("ChangeWind", PhotonTargets.All, scenarioIndex.ToString());
         }
     }
 
@@ -366,9 +366,9 @@ public class MultiplayerController : Photon.MonoBehaviour
     [RPC]
     public void ChangeWind(string value)
     {
-        int numScen = int.Parse(value);
+        int scenarioIndex = int.Parse(value);
         Debug.Log("ChangeWind:" + value);
-        AppModel.Instance.ControllersManager.AttackController.ChangeWind(numScen);
+        AppModel.Instance.ControllersManager.AttackController.ChangeWind(scenarioIndex);
     }
 
 

@@ -107,10 +107,10 @@ public class StatsMenuController : MonoBehaviour
 		pos.z = -16f;
 		_btnAddGems.transform.localPosition = pos;
 
-		var upBtn = _btnAddGems.GetComponentsInChildren<tk2dBaseSprite>();
-		foreach (var btn in upBtn)
+		var sprites = _btnAddGems.GetComponentsInChildren<tk2dBaseSprite>();
+		foreach (var sprite in sprites)
 		{
-			btn.SortingOrder = 3;
+			sprite.SortingOrder = 3;
 		}
 	}
 }
